@@ -1,0 +1,10 @@
+/// <summary>
+/// Lacks Score, so each value is one below its ObjectiveType namesake.
+/// </summary>
+public enum AltObjectiveType
+{
+	ShotsInARow,
+	PerfectShots,
+	Dunks,
+	PerfectDunks
+}

@@ -1,0 +1,8 @@
+/// <summary>
+/// OpponentLeft is zero, which is the default for an unset value.
+/// </summary>
+public enum DisconnectReason
+{
+	OpponentLeft,
+	Timeout
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// Behaviour comes entirely from UIButton.
+/// </summary>
+public class DunkButtonUI : UIButton {
+	
+	
+}

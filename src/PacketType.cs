@@ -1,0 +1,20 @@
+/// <summary>
+/// Only DISCONNECT is explicit. The rest count up to GAME_END at 13.
+/// </summary>
+public enum PacketType
+{
+	DISCONNECT = 0,
+	OPPONENT_INFO,
+	OPPONENT_INFO_ACK,
+	OPPONENT_READY,
+	OPPONENT_READY_ACK,
+	MATCH_START_TIME,
+	TIME_REQUEST,
+	CLOCK_SYNC,
+	OPPONENT_WANTS_REMATCH,
+	POSITION_PLAYER,
+	GET_BALL,
+	SHOOT,
+	SCORE,
+	GAME_END
+}

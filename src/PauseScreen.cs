@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Singleton for the pause screen; it adds no members of its own.
+/// </summary>
+public class PauseScreen : SingletonScript<PauseScreen>
+{  
+}

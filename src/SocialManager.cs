@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// <summary>
+/// Empty singleton with no members.
+/// </summary>
+public class SocialManager : SingletonScript<SocialManager>{
+}
