@@ -1,0 +1,9 @@
+// Stand-in for UnityEngine.GradientColorKey (Unity is not present): a colour at a time 0..1 in a Gradient.
+namespace UnityEngine {
+	public struct GradientColorKey {
+		public Color color;
+		public float time;
+
+		public GradientColorKey(Color col, float time) { color = col; this.time = time; }
+	}
+}
