@@ -20,7 +20,7 @@ namespace UnityEngine {
 		public static void LoadLevelAdditive(string name) { Engine.LoadLevel(name, true, false); }
 		public static AsyncOperation LoadLevelAdditiveAsync(string name) { return Engine.LoadLevel(name, true, true); }
 		public static void OpenURL(string url) { Debug.Log("OpenURL " + url); }
-		public static void CaptureScreenshot(string filename) { Debug.Log("CaptureScreenshot " + filename); }
+		public static void CaptureScreenshot(string filename, int superSize) { Debug.Log("CaptureScreenshot " + filename); }
 		public static void Quit() { Engine.Quit(); }
 	}
 }

@@ -46,6 +46,7 @@ namespace UnityEngine {
 			Application.persistentDataPathField = persistentDataPath;
 			Application.loadedLevelName = "";
 			Input.ResetState();
+			Screen.width = 1280; Screen.height = 720;
 			Physics.ResetState();
 			PlayerPrefs.ResetCache();
 		}
