@@ -925,6 +925,17 @@ public class Ball : MonoBehaviour
 		StartCoroutine("DelayPlayersGrabbingBall");
 	}
 	
+	private IEnumerator DelayPlayersGrabbingBall()
+	{
+		// The blocker would otherwise catch the ball again at once; a dying ball stays ungrabbable.
+		canPickUp = false;
+		yield return new WaitForSeconds(1f);
+		if (state != State.Dying)
+		{
+			canPickUp = true;
+		}
+	}
+	
 	public void Follow(Player o)
 	{
 		// A dying ball is not picked up again.

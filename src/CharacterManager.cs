@@ -263,7 +263,7 @@ public class CharacterManager : SingletonScript<CharacterManager>
 		} else if(item.type == StoreItemType.Bodies)
 		{
 			SelectedBodyID = item.id;
-		} else if(item.type == StoreItemType.DunkBalls)
+		} else if(item.type == StoreItemType.Balls)
 		{
 			SelectedBallID = item.id;
 		}

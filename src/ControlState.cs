@@ -5,5 +5,6 @@ public enum ControlState
 {
 	Free,
 	Locked,
-	NetworkLocked
+	NetworkLocked,
+	Animation
 }

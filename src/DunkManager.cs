@@ -4,14 +4,6 @@ using System.Collections;
 using System.Collections.Generic;
 
 /// <summary>
-/// Order matters: values run from earliest to latest tap, and RatingForTime maps a circle's
-/// progress fraction onto these bands.
-/// </summary>
-enum ScoreRating {
-	Early = 0, SlightlyEarly, Perfect, SlightlyLate, Late
-}
-
-/// <summary>
 /// Runs one slow-motion dunk at a time: run-up, three timed circles, a camera pan, then analytics
 /// and cleanup. Dunking is true from the moment shootingPlayer is set until Hide clears it.
 /// </summary>
@@ -123,7 +115,7 @@ public class DunkManager : SingletonScript<DunkManager> {
 			// Challenge speed grows half a unit over 30 levels with ±0.2 jitter, clamped to
 			// 0.9–1.5. Level 12 gives 1.0 + 0.2 = 1.2, so 1.0–1.4 before the clamp.
 			speedMultiplier = Mathf.Clamp(1.0f + ((levelNum / 30.0f) * 0.5f) + UnityEngine.Random.Range(-0.2f, 0.2f), 0.9f, 1.5f);
-		} else if (SingletonScript<GameManager>.i.GameType == GameType.Classic) {
+		} else if (SingletonScript<GameManager>.i.GameType == GameType.Arcade) {
 			// Classic games only widen the speed range once the score reaches 3500.
 			if (SingletonScript<CourtManager>.i.OurScore() < 3500) {
 				speedMultiplier = UnityEngine.Random.Range(0.9f, 1.1f);

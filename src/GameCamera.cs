@@ -20,7 +20,8 @@ public class GameCamera : SingletonScript<GameCamera>
 		FollowTransform,
 		FollowTransform2,
 		ReplayCamera,
-		CenterCourt
+		CenterCourt,
+		FollowingSpecificObject
 	}
 	
 	public float titleFOV = 40;
@@ -485,7 +486,7 @@ public class GameCamera : SingletonScript<GameCamera>
 		{
 			this.Shake( 1.5f );
 		}
-		else if(shotType == ShotType.Normal)
+		else if(shotType == ShotType.Jump)
 		{
 			// A single active powerup gives a light shake; two or more give the same shake as a
 			// dunk.

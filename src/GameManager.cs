@@ -1,22 +1,6 @@
 using UnityEngine;
 using System.Collections;
 
-public enum GameType
-{
-	Arcade,
-	Challenges,
-	Tutorial,
-	ArcadeMultiplayer,
-	Defender
-}
-
-public enum GameDifficulty
-{
-	Easy,
-	Medium,
-	Hard
-}
-
 public class GameManager : SingletonScript<GameManager>
 {
 	public GameObject[] practicePrefabs;
@@ -677,7 +661,7 @@ public class GameManager : SingletonScript<GameManager>
 			stream.Serialize(player.PlayerNum);
 			stream.Serialize(player.transform.position);
 			stream.Serialize(player.transform.rotation);
-			MultiplayerManager.SendPacket(stream.Bytes);
+			MultiplayerManager.SendPacket(stream.Bytes, true);
 		}
 		
 		if (movePlayerEvent != null) 
@@ -688,7 +672,7 @@ public class GameManager : SingletonScript<GameManager>
 		characterIsAtShootingSpot = true;
 	}
 	
-	public void GiveBall(Player player, bool forceDribble)
+	public void GiveBall(Player player, bool forceDribble = false)
 	{
 		Ball newBall = null;
 		// When coming out of the dunk end pose, the hold-ball crossfade has no blend time so the
@@ -941,7 +925,7 @@ public class GameManager : SingletonScript<GameManager>
 		SweepTransform.i.transform.rotation = SingletonScript<GameCamera>.i.transform.rotation;
 		Transform endGameView = Court.current.CameraView("Game End 1");
 		SingletonScript<GameCamera>.i.SetState(GameCamera.State.Idle, false);
-		CameraUtilities.PanCamera(SweepTransform.i.transform, endGameView, 0.5f);
+		CameraUtilities.PanCamera(SweepTransform.i.transform, endGameView, 0.5f, false);
 		
 		// disable blur if high quality
 		if (QualitySettings.GetQualityLevel() >= 3)

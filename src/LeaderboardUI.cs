@@ -101,7 +101,7 @@ public class LeaderboardUI : MonoBehaviour {
 		
 		connectToFacebookText.GetComponent< Renderer >().enabled = false;
 		
-		if(leaderboardType == LeaderboardType.Normal) {
+		if(leaderboardType == LeaderboardType.Local) {
 			headerText.Text = "LOCAL SCORES";
 			if(topLocalScorersDict != null && topLocalScorersDict.ContainsKey(leaderboardName)) {
 				for(var i = 0; i < scoreItems.Length; i++) {

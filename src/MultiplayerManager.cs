@@ -585,14 +585,14 @@ public class MultiplayerManager : SingletonScript<MultiplayerManager> {
         if (player != null) {
             if (isPerfect == 1) {
                 player.PerfectShot();
-                SingletonScript<CourtManager>.i.Score(player, null, points);
+                SingletonScript<CourtManager>.i.Score(player, null, points, ShotType.Jump);
                 if (!SingletonScript<Tutorial>.i.Visible) {
                     SingletonScript<FlyingTextManager>.i.SpawnText(player, points, "PERFECT!");
                 }
             } else {
-                SingletonScript<CourtManager>.i.Score(player, null, points);
+                SingletonScript<CourtManager>.i.Score(player, null, points, ShotType.Jump);
                 if (!SingletonScript<Tutorial>.i.Visible) {
-                    SingletonScript<FlyingTextManager>.i.SpawnText(player, points);
+                    SingletonScript<FlyingTextManager>.i.SpawnText(player, points, string.Empty);
                 }
             }
         }
@@ -604,7 +604,7 @@ public class MultiplayerManager : SingletonScript<MultiplayerManager> {
         if (!matchActive) {
             return;
         }
-        if (endReason == EndGameType.TimeOut) {
+        if (endReason == EndGameType.GameClockExpired) {
             if (winner == SingletonScript<PlayerManager>.i.MainPlayer) {
                 winnersName = Alias();
             } else {

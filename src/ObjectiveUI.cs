@@ -69,7 +69,7 @@ public class ObjectiveUI : MonoBehaviour {
 		if (!visible) { return; }
 
 		int temp = 0;
-		if (type == AltObjectiveType.StreakOrShotsInaRow) {
+		if (type == AltObjectiveType.ShotsInARow) {
 			Level level = SingletonScript<LevelManager>.i.LevelForNum (SingletonScript<GameManager>.i.CurrentLevel);
 			int mostShorsInaRow = SingletonScript<PlayerManager>.i.MainPlayer.MostShotsInARow;
 			int shotsInaRow = SingletonScript<PlayerManager>.i.MainPlayer.ShotsInARow;
@@ -102,7 +102,7 @@ public class ObjectiveUI : MonoBehaviour {
 	public void Show (AltObjectiveType t) {
 		type = t;
 		Level currentLevel = SingletonScript<LevelManager>.i.LevelForNum (SingletonScript<GameManager>.i.CurrentLevel);
-		if (type == AltObjectiveType.StreakOrShotsInaRow) {
+		if (type == AltObjectiveType.ShotsInARow) {
 			targetNum = currentLevel.shotsInARow;
 		}
 		else if (type == AltObjectiveType.PerfectShots) {

@@ -369,10 +369,10 @@ public class PowerupUI : SingletonScript<PowerupUI> {
   }
   
   /// <summary>
-  /// Bonus per setting: Off 0, Low 0.05, Medium 0.1, High 0.15, any other value 0.2.
+  /// Bonus per setting: VeryLow 0, Low 0.05, Medium 0.1, High 0.15, any other value 0.2.
   /// </summary>
   private float FrequencyIncreaseForBall(PowerupFrequency pf) {
-    if (pf == PowerupFrequency.Off) {
+    if (pf == PowerupFrequency.VeryLow) {
       return 0;
     }
     else if (pf == PowerupFrequency.Low) {

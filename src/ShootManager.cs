@@ -188,7 +188,7 @@ public class ShootManager : SingletonScript<ShootManager>
 									shotDifficultyCurve.Evaluate(dist) *
 									ballAccuracy;
 		
-		if(!SingletonScript<Tutorial>.i.HasCompleted && SingletonScript<Tutorial>.i.TutorialScreen == TutorialScreen.General) lengthMultiplier = 0;
+		if(!SingletonScript<Tutorial>.i.HasCompleted && SingletonScript<Tutorial>.i.TutorialScreen == TutorialScreen.Shooting) lengthMultiplier = 0;
 		if(!SingletonScript<Tutorial>.i.HasCompleted && SingletonScript<Tutorial>.i.TutorialScreen == TutorialScreen.PowerUpsDunk) lengthMultiplier *= 0.5f;
 	
 		if(SingletonScript<GameManager>.i.ArcadeGame && SingletonScript<GameManager>.i.GameDifficulty == GameDifficulty.Easy) lengthMultiplier = 0;

@@ -453,7 +453,7 @@ public class StoreScreen : SingletonScript<StoreScreen> {
 				ball = player.HoldingBall;
 			}
 			
-			player.playerAnimator.SetIdle();
+			player.playerAnimator.SetIdle(1);
 			
 			powerUpText.Text = FrequencyIncreaseForBall(ball.powerUps);
 			ballPointsText.Text = ball.points.ToString("n0") + "pts";
@@ -861,7 +861,7 @@ public class StoreScreen : SingletonScript<StoreScreen> {
 		
 		Ball ball = SingletonScript<BallManager>.i.CreateBall(Vector3.up*5, SingletonScript<StoreManager>.i.BaseBallID());
 		ball.Follow(player);
-		player.playerAnimator.SetIdle();
+		player.playerAnimator.SetIdle(1);
 		
 		// Jumps straight to the hip-hold idle pose with no blend.
 		player.playerAnimator.animator.CrossFade("Idle_HoldBallHips", 0, 0, 0);

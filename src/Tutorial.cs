@@ -477,7 +477,7 @@ public class Tutorial : SingletonScript<Tutorial>
 
 		shotsInARowMissed = 0;
 		// Normal shots hand the ball straight back so the tutorial never stalls without a ball.
-		if(shotType == ShotType.Normal)
+		if(shotType == ShotType.Jump)
 			GameManager.i.GiveBall(PlayerManager.i.MainPlayer);
 		// Dunk power is kept only on the dunk steps. Every other score clears it.
 		if(tutorialScreen != TutorialScreen.Dunk && tutorialScreen != TutorialScreen.PowerUpsDunk)
@@ -489,7 +489,7 @@ public class Tutorial : SingletonScript<Tutorial>
 		if (!visible)
 			return;
 
-		if (shotType == ShotType.Normal)
+		if (shotType == ShotType.Jump)
 		{
 			GameManager.i.GiveBall(PlayerManager.i.MainPlayer);
 
@@ -522,7 +522,7 @@ public class Tutorial : SingletonScript<Tutorial>
 		HideCurrentDialog();
 		yield return new WaitForSeconds(1);
 		
-		GameManager.i.PlaceCharacter(PlayerManager.i.MainPlayer, PlayerPosition.None);
+		GameManager.i.PlaceCharacter(PlayerManager.i.MainPlayer);
 		GameManager.i.GiveBall(PlayerManager.i.MainPlayer);
 		Show(TutorialScreen.Dunk);
 	}

@@ -25,7 +25,7 @@ public class UIBoundsAnchor:MonoBehaviour
 		float anchorPercentage = percentage*0.01f;
 		Vector3 position = Vector3.zero;
 		Bounds bounds = anchorRenderer.bounds;
-		if (anchorAxis == AnchorAxis.XAxis)
+		if (anchorAxis == AnchorAxis.X)
 		{
 			float lerpPoint = Mathf.Lerp(bounds.min.x, bounds.max.x, anchorPercentage);
 			position = new Vector3(lerpPoint, transform.position.y, transform.position.z);
