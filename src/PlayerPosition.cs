@@ -1,0 +1,7 @@
+/// <summary>
+/// Where a player is placed on the court.
+/// </summary>
+public enum PlayerPosition
+{
+	None
+}
