@@ -116,7 +116,7 @@ public class DunkManager : SingletonScript<DunkManager> {
 			// 0.9–1.5. Level 12 gives 1.0 + 0.2 = 1.2, so 1.0–1.4 before the clamp.
 			speedMultiplier = Mathf.Clamp(1.0f + ((levelNum / 30.0f) * 0.5f) + UnityEngine.Random.Range(-0.2f, 0.2f), 0.9f, 1.5f);
 		} else if (SingletonScript<GameManager>.i.GameType == GameType.Arcade) {
-			// Classic games only widen the speed range once the score reaches 3500.
+			// Arcade games only widen the speed range once the score reaches 3500.
 			if (SingletonScript<CourtManager>.i.OurScore() < 3500) {
 				speedMultiplier = UnityEngine.Random.Range(0.9f, 1.1f);
 			} else {

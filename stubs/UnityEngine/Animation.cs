@@ -12,6 +12,10 @@ namespace UnityEngine {
 		public float normalizedTime { get; internal set; }
 	}
 
+	public class AnimationClip : Object {
+		public float length = 1f;
+	}
+
 	public sealed class Animator : Behaviour {
 		class State { public string name; public float start, offset; }
 

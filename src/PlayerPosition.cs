@@ -1,7 +1,0 @@
-/// <summary>
-/// Where a player is placed on the court.
-/// </summary>
-public enum PlayerPosition
-{
-	None
-}
