@@ -9,7 +9,14 @@ using Xunit;
 public abstract class GameTest : IDisposable {
 	protected readonly string dataPath = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
 
-	protected GameTest() { Engine.Reset(dataPath); }
+	// The outside services' stand-ins keep static state for a run: each test starts them clean too.
+	protected GameTest() {
+		Engine.Reset(dataPath);
+		Facebook.Unity.FB.LogOut();
+		Parse.ParseObject.ClearStore();
+		Prime31.GPGMultiplayer.sentMessages.Clear();
+		AnalyticsAgent.loggedEvents.Clear();
+	}
 
 	public void Dispose() {
 		Engine.Reset(dataPath);
