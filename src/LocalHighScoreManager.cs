@@ -159,8 +159,7 @@ public class LocalHighScoreManager : SingletonScript<LocalHighScoreManager> {
 	public void UpdateScoreName(string name, int score, string leaderboardName){
 		
 		List<LocalScore> localScores = localScoresDict[leaderboardName];
-		// Scores act as entry keys here, which relies on ReportScore rejecting duplicates. The
-		// name change is not passed to SaveScores.
+		// Scores act as entry keys here, which relies on ReportScore rejecting duplicates.
 		LocalScore localScore = localScores.Find(a => a.score == score);
 
 		if(localScore == null){
@@ -176,6 +175,7 @@ public class LocalHighScoreManager : SingletonScript<LocalHighScoreManager> {
 				localScoresDict[leaderboardName] = localScores;
 				defaultName = name;
 				PlayerPrefsx.SetString("DefaultName", defaultName);
+				SaveScores();
 				
 				return;
 			}

@@ -1,4 +1,4 @@
-// Stand-in for Prime31's Google Play Game Services plug-in (Android): never signed in; no room is joined and no score or message arrives unless a test raises the manager's event; messages the game sends are kept in sentMessages.
+// Stand-in for Prime31's Google Play Game Services plug-in (Android): signed out until a test signs a player in (signedInPlayer), and only then are scores and achievements sent; no room is joined and no score or message arrives unless a test raises the manager's event; messages the game sends are kept in sentMessages.
 using System;
 using System.Collections.Generic;
 
@@ -20,12 +20,17 @@ namespace Prime31 {
 	public enum GPGRoomUpdateStatus { }
 
 	public static class PlayGameServices {
+		public static GPGPlayerInfo signedInPlayer;
+		// What reached Play Games while signed in: scores by leaderboard id, and unlocked achievement ids.
+		public static readonly List<KeyValuePair<string, long>> submittedScores = new List<KeyValuePair<string, long>>();
+		public static readonly List<string> unlockedAchievements = new List<string>();
+
 		public static void authenticate() { }
-		public static bool isSignedIn() { return false; }
-		public static GPGPlayerInfo getLocalPlayerInfo() { return null; }
-		public static void submitScore(string leaderboardId, long score, string metadata) { }
+		public static bool isSignedIn() { return signedInPlayer != null; }
+		public static GPGPlayerInfo getLocalPlayerInfo() { return signedInPlayer; }
+		public static void submitScore(string leaderboardId, long score, string metadata) { if (isSignedIn()) submittedScores.Add(new KeyValuePair<string, long>(leaderboardId, score)); }
 		public static void showLeaderboard(string leaderboardId) { }
-		public static void unlockAchievement(string achievementId, bool showsCompletionNotification) { }
+		public static void unlockAchievement(string achievementId, bool showsCompletionNotification) { if (isSignedIn()) unlockedAchievements.Add(achievementId); }
 		public static void loadScoresForLeaderboard(string leaderboardId, GPGLeaderboardTimeScope timeScope, bool isSocial, bool personalWindow) { }
 		public static string getLaunchInvitation() { return null; }
 	}
