@@ -1,6 +1,8 @@
 // Shared scene building for the tests: a clean engine per test, objects built as a scene holds them, and the loop run until a job is done.
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -40,5 +42,304 @@ public abstract class GameTest : IDisposable {
 			Engine.Frame();
 		}
 		return done();
+	}
+
+	// Title side: the global managers the intro and the title use, the title scene's objects, the main menu screens and their buttons.
+	protected static class Title {
+		// A placeholder piece of art: an object with a renderer.
+		public static Transform Art(string name, Transform parent = null) {
+			return Child(parent, name, typeof(MeshRenderer)).transform;
+		}
+
+		public static GameObject Child(Transform parent, string name, params Type[] components) {
+			GameObject go = new GameObject(name);
+			go.transform.SetParent(parent, false);
+			foreach (Type t in components) go.AddComponent(t);
+			return go;
+		}
+
+		public static T Part<T>(Transform parent, string name) where T : Component {
+			return Child(parent, name, typeof(T)).GetComponent<T>();
+		}
+
+		// A UI button that sends its target the message named; a test presses it as a player would, through ForceClick.
+		public static UIButton Button(Transform parent, string name, GameObject target, string message) {
+			UIButton button = Part<UIButton>(parent, name);
+			button.target = target;
+			button.messageName = message;
+			return button;
+		}
+
+		public static void Press(string path) {
+			GameObject.Find(path).GetComponent<UIButton>().ForceClick();
+		}
+
+		// The global managers' black cover and sound pool, kept across scene loads as GlobalManagers keeps them.
+		public static Fader Fader() {
+			Fader fader = Make<Fader>("Fader", f => f.gameObject.AddComponent<MeshRenderer>());
+			Make<AudioManager>("Audio Manager").transform.parent = fader.transform;
+			UnityEngine.Object.DontDestroyOnLoad(fader);
+			return fader;
+		}
+
+		// The cameras, the UI's sounds and the settings' managers; the scene's music source under "Audio/Music".
+		public static void Managers() {
+			Fader();
+			Make<Camera>("UI Camera", c => c.tag = "UICamera");
+			Make<UIManager>("UI Manager");
+			Make<QualityManager>("Quality Manager");
+			Make<ParseUserManager>("Parse User Manager");
+			Make<PlayerManager>("Player Manager");
+			Part<AudioSource>(new GameObject("Audio").transform, "Music").loop = true;
+			Make<MusicManager>("Music Manager", m => m.titleTrack = new AudioClip());
+			Make<Swiper>("Swiper", s => { s.blackTransform = Art("Swipe Black", s.transform); s.endTransform = Art("Swipe End", s.transform); });
+			Make<Tutorial>("Tutorial", t => t.tutorialHand = Art("Tutorial Hand", t.transform));
+			Directory.CreateDirectory(Application.persistentDataPath);
+			File.WriteAllText(Path.Combine(Application.persistentDataPath, "Levels.csv"), "Level Number\n1,Venice Beach,60,10,-1,Base Spots,-1,-1,-1,-1,0,100,200,300,regular:1,10,25,50,3,Hint\n");
+			Make<LevelManager>("Level Manager", l => {
+				l.sceneNames = new List<string> { "Brooklyn", "Brooklyn Night", "Venice Beach", "Rucker Park", "Stadium" };
+				l.levelURL = "file://" + Application.persistentDataPath + "/";
+				l.levelImages = l.sceneNames.Select(n => new Texture2D(1, 1) { name = n }).ToArray();
+			});
+			Make<CourtManager>("Court Manager");
+			Make<MultiplayerGameManager>("Multiplayer Game Manager");
+			RunUntil(() => SingletonScript<LevelManager>.i.Levels != null, 1f);
+		}
+
+		// What the title's launch calls on beside its screens: the main camera with its game camera, the court manager's players and balls
+		// (the title bot's prefab, a ball prefab), the store's ball choice, the vignette, the camera sweep and the in-game HUD it hides.
+		public static void Round() {
+			Make<DeviceManager>("Device Manager");
+			Make<AnimationManager>("Animation Manager");
+			Make<CurrencyManager>("Currency Manager");
+			Make<Camera>("Vignette Camera", c => c.tag = "VignetteCamera");
+			Make<Vignette>("Vignette", v => { v.gameObject.AddComponent<MeshRenderer>(); v.textures = new[] { new Texture2D(1, 1), new Texture2D(1, 1) }; });
+			Make<GameCamera>("Main Camera", g => {
+				g.tag = "MainCamera";
+				foreach (Type t in new[] { typeof(Camera), typeof(CameraShake), typeof(CameraSway) }) g.gameObject.AddComponent(t);
+				g.blurMotion = g.gameObject.AddComponent<AmplifyMotionEffect>();
+				g.storeCamera = Part<Camera>(g.transform, "Store Camera");
+				g.inputBlocker = Part<BoxCollider>(g.transform, "Input Blocker");
+				g.inputBlockerHalf = Part<BoxCollider>(g.transform, "Input Blocker Half");
+			});
+			Make<SweepTransform>("Sweep Transform");
+			Make<CameraEffects>("Camera Effects", e => e.desaturate = e.gameObject.AddComponent<DesaturateEffect>());
+			Make<CharacterManager>("Character Manager", m => {
+				m.baseTorsoMat = m.baseLegsMat = m.baseHeadMat = m.baseJerseyMat = m.baseShortsMat = m.baseShoesMat = m.baseUnderwearMat = new Material((Shader)null);
+				m.playerPrefab = PlayerPrefab();
+				GameObject combine = Engine.Prefab("Combine Textures Camera");
+				combine.AddComponent<Camera>();
+				m.combineTexturesCameraPrefab = combine.AddComponent<CombineTexturesCamera>();
+			});
+			Make<BallManager>("Ball Manager", m => { m.ballPrefabs = new[] { BallPrefab(1500) }; m.bounceClips = new[] { new AudioClip() }; });
+			Make<StoreManager>("Store Manager", m => m.inventory = new[] { new StoreItem { id = 1500, type = StoreItemType.Balls, name = "BALL", icon = new Texture2D(1, 1) } });
+			Make<CoinUI>("Coin UI", c => { c.brokenHeartTransform = c.rechargeTransform = Art("Heart", c.transform); c.currencyMesh = c.starsMesh = Part<CCText>(c.transform, "Coins"); });
+			Hud();
+		}
+
+		// The player prefab: the model's parts by the names MultipartCharacter sorts them by, the bones the code looks up, the spinnable centre.
+		static Player PlayerPrefab() {
+			GameObject go = Engine.Prefab("Player");
+			Child(go.transform, "Player");
+			CharacterController controller = go.AddComponent<CharacterController>();
+			controller.isGrounded = true;
+			GameObject model = Child(go.transform, "Model", typeof(Animator), typeof(PlayerAnimator), typeof(PlayerFace), typeof(MultipartCharacter));
+			model.GetComponent<PlayerAnimator>().animator = model.GetComponent<Animator>();
+			foreach (string part in new[] { "head 1000", "torso skinny", "torso strong", "torso hands skinny", "torso hands strong", "legs skinny", "legs strong",
+				"shoes", "underwear", "jersey skinny", "jersey strong", "hoodie skinny", "hoodie strong", "muscle shirt skinny", "muscle shirt strong",
+				"tshirt skinny", "tshirt strong", "shorts skinny", "shorts strong", "sweatpants skinny", "sweatpants strong" })
+				Art(part, model.transform);
+			Transform hips = Child(model.transform, "Player_Hips").transform;
+			foreach (string bone in new[] { "Hips", "Head", "RightHand", "Player_Ball" }) Child(hips, bone);
+			GameObject center = Child(go.transform, "Center", typeof(BoxCollider), typeof(Spinnable));
+			center.GetComponent<Spinnable>().collider = center.GetComponent<BoxCollider>();
+			Player player = go.AddComponent<Player>();
+			player.characterController = controller;
+			player.shadowTransform = Art("Shadow", go.transform);
+			model.GetComponent<PlayerFace>().player = player;
+			return player;
+		}
+
+		static Ball BallPrefab(int id) {
+			GameObject go = Engine.Prefab("Ball " + id);
+			go.AddComponent<SphereCollider>();
+			go.AddComponent<Rigidbody>();
+			Art("Ball", go.transform);
+			Ball ball = go.AddComponent<Ball>();
+			ball.id = id;
+			ball.shadowTransform = Art("Shadow", go.transform);
+			return ball;
+		}
+
+		// The in-game HUD, hidden by the title: each panel with the parts its Awake, Start and Hide touch.
+		static void Hud() {
+			Make<PauseButton>("Pause Button");
+			Make<ScoreUI>("Score UI", u => u.textMesh = Part<CCText>(u.transform, "Score"));
+			Make<PowerUI>("Power UI", u => u.headerBar = Child(u.transform, "Header Bar", typeof(MeshRenderer), typeof(MeshFilter)));
+			Make<LimitsUI>("Limits UI");
+			Make<ChainUI>("Chain UI", u => u.particles = Part<ParticleSystem>(u.transform, "Particles"));
+			Make<DunkPowerUI>("Dunk Power UI", u => {
+				u.particles = Part<ParticleSystem>(u.transform, "Particles");
+				u.headerBar = Child(u.transform, "Header Bar", typeof(MeshRenderer));
+				u.button = Part<UIButton>(u.transform, "Dunk Button");
+			});
+			Make<MissesUI>("Misses UI");
+			Make<WindUI>("Wind UI", u => { u.textMesh = Part<CCText>(u.transform, "Wind"); u.arrowTransform = Art("Arrow", u.transform); u.arrowTransform2 = Art("Arrow 2", u.transform); });
+			Make<ThreeBallsUI>("Three Balls UI");
+			Make<OnFireUI>("On Fire UI", u => u.blurFader = u.gameObject.AddComponent<ColorFader>());
+			Make<MultiplayerScoreUI>("Multiplayer Score UI");
+			Make<GameUI>("Game UI", u => u.objectiveUIs = new[] { Part<UIButton>(u.transform, "Objective 1"), Part<UIButton>(u.transform, "Objective 2") }
+				.Select(b => b.gameObject.AddComponent<ObjectiveUI>()).ToArray());
+		}
+
+		// The locker room, loaded by the title: its court with the camera views the title's sweep and resting pose use and the bot's place.
+		public static void LockerRoom() {
+			Engine.Scenes["Locker Room"] = () => Make<Court>("Court (Locker Room)", c => {
+				c.cameraViewsTransform = Child(c.transform, "Camera Views").transform;
+				Transform intro = Child(c.cameraViewsTransform, "Start Views Intro").transform;
+				for (int i = 1; i <= 6; i++) Child(intro, i.ToString()).transform.position = new Vector3(i, 5f, -10f);
+				Child(c.cameraViewsTransform, "Title View 1").transform.position = new Vector3(2f, 4f, 8f);
+				Child(c.cameraViewsTransform, "Title View 4").transform.position = new Vector3(-2f, 4f, 8f);
+				c.courtLocationsTransform = Child(c.transform, "Court Locations").transform;
+				Child(c.courtLocationsTransform, "Title Character Transform");
+			});
+		}
+
+		static UIScroller Scroller(string name, Action<GameObject> setup = null) {
+			return Make<UIScroller>(name, s => {
+				s.mainObject = Child(s.transform, "Main", typeof(BoxCollider));
+				if (setup != null) setup(s.mainObject);
+			});
+		}
+
+		// The title scene: its manager (started on the next frame, when all is built), the main menu's buttons sending their messages to the
+		// title's UI action manager, and the screens they show.
+		public static TitleManager Menu() {
+			TitleManager title = Manager();
+			Make<LocalHighScoreManager>("Local High Score Manager");
+			Make<PlayerIconManager>("Player Icon Manager", m => m.playerIcon = Part<LevelSelectPlayerIcon>(m.transform, "Player Icon"));
+			GameObject actions = new GameObject("Title UI", typeof(TitleUIActionManager));
+			Make<UIScreen>("Arcade Games Menu", m => Button(m.transform, "Back", actions, "BackPressed"));
+			Make<ArcadeScreen>("Arcade Screen", a => {
+				Transform t = a.transform;
+				a.logoTransform = Art("Logo", t);
+				a.logoTextTransforms = new[] { Art("Logo Text 1", t), Art("Logo Text 2", t) };
+				a.backgroundBottomTransform = Art("Background", t);
+				a.bagLogoTransform = Art("Bag Logo", t);
+				a.bagLogoBlurTransform = Art("Bag Logo Blur", t);
+				a.challengesFader = Art("Challenges", t).gameObject.AddComponent<TextureFader>();
+				a.challengesFader.easeIn = true;
+				a.titleButton = Button(t, "Title Button", null, "ButtonPressed");
+				a.titleButton.target = a.titleButton.gameObject;
+				a.titleButton.gameObject.AddComponent<TitleButton>();
+				a.mainButtons = new[] { "1 Arcade:PlayArcade", "2 Tournament:PlayTournament", "3 Multiplayer:PlayMultiplayer", "4 Facebook:Facebook", "5 Store:Store" }
+					.Select(b => Button(t, b.Split(':')[0], actions, b.Split(':')[1] + "Pressed")).ToArray();
+				a.settingsButton = Button(t, "Settings", actions, "SettingsPressed");
+				Button(t, "Roster", actions, "RosterPressed");
+			});
+			UIScroller playScroller = Scroller("Arcade Play Scroller");
+			Make<ArcadePlayScreen>("Arcade Play Screen", p => {
+				Transform t = p.transform;
+				p.scroller = playScroller;
+				p.leaderboard = Part<LeaderboardUI>(t, "Leaderboard");
+				Transform board = p.leaderboard.transform;
+				p.leaderboard.previousButton = Button(board, "Previous", p.leaderboard.gameObject, "PreviousScoresPressed");
+				p.leaderboard.nextButton = Button(board, "Next", p.leaderboard.gameObject, "NextScoresPressed");
+				p.leaderboard.headerText = Part<CCText>(board, "Header");
+				p.leaderboard.noScoresText = Child(board, "No Scores", typeof(CCText), typeof(MeshRenderer)).GetComponent<CCText>();
+				p.leaderboard.connectToFacebookText = Child(board, "Connect", typeof(CCText), typeof(MeshRenderer)).GetComponent<CCText>();
+				p.playLevelTransform = p.endGameTransform = p.scoreGroup = p.highScoreGroup = p.coinsEarnedGroup = p.levelSelectGroup = p.difficultyGroup = p.ratingGroup
+					= p.playLevelBackgroundTransform = Art("Groups", t);
+				p.playLevelButton = Button(t, "Play", p.gameObject, "PlayPressed");
+				p.replayButton = Button(t, "Replay", p.gameObject, "ReplayPressed");
+				p.watchButton = Button(t, "Watch", p.gameObject, "WatchReplayPressed");
+				p.levelIconRenderer = Part<MeshRenderer>(t, "Level Icon");
+				p.lockIconRenderer = Part<MeshRenderer>(t, "Lock Icon");
+				p.levelDifficultyText = Part<CCText>(t, "Difficulty");
+				p.startLevelContinueButtonText = Part<CCText>(p.playLevelButton.transform, "Text");
+			});
+			UIScroller levelScroller = Scroller("Level Scroller");
+			Make<LevelSelectScreen>("Level Select Screen", l => {
+				l.uiScroller = levelScroller;
+				l.maxLevelButtons = 3;
+				l.baseMaterial = new Material((Shader)null);
+				l.screenTransform = Child(l.transform, "Levels").transform;
+				l.particleSystem = Child(l.transform, "Particles").transform;
+				LevelButton level = Part<LevelButton>(l.screenTransform, "Level 0");
+				level.headerText = Part<CCText>(level.transform, "Header");
+				level.scoreText = Part<CCText>(level.transform, "Score");
+				level.limitText = Part<CCText>(level.transform, "Limit");
+				level.button = level.gameObject.AddComponent<UIButton>();
+				level.starTransforms = new[] { Art("Star 1", level.transform), Art("Star 2", level.transform), Art("Star 3", level.transform) };
+				level.backgroundRenderer = Part<MeshRenderer>(level.transform, "Background");
+			});
+			Make<MultiplayerStartScreen>("Multiplayer Start Screen", m => {
+				Transform t = m.transform;
+				m.playLevelButton = Button(t, "Play", m.gameObject, "PlayPressed");
+				m.replayButton = Button(t, "Replay", m.gameObject, "StartNewGame");
+				m.watchButton = Part<UIButton>(t, "Watch");
+				m.levelIconRenderer = Part<MeshRenderer>(t, "Level Icon");
+				m.lockIconRenderer = Part<MeshRenderer>(t, "Lock Icon");
+				m.startLevelContinueButtonText = Part<CCText>(m.playLevelButton.transform, "Text");
+			});
+			Make<MultiplayerPlayScreen>("Multiplayer Play Screen");
+			Store();
+			Settings();
+			return title;
+		}
+
+		// The store screen over its item carousel, as far as opening it from the menu reads it.
+		static void Store() {
+			StoreInventory inventory = Scroller("Store Scroller", main => {
+				StoreInventory i = main.AddComponent<StoreInventory>();
+				i.uiScroller = main.transform.parent.GetComponent<UIScroller>();
+				i.firstItem = Part<UIButton>(main.transform, "Item 1").transform;
+				foreach (string part in new[] { "lock", "new item", "quad" }) Art(part, i.firstItem);
+			}).mainObject.GetComponent<StoreInventory>();
+			Make<StoreScreen>("Store Screen", s => {
+				Transform t = s.transform;
+				s.storeInventory = inventory;
+				s.headerText = Part<CCText>(t, "Header");
+				s.costGroup = s.starsGroup = s.purchasableGroup = s.ballInfoScreenTransform = Child(t, "Groups").transform;
+				s.priceText = s.starsText = s.purchasableText = s.ballPointsText = s.powerUpText = Child(t, "Text", typeof(CCText), typeof(MeshRenderer)).GetComponent<CCText>();
+				s.purchasableGroupBGRegular = s.purchasableGroupBGBig = Child(t, "Purchasable BG");
+				s.buyButton = Button(t, "Buy", s.gameObject, "BuyPressed");
+				s.buyButtonRenderer = s.buyButton.gameObject.AddComponent<MeshRenderer>();
+				s.buyButtonText = Part<CCText>(s.buyButton.transform, "Text");
+				s.glowRenderer = Part<MeshRenderer>(t, "Glow");
+				s.backButton = Button(t, "Back", s.gameObject, "BackPressed").transform;
+				s.continueButton = Button(t, "Continue", s.gameObject, "ContinuePressed").transform;
+				s.continueButtonText = Part<CCText>(s.continueButton, "Text");
+				s.ballSpeedProgressBar = s.ballAccuracyProgressBar = Part<UIProgressBar>(t, "Bar");
+				s.ballSpeedProgressBar.progressBar = Art("Bar Fill", t).gameObject;
+			});
+		}
+
+		// Everything the title's launch reaches, the title scene last.
+		public static TitleManager Scene() {
+			Managers();
+			Round();
+			LockerRoom();
+			return Menu();
+		}
+
+		// The title scene's manager, with the game manager's object switched off beside it as the scene holds it.
+		public static TitleManager Manager() {
+			GameObject game = new GameObject("Game Manager");
+			game.SetActive(false);
+			game.AddComponent<GameManager>().titleManager = Make<TitleManager>("Title Manager", t => t.gameManager = game).gameObject;
+			return game.GetComponent<GameManager>().titleManager.GetComponent<TitleManager>();
+		}
+
+		// The settings dialog: each button sends the dialog the message its handler is named for and has a "Text" label.
+		public static SettingsUI Settings() {
+			return Make<SettingsUI>("Settings UI", s => {
+				Transform dialog = Child(s.transform, "Dialog").transform;
+				foreach (string b in new[] { "Graphics:Quality", "Facebook", "Music", "Tutorial", "Done" }) {
+					string[] names = b.Split(':');
+					Part<CCText>(Button(dialog, names[0], s.gameObject, names[names.Length - 1] + "Pressed").transform, "Text");
+				}
+			});
+		}
 	}
 }
