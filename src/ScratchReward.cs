@@ -23,11 +23,11 @@ public class ScratchReward : MonoBehaviour
         {
 			SingletonScript<StoreManager>.i.UnlockItem(SingletonScript<StoreManager>.i.ItemForID(number));
         }
-        else if (number == 2004) // give 25 coins
+        else if (number == 2002) // give 25 coins
         {
 			SingletonScript<CurrencyManager>.i.Give(25);
         }
-        else if (number == 2003) // give 5 coins
+        else if (number == 2001) // give 5 coins
         {
 			SingletonScript<CurrencyManager>.i.Give(5);
         }

@@ -165,4 +165,276 @@ public abstract class GameTest : IDisposable {
 			});
 		}
 	}
+
+	// ---- Store (issue 11): store items with the ids the code uses, the managers and cameras the store's jobs call, the title character that
+	// the store dresses, the store screen with its carousel and buttons, the dialogs, the popups and the scratch cards around the store ----
+	protected static class Store {
+		static readonly StoreItemType[] bands = { StoreItemType.Characters, StoreItemType.Bodies, StoreItemType.Jerseys, StoreItemType.Shorts, StoreItemType.Shoes, StoreItemType.Balls };
+
+		// 1000s characters, 1100s bodies, 1200s jerseys, 1300s shorts, 1400s shoes, 1500s balls; 2000 and up the purchasables.
+		public static StoreItem Item(int id, int cost = 0, int stars = 0) {
+			StoreItemType type = id >= 2000 ? StoreItemType.Purchasables : bands[id / 100 - 10];
+			return new StoreItem { id = id, type = type, name = "ITEM " + id, cost = cost, stars = stars, icon = new Texture2D(1, 1) { name = "Icon " + id } };
+		}
+
+		static GameObject Child(Transform parent, string name, params Type[] components) {
+			GameObject go = new GameObject(name);
+			go.transform.SetParent(parent, false);
+			foreach (Type t in components) go.AddComponent(t);
+			return go;
+		}
+
+		static T Part<T>(Transform parent, string name) where T : Component {
+			return Child(parent, name, typeof(T)).GetComponent<T>();
+		}
+
+		// Cameras and managers; stars come from a one-level table left in the levels cache, as a remote load would leave it.
+		public static StoreManager Managers(int coins, int stars, params StoreItem[] items) {
+			PlayerPrefsx.SetInt("Currency", coins);
+			PlayerPrefsx.SetInt("StarsEarned0", stars);
+			File.WriteAllText(Path.Combine(Application.persistentDataPath, "Levels.csv"), "Level Number\n1,Court,60,10,-1,Spots,-1,-1,-1,-1,0,100,200,300,regular:1,10,25,50,3,Hint\n");
+			Make<Camera>("Main Camera", c => { c.tag = "MainCamera"; c.gameObject.AddComponent<CameraShake>(); c.gameObject.AddComponent<CameraSway>(); });
+			Make<Camera>("UI Camera", c => { c.tag = "UICamera"; c.orthographic = true; c.orthographicSize = 1f; c.transform.position = new Vector3(0f, 0f, -10f); });
+			Make<Camera>("Vignette Camera", c => c.tag = "VignetteCamera");
+			Make<Vignette>("Vignette", v => { v.gameObject.AddComponent<MeshRenderer>(); v.textures = new[] { new Texture2D(1, 1), new Texture2D(1, 1) }; });
+			Make<UIManager>("UI Manager");
+			Make<AudioManager>("Audio Manager");
+			Make<TimestampManager>("Timestamp Manager");
+			Make<DeviceManager>("Device Manager");
+			Make<AnimationManager>("Animation Manager");
+			Make<CurrencyManager>("Currency Manager");
+			Make<LevelManager>("Level Manager");
+			Make<PlayerManager>("Player Manager");
+			Make<CourtManager>("Court Manager");
+			Make<CameraEffects>("Camera Effects", e => e.desaturate = e.gameObject.AddComponent<DesaturateEffect>());
+			Make<GameCamera>("Game Camera", g => {
+				g.blurMotion = g.gameObject.AddComponent<AmplifyMotionEffect>();
+				g.storeCamera = Part<Camera>(g.transform, "Store Camera");
+				g.inputBlocker = Part<BoxCollider>(g.transform, "Input Blocker");
+				g.inputBlockerHalf = Part<BoxCollider>(g.transform, "Input Blocker Half");
+				g.transform.position = new Vector3(0f, 100f, 0f);
+			});
+			Make<DialogManager>("Dialog Manager", d => {
+				d.oneButtonDialogPrefab = DialogPrefab("One Button Dialog", "Button 1");
+				d.twoButtonDialogPrefab = DialogPrefab("Two Button Dialog", "Button 1", "Cancel Button");
+				d.threeButtonDialogPrefab = DialogPrefab("Three Button Dialog", "Button 1", "Button 2", "Cancel Button");
+			});
+			Make<BallManager>("Ball Manager", m => { m.ballPrefabs = new[] { BallPrefab(1500), BallPrefab(1501) }; m.bounceClips = new[] { new AudioClip() }; });
+			Make<CharacterManager>("Character Manager", m => {
+				m.baseTorsoMat = m.baseLegsMat = m.baseHeadMat = m.baseJerseyMat = m.baseShortsMat = m.baseShoesMat = m.baseUnderwearMat = new Material((Shader)null);
+				m.playerPrefab = CharacterPrefab();
+				GameObject combine = Engine.Prefab("Combine Textures Camera");
+				combine.AddComponent<Camera>();
+				m.combineTexturesCameraPrefab = combine.AddComponent<CombineTexturesCamera>();
+			});
+			StoreManager store = Make<StoreManager>("Store Manager", s => { s.inventory = items; s.noneTex = new Texture2D(1, 1); });
+			Make<PackManager>("Billing", p => p.packs = new[] { new Pack { productIdentifier = "250_COINS" }, new Pack { productIdentifier = "SCRATCHER_PACK" } });
+			Make<AdManager>("Ads");
+			Make<CoinUI>("Coin UI", c => {
+				c.currencyMesh = Part<CCText>(c.transform, "Coins");
+				c.starsMesh = Part<CCText>(c.transform, "Stars");
+				c.coinTransform = Child(c.transform, "Coin", typeof(MeshRenderer)).transform;
+				c.brokenHeartTransform = c.rechargeTransform = c.starTransform = Child(c.transform, "Heart", typeof(MeshRenderer)).transform;
+			});
+			RunUntil(() => SingletonScript<LevelManager>.i.StarsEarned() >= 0, 1f);
+			return store;
+		}
+
+		static Dialog DialogPrefab(string name, params string[] buttons) {
+			Dialog dialog = Engine.Prefab(name).AddComponent<Dialog>();
+			dialog.dialogTransform = Child(dialog.transform, "Panel").transform;
+			dialog.titleText = Part<CCText>(dialog.transform, "Title");
+			dialog.bodyText = Part<CCText>(dialog.transform, "Body");
+			dialog.buttonText = Array.ConvertAll(buttons, b => Part<DialogButton>(dialog.transform, b).text = Part<CCText>(dialog.transform.Find(b), "Text"));
+			return dialog;
+		}
+
+		static Ball BallPrefab(int id) {
+			GameObject go = Engine.Prefab("Ball " + id);
+			go.AddComponent<SphereCollider>();
+			go.AddComponent<Rigidbody>();
+			Child(go.transform, "Ball", typeof(MeshRenderer));
+			Ball ball = go.AddComponent<Ball>();
+			ball.id = id;
+			ball.shadowTransform = Child(go.transform, "Shadow", typeof(MeshRenderer)).transform;
+			return ball;
+		}
+
+		// The player prefab: the model's parts by the names MultipartCharacter sorts them by, the bones the code looks up, the store's camera views.
+		static Player CharacterPrefab() {
+			GameObject go = Engine.Prefab("Player");
+			go.layer = 8;
+			Child(go.transform, "Player");
+			CharacterController controller = go.AddComponent<CharacterController>();
+			controller.isGrounded = true;
+			GameObject model = Child(go.transform, "Model", typeof(Animator), typeof(PlayerAnimator), typeof(PlayerFace));
+			model.GetComponent<PlayerAnimator>().animator = model.GetComponent<Animator>();
+			foreach (string part in new[] { "head 1000", "head 1002", "head 1003", "torso skinny", "torso strong", "torso hands skinny", "torso hands strong", "legs skinny", "legs strong",
+				"shoes", "underwear", "jersey skinny", "jersey strong", "hoodie skinny", "hoodie strong", "muscle shirt skinny", "muscle shirt strong",
+				"tshirt skinny", "tshirt strong", "shorts skinny", "shorts strong", "sweatpants skinny", "sweatpants strong" })
+				Child(model.transform, part, typeof(MeshRenderer));
+			Transform hips = Child(model.transform, "Player_Hips").transform;
+			Child(hips, "Hips");
+			Child(hips, "Head");
+			Child(hips, "RightHand");
+			Child(hips, "Player_Ball");
+			Transform views = Child(go.transform, "Store Views").transform;
+			foreach (string view in new[] { "", " (Profiles)", " (Shoes)", " (Jerseys)", " (Shorts)", " (Balls)" }) Child(views, "Store View" + view);
+			GameObject center = Child(go.transform, "Center", typeof(BoxCollider), typeof(Spinnable));
+			center.GetComponent<Spinnable>().collider = center.GetComponent<BoxCollider>();
+			center.layer = 8;
+			Player player = go.AddComponent<Player>();
+			player.characterController = controller;
+			player.shadowTransform = Child(go.transform, "Shadow", typeof(MeshRenderer)).transform;
+			model.GetComponent<PlayerFace>().player = player;
+			model.AddComponent<MultipartCharacter>();
+			return player;
+		}
+
+		// The title character as the title leaves it (TitleManager.SetTitleCharacter on the locker room's court), the title itself not running.
+		public static Player TitleCharacter() {
+			Make<Court>("Court (Locker Room)", c => {
+				c.courtLocationsTransform = Child(c.transform, "Court Locations").transform;
+				Child(c.courtLocationsTransform, "Title Character Transform");
+				c.cameraViewsTransform = Child(c.transform, "Camera Views").transform;
+				Child(c.cameraViewsTransform, "Title View 1");
+			});
+			TitleManager title = Make<TitleManager>("Title Manager", t => t.enabled = false);
+			title.SendMessage("SetTitleCharacter");
+			return title.TitlePlayer;
+		}
+
+		public static void Press(string button) {
+			GameObject.Find(button).GetComponent<UIButton>().ForceClick();
+		}
+
+		// Where the UI camera (orthographic, centred, 360 pixels a unit) shows a point.
+		static Vector3 OnScreen(Vector3 world) {
+			return new Vector3(640f + 360f * world.x, 360f + 360f * world.y, 0f);
+		}
+
+		// A tap through the Input stand-in.
+		public static void Tap(Vector3 world) {
+			Input.mousePosition = OnScreen(world);
+			Input.SetMouseButton(0, true);
+			Engine.Run(0.05f);
+			Input.SetMouseButton(0, false);
+			Engine.Run(0.05f);
+		}
+
+		static UIButton Button(Transform parent, string name, GameObject target, string message) {
+			UIButton button = Part<UIButton>(parent, name);
+			button.target = target;
+			button.messageName = message;
+			return button;
+		}
+
+		// The store screen over its item carousel; the buttons send the screen the messages its handlers are named for.
+		public static StoreScreen StoreUI() {
+			return Make<StoreScreen>("Store Screen", s => {
+				Transform t = s.transform;
+				// The carousel wakes first: the screen hides its scroller on waking.
+				Make<UIScroller>("Store Scroller", c => {
+					c.transform.SetParent(new GameObject("Store UI").transform, false);
+					c.dragDeceleration = 4.4f;
+					c.mainObject = Child(c.transform, "Inventory", typeof(BoxCollider));
+					s.storeInventory = c.mainObject.AddComponent<StoreInventory>();
+					s.storeInventory.uiScroller = c;
+					s.storeInventory.firstItem = Button(c.mainObject.transform, "Item 1", s.gameObject, "ItemPressed").transform;
+					foreach (string part in new[] { "lock", "new item", "quad" }) Child(s.storeInventory.firstItem, part, typeof(MeshRenderer));
+				});
+				s.headerText = Part<CCText>(t, "Header");
+				s.costGroup = Child(t, "Cost").transform;
+				s.starsGroup = Child(t, "Stars").transform;
+				s.purchasableGroup = Child(t, "Purchasable").transform;
+				s.priceText = Part<CCText>(s.costGroup, "Price");
+				s.starsText = Part<CCText>(s.starsGroup, "Stars Needed");
+				s.purchasableText = Part<CCText>(s.purchasableGroup, "Purchasable Name");
+				foreach (CCText text in new[] { s.priceText, s.starsText, s.purchasableText }) text.gameObject.AddComponent<MeshRenderer>();
+				s.purchasableGroupBGRegular = Child(t, "Purchasable BG");
+				s.purchasableGroupBGBig = Child(t, "Purchasable BG Big");
+				s.buyButton = Button(t, "Buy Button", s.gameObject, "BuyPressed");
+				s.buyButton.transform.localPosition = new Vector3(0.5f, -0.6f, 0f);
+				s.buyButton.gameObject.AddComponent<BoxCollider>().size = new Vector3(0.3f, 0.1f, 0.1f);
+				s.buyButtonRenderer = s.buyButton.gameObject.AddComponent<MeshRenderer>();
+				s.buyButtonText = Part<CCText>(s.buyButton.transform, "Buy Text");
+				s.buyButtonMat = new Material((Shader)null) { name = "Buy" };
+				s.lockedButtonMat = new Material((Shader)null) { name = "Locked" };
+				s.lockMat = new Material((Shader)null) { name = "Lock" };
+				s.softLockMat = new Material((Shader)null) { name = "Soft Lock" };
+				s.glowRenderer = Part<MeshRenderer>(t, "Glow");
+				s.backButton = Button(t, "Back Button", s.gameObject, "BackPressed").transform;
+				s.continueButton = Button(t, "Continue Button", s.gameObject, "ContinuePressed").transform;
+				s.continueButtonText = Part<CCText>(s.continueButton, "Continue Text");
+				Button(t, "Previous Category", s.gameObject, "PreviousCatPressed");
+				Button(t, "Next Category", s.gameObject, "NextCatPressed");
+				Button(t, "Previous Item", s.gameObject, "PreviousItemPressed");
+				Button(t, "Next Item", s.gameObject, "NextItemPressed");
+				s.ballInfoScreenTransform = Child(t, "Ball Info").transform;
+				s.ballPointsText = Part<CCText>(s.ballInfoScreenTransform, "Points");
+				s.powerUpText = Part<CCText>(s.ballInfoScreenTransform, "Power Ups");
+				s.ballSpeedProgressBar = Part<UIProgressBar>(s.ballInfoScreenTransform, "Speed");
+				s.ballAccuracyProgressBar = Part<UIProgressBar>(s.ballInfoScreenTransform, "Accuracy");
+				foreach (UIProgressBar bar in new[] { s.ballSpeedProgressBar, s.ballAccuracyProgressBar }) bar.progressBar = Child(bar.transform, "Bar", typeof(MeshRenderer));
+			});
+		}
+
+		public static MysteryBoxUI MysteryBox() {
+			return Make<MysteryBoxUI>("Mystery Box", m => {
+				m.centerItem = Part<MeshRenderer>(m.transform, "Center Item").transform;
+				m.centerItem.GetComponent<Renderer>().material.mainTexture = new Texture2D(1, 1) { name = "Mystery Box" };
+				m.titleText = Part<CCText>(m.transform, "Title");
+				m.continueButton = Button(m.transform, "Continue Button", m.gameObject, "ContinuePressed");
+				m.itemShake = m.centerItem.gameObject.AddComponent<ItemShake>();
+				m.smokeParticles = Part<ParticleSystem>(m.transform, "Smoke");
+			});
+		}
+
+		public static NewStoreItemsUI NewItems() {
+			return Make<NewStoreItemsUI>("New Store Items", n => {
+				n.leftItem = Part<MeshRenderer>(n.transform, "Left Item").transform;
+				n.centerItem = Part<MeshRenderer>(n.transform, "Center Item").transform;
+				n.rightItem = Part<MeshRenderer>(n.transform, "Right Item").transform;
+				n.titleText = Part<CCText>(n.transform, "Title");
+				n.continueButton = Button(n.transform, "Continue Button", n.gameObject, "ContinuePressed");
+			});
+		}
+
+		// Three scratch cards side by side, each over the reward it hides: a card's mesh is a grid of vertices 0.1 apart, 0.3 by 0.2.
+		public static RewardScreen Rewards() {
+			return Make<RewardScreen>("Reward Screen", r => {
+				r.windowTransform = Child(r.transform, "Window").transform;
+				r.slideInCurve = new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(1f, 1f));
+				r.inputBlocker = Part<BoxCollider>(r.transform, "Input Blocker");
+				r.inputBlocker.transform.position = new Vector3(0f, 100f, 0f);
+				r.continueButton = Button(r.transform, "Continue Button", r.gameObject, "ContinuePressed");
+				r.scratchOffItems = new ScratchOffItem[3];
+				r.rewardTransforms = new Transform[3];
+				for (int i = 0; i < 3; i++) {
+					r.rewardTransforms[i] = Part<MeshRenderer>(r.windowTransform, "Reward " + (i + 1)).transform;
+					r.rewardTransforms[i].localPosition = new Vector3(0.5f * (i - 1), 0f, 0.1f);
+					GameObject card = Child(r.windowTransform, "Card " + (i + 1), typeof(MeshRenderer), typeof(AudioSource));
+					card.transform.localPosition = new Vector3(0.5f * (i - 1), 0f, 0f);
+					card.AddComponent<BoxCollider>().size = new Vector3(0.4f, 0.3f, 0.01f);
+					Vector3[] grid = new Vector3[12];
+					for (int v = 0; v < grid.Length; v++) grid[v] = new Vector3(0.1f * (v % 4) - 0.15f, 0.1f * (v / 4) - 0.1f, 0f);
+					MeshFilter filter = card.AddComponent<MeshFilter>();
+					filter.sharedMesh = new Mesh { vertices = grid, uv = new Vector2[grid.Length] };
+					r.scratchOffItems[i] = card.AddComponent<ScratchOffItem>();
+					r.scratchOffItems[i].meshFilter = filter;
+				}
+			});
+		}
+
+		// A finger drawn over a card's first vertices and lifted, through the Input stand-in.
+		public static void Scratch(ScratchOffItem card, int vertices) {
+			Input.SetMouseButton(0, true);
+			for (int i = 0; i < vertices; i++) {
+				Input.mousePosition = OnScreen(card.transform.TransformPoint(card.meshFilter.sharedMesh.vertices[i]));
+				Engine.Frame();
+			}
+			Input.SetMouseButton(0, false);
+			Engine.Frame();
+		}
+	}
 }

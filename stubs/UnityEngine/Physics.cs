@@ -1,5 +1,6 @@
 // Stand-in for Unity's physics (Unity is not present): each fixed step moves non-kinematic bodies by velocity, gravity and forces, and
-// sends OnTriggerEnter/OnTriggerExit when a body's collider bounds start or stop overlapping a trigger. No contacts; raycasts hit nothing.
+// sends OnTriggerEnter/OnTriggerExit when a body's collider bounds start or stop overlapping a trigger. No contacts; a raycast hits the
+// nearest enabled collider on its layers (a box collider by its own box, other shapes by their world bounds), not one it starts inside.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -67,7 +68,18 @@ namespace UnityEngine {
 		public static void IgnoreCollision(Collider collider1, Collider collider2, bool ignore) {
 			if (ignore) ignored.Add(Pair(collider1, collider2)); else ignored.Remove(Pair(collider1, collider2));
 		}
-		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance, int layerMask) { hitInfo = new RaycastHit(); return false; }
+		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance, int layerMask) {
+			hitInfo = new RaycastHit();
+			float nearest = float.PositiveInfinity;
+			foreach (Collider c in Engine.Objects.Where(g => g.activeInHierarchy && (layerMask & (1 << g.layer)) != 0).SelectMany(g => g.components.OfType<Collider>()).Where(Live).ToList()) {
+				RaycastHit hit;
+				if (c.Raycast(ray, out hit, distance) && (hit.point - ray.origin).magnitude < nearest) {
+					nearest = (hit.point - ray.origin).magnitude;
+					hitInfo = hit;
+				}
+			}
+			return nearest < float.PositiveInfinity;
+		}
 		public static bool CheckCapsule(Vector3 start, Vector3 end, float radius, int layermask) { return false; }
 	}
 
@@ -121,7 +133,33 @@ namespace UnityEngine {
 
 		internal Rigidbody attachedRigidbody { get { return GetComponentInParent<Rigidbody>(); } }
 		public virtual Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
-		public bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance) { hitInfo = new RaycastHit(); return false; }
+		// The box that rays meet, in the space that toWorld maps to the world.
+		internal virtual Bounds RayBox(out Matrix4x4 toWorld) { toWorld = Matrix4x4.identity; return bounds; }
+
+		public bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance) {
+			hitInfo = new RaycastHit();
+			Matrix4x4 toWorld;
+			Bounds box = RayBox(out toWorld);
+			Matrix4x4 toLocal = toWorld.inverse;
+			Vector3 o = toLocal.MultiplyPoint3x4(ray.origin), d = toLocal.MultiplyVector(ray.direction);
+			float near = float.NegativeInfinity, far = float.PositiveInfinity;
+			int axis = 0;
+			for (int i = 0; i < 3; i++) {
+				if (Mathf.Abs(d[i]) < 1e-9f) {
+					if (o[i] < box.min[i] || o[i] > box.max[i]) return false;
+					continue;
+				}
+				float t1 = (box.min[i] - o[i]) / d[i], t2 = (box.max[i] - o[i]) / d[i];
+				if (Mathf.Min(t1, t2) > near) { near = Mathf.Min(t1, t2); axis = i; }
+				far = Mathf.Min(far, Mathf.Max(t1, t2));
+			}
+			if (near > far || near < 0f) return false;
+			Vector3 point = toWorld.MultiplyPoint3x4(o + d * near), normal = Vector3.zero;
+			if ((point - ray.origin).magnitude > maxDistance) return false;
+			normal[axis] = d[axis] > 0f ? -1f : 1f;
+			hitInfo = new RaycastHit { point = point, normal = toWorld.MultiplyVector(normal).normalized, transform = transform };
+			return true;
+		}
 	}
 
 	public class SphereCollider : Collider {
@@ -139,6 +177,7 @@ namespace UnityEngine {
 	public class BoxCollider : Collider {
 		public Vector3 center, size = Vector3.one;
 		public override Bounds bounds { get { return Physics.WorldBounds(transform, center, size); } }
+		internal override Bounds RayBox(out Matrix4x4 toWorld) { toWorld = transform.localToWorldMatrix; return new Bounds(center, size); }
 	}
 
 	public class CapsuleCollider : Collider {
