@@ -116,7 +116,7 @@ public class TitleTests : GameTest {
 		Assert.True(game.gameObject.activeSelf);
 		Assert.Equal(GameType.Challenges, game.GameType);
 		Assert.Equal(GameDifficulty.Medium, game.GameDifficulty);
-		Assert.True(courtLoaded);
+		Assert.True(RunUntil(() => courtLoaded, 0.1f));
 	}
 
 	[Fact]

@@ -47,6 +47,7 @@ namespace UnityEngine {
 			Application.loadedLevelName = "";
 			Input.ResetState();
 			Screen.width = 1280; Screen.height = 720;
+			QualitySettings.SetQualityLevel(2);
 			Physics.ResetState();
 			PlayerPrefs.ResetCache();
 		}
@@ -100,6 +101,7 @@ namespace UnityEngine {
 				DestroyNow(d.Key);
 			}
 			foreach (KeyValuePair<string, AsyncOperation> load in pendingLoads.ToArray()) {
+				if (load.Value != null && load.Value.requestFrame == Time.frameCount) continue;
 				pendingLoads.Remove(load);
 				PerformLoad(load.Key, load.Value != null);
 				if (load.Value != null) load.Value.isDone = true;
@@ -240,7 +242,7 @@ namespace UnityEngine {
 		}
 
 		internal static AsyncOperation LoadLevel(string name, bool additive, bool async) {
-			AsyncOperation op = async ? new AsyncOperation() : null;
+			AsyncOperation op = async ? new AsyncOperation { requestFrame = Time.frameCount } : null;
 			pendingLoads.Add(new KeyValuePair<string, AsyncOperation>(additive ? "+" + name : name, op));
 			return op;
 		}
