@@ -1,0 +1,213 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// Issue 7: an arcade round, from picking the court to the end screen, through the game's own classes.
+public class ArcadeTests : GameTest {
+	[Fact]
+	public void PickACourtAndDifficultyThenStartTheRound() {
+		PlayerPrefs.SetInt("CurrentLevel", 10);
+		BuildRound();
+		ArcadePlayScreen screen = Obj<ArcadePlayScreen>("Arcade Play Screen");
+		screen.Show();
+
+		Press(screen, "PreviousLevelPressed");
+		Assert.Same(LevelManager.i.levelImages[3], screen.levelIconRenderer.material.mainTexture);
+		Assert.True(screen.lockIconRenderer.enabled);
+		Assert.False(screen.playLevelButton.AcceptsInput);
+		Press(screen, "NextLevelPressed");
+		Press(screen, "NextLevelPressed");
+		Assert.False(screen.lockIconRenderer.enabled);
+		Assert.True(screen.playLevelButton.AcceptsInput);
+		Press(screen, "NextDifficultyPressed");
+		Press(screen, "NextDifficultyPressed");
+		Assert.Equal("EASY", screen.levelDifficultyText.Text);
+		Press(screen, "PreviousDifficultyPressed");
+		Assert.Equal("HARD", screen.levelDifficultyText.Text);
+		// The store that PlayPressed opens, and the title that its Continue hands the game to, are not built here: the
+		// round starts as the title's LoadGameLevel starts it.
+		Press(screen, "PlayPressed");
+		Assert.Equal(1, PlayerPrefs.GetInt("LevelScene"));
+		Assert.Equal(2, PlayerPrefs.GetInt("GameDifficulty"));
+		Assert.False(screen.Visible);
+
+		GameManager.i.Launch();
+		Assert.True(RunUntil(() => CourtManager.i.GameOn, 15f));
+		Assert.Equal("Court (Brooklyn Night)", Court.current.name);
+		Assert.Equal(GameDifficulty.Hard, GameManager.i.GameDifficulty);
+		Player player = PlayerManager.i.MainPlayer;
+		Assert.NotNull(player.HoldingBall);
+		Assert.Equal(20f, player.transform.position.x);
+		Assert.Equal(30f, CourtManager.i.GameClock);
+		Assert.True(CourtManager.i.GameClockActive);
+		Assert.Equal(3, GameManager.i.MissesLeft);
+	}
+
+	// Swipes a shot (dx pixels sideways) and follows the ball: its closest pass to the basket's target and its height when the
+	// shot is decided.
+	static (float closest, float decidedAt) Fly(float dx) {
+		Player player = PlayerManager.i.MainPlayer;
+		Assert.True(RunUntil(() => player.CanShoot(), 10f));
+		Ball ball = player.HoldingBall;
+		Swipe(dx, PowerUI.i.TargetPos / 1.9f * Screen.height);
+		Assert.Equal(PlayerAnimator.State.Shooting, player.State);
+		float closest = float.MaxValue;
+		while (player.IsShootingBall() || ball.IsShooting()) {
+			Engine.Frame();
+			closest = Mathf.Min(closest, Vector3.Distance(ball.transform.position, BasketTarget));
+		}
+		return (closest, ball.transform.position.y);
+	}
+
+	[Fact]
+	public void AnUpwardSwipeShootsThroughTheRimAndASidewaysOneMisses() {
+		StartRound();
+		Player player = PlayerManager.i.MainPlayer;
+
+		var made = Fly(0f);
+		Assert.True(made.closest < 0.5f);
+		Assert.Equal(150, CourtManager.i.OurScore());
+		Assert.Equal(1, player.ShotsMade);
+
+		var missed = Fly(300f);
+		Assert.True(missed.closest > 2f);
+		Assert.InRange(missed.decidedAt, BasketTarget.y - 2.5f, BasketTarget.y - 2f);
+		Assert.Equal(150, CourtManager.i.OurScore());
+		Assert.Equal(1, player.ShotsMissed);
+		Assert.Equal(2, GameManager.i.MissesLeft);
+	}
+
+	// Lets any offer drawn after the last score show, then sets what the power-up UI holds for the next shot.
+	static void Holding(params PowerUpType[] powerups) {
+		Engine.Run(1.2f);
+		PowerupUI.i.CurrentPowerups.Clear();
+		PowerupUI.i.CurrentPowerups.AddRange(powerups);
+	}
+
+	[Fact]
+	public void ShotsScoreTheEquippedBallTimesThePowerupsPlusCleanAndStreakBonuses() {
+		PlayerPrefs.SetInt("SelectedBallID", 1501);
+		StartRound();
+		Player player = PlayerManager.i.MainPlayer;
+
+		Shoot(0f);
+		Assert.Equal(250 + 50, CourtManager.i.OurScore());
+		Assert.Equal(0.15f * 1.5f, player.DunkPower, 4);
+		Holding(PowerUpType.Multiplier2X, PowerUpType.Multiplier4X);
+		Shoot(0f);
+		Assert.Equal(300 + 250 * 8 + 50, CourtManager.i.OurScore());
+		Holding(PowerUpType.DunkPower);
+		Shoot(0f);
+		Assert.Equal(0.225f * 2 + 0.45f, player.DunkPower, 4);
+		Holding(PowerUpType.ExtraTime);
+		Shoot(0f);
+		Assert.Equal(35f, CourtManager.i.GameClock);
+		Assert.Equal(2650 + 300, CourtManager.i.OurScore());
+		Holding();
+		Shoot(0f);
+		Assert.Equal(5, player.ShotsInARow);
+		Assert.Equal(2950 + (250 + 50) * 2, CourtManager.i.OurScore());
+		Holding();
+		Shoot(300f);
+		Assert.Equal(0, player.ShotsInARow);
+		Assert.Equal(3550, CourtManager.i.OurScore());
+	}
+
+	[Fact]
+	public void AScoreOffersAPowerupFromTheArcadeTableThatAMissHidesAndTheNextShotUses() {
+		StartRound();
+		PowerupManager.i.arcadePowerups = new[] { new PowerUp(PowerUpType.Multiplier4X, 100) }.ToList();
+		PowerupUI offer = PowerupUI.i;
+		Renderer icon = offer.mainTransform.GetComponent<Renderer>();
+
+		Shoot(0f);
+		Assert.True(RunUntil(() => icon.enabled, 2f));
+		Assert.Equal(new[] { PowerUpType.Multiplier4X }, offer.CurrentPowerups);
+		Shoot(300f);
+		Engine.Run(1f);
+		Assert.Empty(offer.CurrentPowerups);
+		Assert.False(icon.enabled);
+		Shoot(0f);
+		Assert.True(RunUntil(() => icon.enabled, 2f));
+		Shoot(0f);
+		Assert.Equal(150 + 150 + 100 * 4 + 50, CourtManager.i.OurScore());
+	}
+
+	[Fact]
+	public void HardArcadeBlowsASidewaysWindThatTheUIShowsAndThatPushesTheShot() {
+		StartRound(GameDifficulty.Hard);
+		Player player = PlayerManager.i.MainPlayer;
+		Vector3 wind = WindForce.i.ForceVec;
+		Vector3 toRim = (player.TargetBasket.RimCenterPosition() - player.transform.position).NoY().normalized;
+
+		Assert.InRange(wind.magnitude, 0.01f, 10f * 0.058f);
+		Assert.Equal(0f, Vector3.Dot(wind, toRim), 4);
+		Assert.Equal((wind.magnitude / 0.058f).ToString("0.00"), WindUI.i.textMesh.Text);
+		Ball ball = player.HoldingBall;
+		Swipe(0f, PowerUI.i.TargetPos / 1.9f * Screen.height);
+		Assert.True(RunUntil(() => ball.IsShooting(), 1f));
+		float sideways = Vector3.Dot(ball.GetComponent<Rigidbody>().velocity, wind.normalized);
+		Engine.Run(1f);
+		Assert.Equal(wind.magnitude, Vector3.Dot(ball.GetComponent<Rigidbody>().velocity, wind.normalized) - sideways, 2);
+	}
+
+	// Misses until the round is over and the end screen shows.
+	static void MissOut() {
+		while (GameManager.i.MissesLeft > 0) Shoot(300f);
+		Assert.True(RunUntil(() => ArcadeEndScreen.i.Visible, 20f));
+	}
+
+	[Fact]
+	public void ThreeMissesEndTheRoundWithCoinsAndHighScoresOnTheEndScreenWhoseReplayStartsAnother() {
+		PlayerPrefs.SetInt("SelectedBallID", 1501);
+		PlayerPrefs.SetInt("FacebookAccess", 1);
+		PlayerPrefs.SetInt("LocalScore-ARCADE_THREE_BALL_HARD0Score", 200);
+		PlayerPrefs.SetString("LocalScore-ARCADE_THREE_BALL_HARD0Name", "Earlier");
+		StartRound(GameDifficulty.Hard);
+		Facebook.Unity.FB.AnswerLogin("fb-1");
+		Court court = Court.current;
+
+		Shoot(0f);
+		Assert.Equal(300, CourtManager.i.OurScore());
+		MissOut();
+		ArcadeEndScreen end = ArcadeEndScreen.i;
+		// The arcade clock is set but never counted: three misses end the round.
+		Assert.Equal(30f, CourtManager.i.GameClock);
+		Assert.Equal("300", end.scoreGroupText.Text);
+		Assert.Equal("300", end.highScoreGroupText.Text);
+		Assert.Equal("ROOKIE", end.ratingText.Text);
+		Assert.Equal("1", end.coinsEarnedText.Text);
+		Assert.Equal(501, PlayerPrefs.GetInt("Currency"));
+		Assert.Equal(300, PlayerPrefs.GetInt("LocalScore-ARCADE_THREE_BALL_HARD0Score"));
+		Assert.Equal(200, PlayerPrefs.GetInt("LocalScore-ARCADE_THREE_BALL_HARD1Score"));
+		Parse.ParseObject weekly = Parse.ParseObject.GetQuery("WeeklyScore").FindAsync().Result.Single();
+		Assert.Equal(300, weekly.Get<int>("score"));
+		Assert.Equal(2, weekly.Get<int>("difficulty"));
+
+		Press(end, "ReplayPressed");
+		Assert.False(end.Visible);
+		Assert.True(RunUntil(() => CourtManager.i.GameOn, 15f));
+		Assert.Same(court, Court.current);
+		Assert.Equal(0, CourtManager.i.OurScore());
+		Assert.Equal(3, GameManager.i.MissesLeft);
+		Assert.NotNull(PlayerManager.i.MainPlayer.HoldingBall);
+	}
+
+	// Back and Store switch the title manager on and the game off, then the title launches (the locker room loads); what the
+	// title does next is the title's own scene part, not built here.
+	[Theory]
+	[InlineData("BackPressed")]
+	[InlineData("StorePressed")]
+	public void TheEndScreenHandsTheSceneBackToTheTitle(string button) {
+		StartRound();
+		MissOut();
+		GameObject title = GameManager.i.titleManager;
+
+		Press(ArcadeEndScreen.i, button);
+		Engine.Run(1.5f);
+		Assert.True(title.activeSelf);
+		Assert.False(GameManager.i.gameObject.activeSelf);
+		Assert.False(ArcadeEndScreen.i.Visible);
+		Assert.Equal("Court (Locker Room)", Court.current.name);
+	}
+}
