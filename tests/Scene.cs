@@ -1,12 +1,12 @@
-using Random = UnityEngine.Random;
-using System.Reflection;
 // Shared scene building for the tests: a clean engine per test, objects built as a scene holds them, and the loop run until a job is done.
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
+using Random = UnityEngine.Random;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
