@@ -204,14 +204,15 @@ public abstract class GameTest : IDisposable {
 		Obj<CountdownUI>("Countdown UI");
 		Obj<ScoreUI>("Score UI", s => s.gameObject.AddComponent<AudioSource>());
 		Obj<CoinUI>("Coin UI");
-		Obj<PauseButton>("Pause Button");
+		Obj<PauseButton>("Pause Button", Pause.Button);
+		Pause.Dialogs();
 		Obj<ChainUI>("Chain UI");
 		Obj<OnFireUI>("On Fire UI");
 		Obj<DunkPowerUI>("Dunk Power UI");
 		Obj<WindUI>("Wind UI");
-		Obj<LimitsUI>("Limits UI");
+		Obj<LimitsUI>("Limits UI", l => l.mats = new[] { new Material((Shader)null), new Material((Shader)null) });
 		Obj<MissesUI>("Misses UI");
-		Obj<ThreeBallsUI>("Three Balls UI");
+		Obj<ThreeBallsUI>("Three Balls UI", t => t.missTransforms = new[] { 1, 2, 3 }.Select(n => Spot(t.transform, "Miss " + n, Vector3.zero)).ToArray());
 		Obj<MultiplayerScoreUI>("Multiplayer Score UI", s => s.gameObject.AddComponent<AudioSource>());
 		Obj<FloatingTrophy>("Floating Trophy", f => f.trophyTextures = new[] { new Texture2D(1, 1), new Texture2D(1, 1), new Texture2D(1, 1) });
 		Obj<LevelScreen>("Level Screen");
@@ -834,7 +835,7 @@ public abstract class GameTest : IDisposable {
 			return store;
 		}
 
-		static Dialog DialogPrefab(string name, params string[] buttons) {
+		public static Dialog DialogPrefab(string name, params string[] buttons) {
 			Dialog dialog = Engine.Prefab(name).AddComponent<Dialog>();
 			dialog.dialogTransform = Child(dialog.transform, "Panel").transform;
 			dialog.titleText = Part<CCText>(dialog.transform, "Title");
@@ -1029,6 +1030,49 @@ public abstract class GameTest : IDisposable {
 			}
 			Input.SetMouseButton(0, false);
 			Engine.Frame();
+		}
+	}
+
+	// ---- Pause and dialogs (issue 12): the round's pause button and dialog manager, and a finger's tap on a UI button ----
+	protected static class Pause {
+		// The pause button sends its own Pause; on the UI layer (31, which a swipe ignores), at the top left of the UI camera's view.
+		public static void Button(PauseButton p) {
+			p.target = p.gameObject;
+			p.messageName = "Pause";
+			p.gameObject.layer = 31;
+			p.gameObject.AddComponent<BoxCollider>().size = new Vector3(0.2f, 0.2f, 0.1f);
+			p.transform.position = new Vector3(-1.5f, 0.8f, 2f);
+		}
+
+		// The store's dialogs, their buttons side by side with a collider each and their texts drawn.
+		public static void Dialogs() {
+			Make<DialogManager>("Dialog Manager", d => {
+				d.oneButtonDialogPrefab = Pressable(Store.DialogPrefab("One Button Dialog", "Button 1"));
+				d.twoButtonDialogPrefab = Pressable(Store.DialogPrefab("Two Button Dialog", "Button 1", "Cancel Button"));
+				d.threeButtonDialogPrefab = Pressable(Store.DialogPrefab("Three Button Dialog", "Button 1", "Button 2", "Cancel Button"));
+			});
+		}
+
+		static Dialog Pressable(Dialog d) {
+			DialogButton[] buttons = d.GetComponentsInChildren<DialogButton>(true);
+			for (int i = 0; i < buttons.Length; i++) {
+				buttons[i].transform.localPosition = new Vector3(0.2f * i - 0.2f, -0.1f, 0f);
+				buttons[i].gameObject.AddComponent<BoxCollider>().size = new Vector3(0.15f, 0.08f, 0.01f);
+				buttons[i].text.gameObject.AddComponent<MeshRenderer>();
+			}
+			return d;
+		}
+
+		// A finger's tap on a UI button, through the Input stand-in at the point where the UI camera shows it.
+		public static void Tap(Component button) {
+			Camera cam = GameObject.FindWithTag("UICamera").GetComponent<Camera>();
+			Vector3 p = Quaternion.Inverse(cam.transform.rotation) * (button.transform.position - cam.transform.position);
+			float half = cam.orthographic ? cam.orthographicSize : p.z * Mathf.Tan(cam.fieldOfView * 0.5f * Mathf.Deg2Rad);
+			Input.mousePosition = new Vector3((p.x / (half * cam.aspect) + 1f) * Screen.width / 2f, (p.y / half + 1f) * Screen.height / 2f, 0f);
+			Input.SetMouseButton(0, true);
+			Engine.Run(0.05f);
+			Input.SetMouseButton(0, false);
+			Engine.Run(0.05f);
 		}
 	}
 }
