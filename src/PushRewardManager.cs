@@ -63,6 +63,7 @@ public class PushRewardManager : SingletonScript<PushRewardManager> {
 	
 	// Use this for initialization
 	void Start () {		
+		StartCoroutine(CheckForNotificationsHelper());
 	}
 	
 	Notification GetNotification(string identifier)

@@ -29,6 +29,8 @@ public class ReplayManager : SingletonScript<ReplayManager>{
 			StopRecording ();
 		
 		isRecording = true;
+		foreach(Player p in SingletonScript<PlayerManager>.i.Players)
+			p.playerAnimator.animator.StartRecording(0);
 	}
 	
 	public void StopRecording(){
@@ -37,6 +39,8 @@ public class ReplayManager : SingletonScript<ReplayManager>{
 	
 		isRecording = false;
 		isRecordingAvailable = true;
+		foreach(Player p in SingletonScript<PlayerManager>.i.Players)
+			p.playerAnimator.animator.StopRecording();
 	}
 	
 	public Coroutine Playback(){

@@ -19,6 +19,7 @@ public abstract class GameTest : IDisposable {
 		Facebook.Unity.FB.LogOut();
 		Parse.ParseObject.ClearStore();
 		Prime31.GPGMultiplayer.sentMessages.Clear();
+		Prime31.EtceteraAndroid.scheduledNotifications.Clear();
 		AnalyticsAgent.loggedEvents.Clear();
 		Prime31.PlayGameServices.signedInPlayer = null;
 		Prime31.PlayGameServices.submittedScores.Clear();
@@ -162,6 +163,9 @@ public abstract class GameTest : IDisposable {
 		Obj<StoreManager>("Store Manager", s => s.inventory = new[] { 1500, 1501 }.Select(id => new StoreItem { type = StoreItemType.Balls, id = id }).ToArray());
 		Obj<CharacterManager>("Character Manager", c => {
 			c.playerPrefab = PlayerPrefab();
+			// Defender mode's guard: a player driven by its Defender.
+			c.defenderPrefab = PlayerPrefab();
+			c.defenderPrefab.gameObject.AddComponent<Defender>().player = c.defenderPrefab;
 			c.combineTexturesCameraPrefab = Prefab<CombineTexturesCamera>("Combine Textures Camera", t => t.gameObject.AddComponent<Camera>());
 		});
 		Obj<BallManager>("Ball Manager", b => {

@@ -20,7 +20,10 @@ namespace UnityEngine {
 		class State { public string name; public float start, offset; }
 
 		public int layerCount = 1;
-		public float recorderStartTime, recorderStopTime, playbackTime;
+		public float playbackTime;
+		// The recorder's take, in seconds from StartRecording; -1 until a recording has stopped.
+		public float recorderStartTime { get; private set; } = -1f;
+		public float recorderStopTime { get; private set; } = -1f;
 		float speedField = 1f;
 		[NonSerialized] Dictionary<string, float> floats = new Dictionary<string, float>();
 		[NonSerialized] Dictionary<string, int> ints = new Dictionary<string, int>();
@@ -32,6 +35,8 @@ namespace UnityEngine {
 		[NonSerialized] Vector3 lookAtPosition;
 		[NonSerialized] float lookAtWeight;
 		[NonSerialized] bool playback;
+		[NonSerialized] float recordingSince = -1f;
+		[NonSerialized] int recordFrames;
 
 		// FNV-1a: a stable hash of a state or parameter name.
 		public static int StringToHash(string name) {
@@ -86,6 +91,14 @@ namespace UnityEngine {
 		public void SetIKPositionWeight(AvatarIKGoal goal, float value) { ikWeights[goal] = value; }
 		public void SetLookAtPosition(Vector3 lookAtPosition) { this.lookAtPosition = lookAtPosition; }
 		public void SetLookAtWeight(float weight) { lookAtWeight = weight; }
+		// frameCount 0 keeps every frame until StopRecording; otherwise only the last frameCount frames are kept.
+		public void StartRecording(int frameCount) { recordingSince = Time.time; recordFrames = frameCount; recorderStartTime = recorderStopTime = -1f; }
+		public void StopRecording() {
+			if (recordingSince < 0f) return;
+			recorderStopTime = Time.time - recordingSince;
+			recorderStartTime = recordFrames > 0 ? Mathf.Max(0f, recorderStopTime - recordFrames * Engine.FrameStep) : 0f;
+			recordingSince = -1f;
+		}
 		public void StartPlayback() { playback = true; }
 		public void StopPlayback() { playback = false; }
 	}
