@@ -829,7 +829,7 @@ public class Ball : MonoBehaviour
 			bool perfect = (hitRimOrBackboard == false && shotType == ShotType.Jump);
 			ByteStream stream = new ByteStream();
 			// Score packet layout: message type, player number, points, then 1 if the shot was
-			// perfect. A miss sends the first two fields and then 0.
+			// perfect. A miss sends the first two fields and then 0 and 0.
 			stream.Serialize((int)NetworkMessageType.Score);
 			stream.Serialize(owner.PlayerNum);
 			stream.Serialize(points);
@@ -880,6 +880,7 @@ public class Ball : MonoBehaviour
 		// The court is told of the miss even when there is no owner.
 		SingletonScript<CourtManager>.i.Miss(owner, this, shotWorth, shotType);
 		UnBlaze(1f);
+		Player shooter = owner;
 		Free();
         
         // A missed dunk is fired upward at 120 from below the rim, with the basket ignored so the
@@ -891,11 +892,12 @@ public class Ball : MonoBehaviour
 			SingletonScript<BallManager>.i.IgnoreBasketCollisions(this, basket, true);
         }
 		
-		if (shotType == ShotType.Jump && SingletonScript<MultiplayerGameManager>.i.multiplayerGame && owner == SingletonScript<PlayerManager>.i.MainPlayer)
+		if (shotType == ShotType.Jump && SingletonScript<MultiplayerGameManager>.i.multiplayerGame && shooter == SingletonScript<PlayerManager>.i.MainPlayer)
 		{
 			ByteStream stream = new ByteStream();
 			stream.Serialize((int)NetworkMessageType.Score);
-			stream.Serialize(owner.PlayerNum);
+			stream.Serialize(shooter.PlayerNum);
+			stream.Serialize(0);
 			stream.Serialize(0);
 			MultiplayerManager.SendPacket(stream.Bytes, true);
 		}

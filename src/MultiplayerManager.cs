@@ -265,6 +265,7 @@ public class MultiplayerManager : SingletonScript<MultiplayerManager> {
         }
 
         settingUpScene = false;
+        ManualConnect();
     }
     #endregion
 

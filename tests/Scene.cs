@@ -570,6 +570,9 @@ public abstract class GameTest : IDisposable {
 			foreach (string bone in new[] { "Hips", "Head", "RightHand", "Player_Ball" }) Child(hips, bone);
 			GameObject center = Child(go.transform, "Center", typeof(BoxCollider), typeof(Spinnable));
 			center.GetComponent<Spinnable>().collider = center.GetComponent<BoxCollider>();
+			Transform views = Child(go.transform, "Multiplayer Views").transform;
+			Child(views, "Split View");
+			Child(views, "Opponent Transform").transform.localPosition = new Vector3(2f, 0f, 0f);
 			Player player = go.AddComponent<Player>();
 			player.characterController = controller;
 			player.shadowTransform = Art("Shadow", go.transform);
@@ -699,7 +702,13 @@ public abstract class GameTest : IDisposable {
 				m.lockIconRenderer = Part<MeshRenderer>(t, "Lock Icon");
 				m.startLevelContinueButtonText = Part<CCText>(m.playLevelButton.transform, "Text");
 			});
-			Make<MultiplayerPlayScreen>("Multiplayer Play Screen");
+			Make<MultiplayerPlayScreen>("Multiplayer Play Screen", m => {
+				m.readyButton = Button(m.transform, "Ready", m.gameObject, "ReadyPressed");
+				m.startLevelContinueButtonText = Part<CCText>(m.readyButton.transform, "Text");
+				m.lookingForOpponentRenderer = Part<MeshRenderer>(m.transform, "Looking For Opponent");
+				m.opponentStatusRenderer = Part<MeshRenderer>(m.transform, "Opponent Status");
+				m.readyTex = new Texture2D(1, 1);
+			});
 			Store();
 			Settings();
 			return title;
@@ -1029,6 +1038,98 @@ public abstract class GameTest : IDisposable {
 			}
 			Input.SetMouseButton(0, false);
 			Engine.Frame();
+		}
+	}
+
+	// ---- Online 1v1 (issue 13): the persistent multiplayer managers, packets as the game's ByteStream writes them, the other device's
+	// part played through the Play Games stand-in's events, the title with the online screens, and a multiplayer round ----
+	protected static class Online {
+		// What GlobalManagers keeps for online play, the network clock unsynced as at start.
+		public static void Managers() {
+			UnityEngine.Object.DontDestroyOnLoad(Make<MultiplayerManager>("Multiplayer Manager"));
+			UnityEngine.Object.DontDestroyOnLoad(Make<NetworkTime>("Network Time"));
+			NetworkTime.Reset();
+		}
+
+		// A packet as the senders write it: the type, then the values in order.
+		public static byte[] Packet(PacketType type, params object[] values) {
+			ByteStream s = new ByteStream();
+			s.Serialize((int)type);
+			foreach (object v in values) {
+				if (v is int) s.Serialize((int)v);
+				else if (v is float) s.Serialize((float)v);
+				else if (v is string) s.Serialize((string)v);
+				else if (v is Vector3) s.Serialize((Vector3)v);
+				else s.Serialize((Quaternion)v);
+			}
+			return s.Bytes;
+		}
+
+		// The opponent's device sends a packet; the game reads it on its next frame.
+		public static void Receive(PacketType type, params object[] values) {
+			Prime31.GPGMultiplayerManager.onRealTimeMessageReceivedEvent("opponent", Packet(type, values));
+			Engine.Frame();
+		}
+
+		// The packets of a type that the game sent, in order, each read past its type.
+		public static ByteStream[] Sent(PacketType type) {
+			return Prime31.GPGMultiplayer.sentMessages.Select(m => new ByteStream(m.Key)).Where(s => { int t = 0; s.Deserialize(ref t); return t == (int)type; }).ToArray();
+		}
+
+		// The next value of a packet read as the receiver reads it.
+		public static T Read<T>(ByteStream s) {
+			object v = typeof(T) == typeof(string) ? "" : (object)default(T);
+			switch (v) {
+				case int i: s.Deserialize(ref i); v = i; break;
+				case float f: s.Deserialize(ref f); v = f; break;
+				case string t: s.Deserialize(ref t); v = t; break;
+				case Vector3 p: s.Deserialize(ref p); v = p; break;
+			}
+			return (T)v;
+		}
+
+		// The title with its main menu showing. The build holds no "Title" scene (the title is Main's, beside the game), so the
+		// LoadLevel("Title") of a joined room loads nothing.
+		public static TitleManager Title() {
+			PlayerPrefsx.SetInt("CompletedTutorial", 1);
+			TitleManager title = GameTest.Title.Scene();
+			Managers();
+			Engine.Scenes["Title"] = null;
+			Assert.True(RunUntil(() => ArcadeScreen.i.settingsButton.Visible, 2f));
+			return title;
+		}
+
+		// From the main menu: Multiplayer, Play, a room joined, our info sent for a second; then the opponent's info (its seed
+		// against ours) and its ack arrive. Returns our seed.
+		public static float Join(float seedOverOurs) {
+			GameTest.Title.Press("Arcade Screen/3 Multiplayer");
+			GameTest.Title.Press("Multiplayer Start Screen/Play");
+			Prime31.GPGMultiplayerManager.onJoinedRoomEvent(new Prime31.GPGRoom(), default(Prime31.GPGRoomUpdateStatus));
+			Assert.True(RunUntil(() => Sent(PacketType.OPPONENT_INFO).Length > 0, 5f));
+			Engine.Run(1f);
+			float seed = Read<float>(Sent(PacketType.OPPONENT_INFO)[0]);
+			Receive(PacketType.OPPONENT_INFO, seed + seedOverOurs, "Rival", 1000, 1160, 1501, 1250, 1301, 1401);
+			Receive(PacketType.OPPONENT_INFO_ACK, "Rival", 1000, 1160, 1501, 1250, 1301, 1401);
+			return seed;
+		}
+
+		// A multiplayer round as the title hands it to the game (GameType set, GameManager.Launch) after the hand-shake made us the
+		// server or the client, run until the start-time exchange is done and the game is on.
+		public static void Match(bool server) {
+			BuildRound();
+			Managers();
+			MultiplayerManager.i.FindMatch(GameType.ArcadeMultiplayer);
+			Receive(PacketType.OPPONENT_INFO, server ? -1000f : 2000f, "Rival", 1000, 1160, 1501, 1250, 1301, 1401);
+			PlayerPrefs.SetInt("GameType", (int)GameType.ArcadeMultiplayer);
+			GameManager.i.Launch();
+			if (server) {
+				Assert.True(RunUntil(() => Sent(PacketType.MATCH_START_TIME).Length > 0, 5f));
+				Receive(PacketType.MATCH_START_TIME);
+			} else {
+				Engine.Run(0.5f);
+				Receive(PacketType.MATCH_START_TIME, NetworkTime.Time() + 3f);
+			}
+			Assert.True(RunUntil(() => CourtManager.i.GameOn, 10f));
 		}
 	}
 }

@@ -11,7 +11,7 @@ namespace UnityEngine {
 	public static class Engine {
 		public const float FrameStep = 1f / 60f;
 		public static readonly List<GameObject> Objects = new List<GameObject>();
-		// What a scene holds, built when it loads; a scene with no builder is empty.
+		// What a scene holds, built when it loads; a scene with no builder is empty, one with a null builder is not in the build.
 		public static readonly Dictionary<string, Action> Scenes = new Dictionary<string, Action>();
 		// Every line that Debug wrote since the last Reset.
 		public static readonly List<string> Log = new List<string>();
@@ -250,13 +250,17 @@ namespace UnityEngine {
 		static void PerformLoad(string name, bool async) {
 			bool additive = name.StartsWith("+");
 			if (additive) name = name.Substring(1);
+			Action build;
+			if (Scenes.TryGetValue(name, out build) && build == null) {
+				Debug.LogError("Level '" + name + "' couldn't be loaded because it has not been added to the build settings.");
+				return;
+			}
 			if (!additive) {
 				foreach (GameObject go in Objects.ToArray()) if (go.transform.parent == null && !go.persistent && !go.destroyed) DestroyNow(go);
 			}
 			if (!levelNames.Contains(name)) levelNames.Add(name);
 			Debug.Log("Loaded scene '" + name + "'" + (additive ? " (additive)" : ""));
-			Action build;
-			if (Scenes.TryGetValue(name, out build)) build();
+			if (build != null) build();
 			if (additive) return;
 			Application.loadedLevelName = name;
 			Time.levelLoadTime = Time.scaledTime;
