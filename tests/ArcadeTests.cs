@@ -7,9 +7,9 @@ public class ArcadeTests : GameTest {
 	[Fact]
 	public void PickACourtAndDifficultyThenStartTheRound() {
 		PlayerPrefs.SetInt("CurrentLevel", 10);
-		BuildRound();
-		ArcadePlayScreen screen = Obj<ArcadePlayScreen>("Arcade Play Screen");
-		screen.Show();
+		Challenge.Scene();
+		Title.Press("Arcade Screen/1 Arcade");
+		ArcadePlayScreen screen = ArcadePlayScreen.i;
 
 		Press(screen, "PreviousLevelPressed");
 		Assert.Same(LevelManager.i.levelImages[3], screen.levelIconRenderer.material.mainTexture);
@@ -24,14 +24,15 @@ public class ArcadeTests : GameTest {
 		Assert.Equal("EASY", screen.levelDifficultyText.Text);
 		Press(screen, "PreviousDifficultyPressed");
 		Assert.Equal("HARD", screen.levelDifficultyText.Text);
-		// The store that PlayPressed opens, and the title that its Continue hands the game to, are not built here: the
-		// round starts as the title's LoadGameLevel starts it.
-		Press(screen, "PlayPressed");
+		// Play opens the store on its way to the game; the store's Continue hands the round to the title.
+		screen.playLevelButton.ForceClick();
 		Assert.Equal(1, PlayerPrefs.GetInt("LevelScene"));
 		Assert.Equal(2, PlayerPrefs.GetInt("GameDifficulty"));
 		Assert.False(screen.Visible);
+		Assert.True(StoreScreen.i.Visible);
+		Assert.Equal("PLAY", StoreScreen.i.continueButtonText.Text);
+		StoreScreen.i.continueButton.GetComponent<UIButton>().ForceClick();
 
-		GameManager.i.Launch();
 		Assert.True(RunUntil(() => CourtManager.i.GameOn, 15f));
 		Assert.Equal("Court (Brooklyn Night)", Court.current.name);
 		Assert.Equal(GameDifficulty.Hard, GameManager.i.GameDifficulty);

@@ -130,9 +130,10 @@ public abstract class GameTest : IDisposable {
 	// StartRound(difficulty) builds it and starts an arcade round as the title does (GameManager.Launch, the intro pan, the
 	// countdown); Shoot(dx) then swipes a shot as a finger would and runs until the ball scores or misses. Other game types
 	// set PlayerPrefs "GameType" (and "LevelNum") after BuildRound and call GameManager.i.Launch() themselves.
+	// BuildRound(true) leaves out the game manager and its title: Challenge.Scene puts the title's in front of the round.
 	protected static readonly Vector3 BasketTarget = new Vector3(40f, 10f, 0f);
 
-	protected static void BuildRound() {
+	protected static void BuildRound(bool titleBuildsGame = false) {
 		Random.seed = 7;
 		foreach (string done in new[] { "CompletedTutorial", "CompletedWindTutorial" }) if (!PlayerPrefs.HasKey(done)) PlayerPrefs.SetInt(done, 1);
 		string[] courts = { "Brooklyn", "Brooklyn Night", "Venice Beach", "Stadium", "Locker Room" };
@@ -191,11 +192,12 @@ public abstract class GameTest : IDisposable {
 			f.beatLevelTextPrefab = Prefab<FlyingText>("Beat Level Text", t => t.gameObject.AddComponent<AudioSource>());
 		});
 		Obj<SweepTransform>("Sweep Transform");
-		Obj<Vignette>("Vignette", v => v.gameObject.AddComponent<MeshRenderer>());
+		Obj<Vignette>("Vignette", v => { v.gameObject.AddComponent<MeshRenderer>(); v.textures = new[] { new Texture2D(1, 1), new Texture2D(1, 1) }; });
 		Obj<Swiper>("Swiper");
 		Obj<GameCamera>("Main Camera", g => {
 			g.tag = "MainCamera";
 			foreach (Type t in new[] { typeof(Camera), typeof(CameraShake), typeof(CameraSway) }) g.gameObject.AddComponent(t);
+			g.gameObject.AddComponent<CameraUtilities>().cameraTransform = g.transform;
 		});
 
 		// The game's UI.
@@ -209,14 +211,15 @@ public abstract class GameTest : IDisposable {
 		Obj<OnFireUI>("On Fire UI");
 		Obj<DunkPowerUI>("Dunk Power UI");
 		Obj<WindUI>("Wind UI");
-		Obj<LimitsUI>("Limits UI");
+		Obj<LimitsUI>("Limits UI", l => l.mats = new[] { new Material((Shader)null) { name = "Time" }, new Material((Shader)null) { name = "Shots" } });
 		Obj<MissesUI>("Misses UI");
-		Obj<ThreeBallsUI>("Three Balls UI");
+		Obj<ThreeBallsUI>("Three Balls UI", t => t.missTransforms = new[] { 1, 2, 3 }.Select(n => Part(t.transform, "Miss " + n, typeof(Renderer)).transform).ToArray());
 		Obj<MultiplayerScoreUI>("Multiplayer Score UI", s => s.gameObject.AddComponent<AudioSource>());
 		Obj<FloatingTrophy>("Floating Trophy", f => f.trophyTextures = new[] { new Texture2D(1, 1), new Texture2D(1, 1), new Texture2D(1, 1) });
-		Obj<LevelScreen>("Level Screen");
+		Obj<LevelScreen>("Level Screen", Challenge.Screen);
 		Obj<ArcadeEndScreen>("Arcade End Screen");
-		Obj<GameUI>("Game UI", g => g.objectiveUIs = new[] { 1, 2 }.Select(n => Obj<ObjectiveUI>("Objective UI " + n, o => o.gameObject.AddComponent<UIButton>())).ToArray());
+		Obj<GameUI>("Game UI", g => g.objectiveUIs = new[] { 1, 2 }.Select(n => Obj<ObjectiveUI>("Objective UI " + n, Challenge.Objective)).ToArray());
+		if (titleBuildsGame) return;
 		// During a round the title manager is switched off; the end screen's Back and Store switch it on.
 		GameManager game = Obj<GameManager>("Game Manager");
 		game.titleManager = new GameObject("Title Manager");
@@ -290,6 +293,8 @@ public abstract class GameTest : IDisposable {
 			Spot(hips, "Hips", Vector3.zero);
 			Spot(hips, "LeftFoot", Vector3.up * -3f);
 			Spot(hips, "RightHand", new Vector3(0.5f, 2f, 0.5f));
+			Transform center = Spot(p.transform, "Center", Vector3.up * 3f);
+			center.gameObject.AddComponent<Spinnable>().collider = center.gameObject.AddComponent<BoxCollider>();
 			Transform spine = hips;
 			foreach (string b in new[] { "Player_Spine", "Player_Spine1", "Player_Spine2" }) spine = Spot(spine, b, Vector3.zero);
 			foreach (string side in new[] { "Left", "Right" }) {
@@ -511,8 +516,6 @@ public abstract class GameTest : IDisposable {
 			Make<MusicManager>("Music Manager", m => m.titleTrack = new AudioClip());
 			Make<Swiper>("Swiper", s => { s.blackTransform = Art("Swipe Black", s.transform); s.endTransform = Art("Swipe End", s.transform); });
 			Make<Tutorial>("Tutorial", t => t.tutorialHand = Art("Tutorial Hand", t.transform));
-			Directory.CreateDirectory(Application.persistentDataPath);
-			File.WriteAllText(Path.Combine(Application.persistentDataPath, "Levels.csv"), "Level Number\n1,Venice Beach,60,10,-1,Base Spots,-1,-1,-1,-1,0,100,200,300,regular:1,10,25,50,3,Hint\n");
 			Make<LevelManager>("Level Manager", l => {
 				l.sceneNames = new List<string> { "Brooklyn", "Brooklyn Night", "Venice Beach", "Rucker Park", "Stadium" };
 				l.levelURL = "file://" + Application.persistentDataPath + "/";
@@ -678,7 +681,7 @@ public abstract class GameTest : IDisposable {
 			UIScroller levelScroller = Scroller("Level Scroller");
 			Make<LevelSelectScreen>("Level Select Screen", l => {
 				l.uiScroller = levelScroller;
-				l.maxLevelButtons = 3;
+				l.maxLevelButtons = 13;
 				l.baseMaterial = new Material((Shader)null);
 				l.screenTransform = Child(l.transform, "Levels").transform;
 				l.particleSystem = Child(l.transform, "Particles").transform;
@@ -687,6 +690,8 @@ public abstract class GameTest : IDisposable {
 				level.scoreText = Part<CCText>(level.transform, "Score");
 				level.limitText = Part<CCText>(level.transform, "Limit");
 				level.button = level.gameObject.AddComponent<UIButton>();
+				level.button.target = l.gameObject;
+				level.button.messageName = "LevelPressed";
 				level.starTransforms = new[] { Art("Star 1", level.transform), Art("Star 2", level.transform), Art("Star 3", level.transform) };
 				level.backgroundRenderer = Part<MeshRenderer>(level.transform, "Background");
 			});
@@ -782,11 +787,10 @@ public abstract class GameTest : IDisposable {
 			return Child(parent, name, typeof(T)).GetComponent<T>();
 		}
 
-		// Cameras and managers; stars come from a one-level table left in the levels cache, as a remote load would leave it.
+		// Cameras and managers; stars come from the stock level table (level 1 holds them).
 		public static StoreManager Managers(int coins, int stars, params StoreItem[] items) {
 			PlayerPrefsx.SetInt("Currency", coins);
 			PlayerPrefsx.SetInt("StarsEarned0", stars);
-			File.WriteAllText(Path.Combine(Application.persistentDataPath, "Levels.csv"), "Level Number\n1,Court,60,10,-1,Spots,-1,-1,-1,-1,0,100,200,300,regular:1,10,25,50,3,Hint\n");
 			Make<Camera>("Main Camera", c => { c.tag = "MainCamera"; c.gameObject.AddComponent<CameraShake>(); c.gameObject.AddComponent<CameraSway>(); });
 			Make<Camera>("UI Camera", c => { c.tag = "UICamera"; c.orthographic = true; c.orthographicSize = 1f; c.transform.position = new Vector3(0f, 0f, -10f); });
 			Make<Camera>("Vignette Camera", c => c.tag = "VignetteCamera");
@@ -1029,6 +1033,57 @@ public abstract class GameTest : IDisposable {
 			}
 			Input.SetMouseButton(0, false);
 			Engine.Frame();
+		}
+	}
+
+	// ---- Levels (issue 9): the level screen's parts, and the main scene as the player meets it, title in front of the round ----
+	protected static class Challenge {
+		// LevelScreen's parts that blanks can't stand for (BuildRound's "Level Screen"): the limit and objective styles, the three
+		// stars, the level's scores strip and the stats under its scroller ("Moveable Text/Screen 2/Item n Text").
+		public static void Screen(LevelScreen s) {
+			s.levelHighScoreUI = Scores.LevelScores();
+			s.objectiveStyles = Obj<ObjectiveStyles>("Objective Styles", o => o.groupTransforms = Groups(o.transform, 3));
+			s.limitStyles = Obj<LimitStyles>("Limit Styles", l => l.groupTransforms = Groups(l.transform, 2));
+			s.starTransforms = Groups(s.transform, 3);
+			s.scroller = Obj<UIScroller>("Level Stats", u => {
+				Transform stats = Spot(Spot(u.transform, "Moveable Text", Vector3.zero), "Screen 2", Vector3.zero);
+				for (int i = 1; i <= 4; i++) Part(stats, "Item " + i + " Text", typeof(CCText));
+			});
+		}
+
+		// An objective's counter on the game UI, a button, with an icon, name and description for each kind of objective.
+		public static void Objective(ObjectiveUI o) {
+			o.gameObject.AddComponent<UIButton>();
+			o.objectiveNames = o.objectiveDescriptions = new[] { "SHOTS IN A ROW", "PERFECT SHOTS", "DUNKS", "PERFECT DUNKS" };
+			o.objectiveIcons = o.objectiveNames.Select(n => new Texture2D(1, 1) { name = n }).ToArray();
+		}
+
+		static Transform[] Groups(Transform parent, int count) {
+			return Enumerable.Range(1, count).Select(n => Part(parent, "Group " + n, typeof(Renderer)).transform).ToArray();
+		}
+
+		// The round (BuildRound) with the title's locker room, menus and store (Title.Menu) in front of it and the game manager switched
+		// off beside the title, the level end's popups, and the screen's camera effects; runs until the title has launched and shows
+		// its menu. A game then starts as the player starts one: a screen's Play opens the store, whose Continue hands it to the title.
+		public static void Scene() {
+			BuildRound(true);
+			Title.LockerRoom();
+			Make<CameraEffects>("Camera Effects", e => e.desaturate = e.gameObject.AddComponent<DesaturateEffect>());
+			Obj<LevelFailedUI>("Level Failed UI");
+			Obj<HintUI>("Hint UI");
+			Obj<ShotUI>("Shot UI");
+			Blank(Title.Menu().gameManager.GetComponent<GameManager>()).lastShotClips = new[] { new AudioClip(), new AudioClip() };
+			Blank(LevelSelectScreen.i).earnedStarClip = new[] { new AudioClip(), new AudioClip(), new AudioClip() };
+			Assert.True(RunUntil(() => ArcadeScreen.i.settingsButton.Visible, 5f));
+		}
+
+		// Opens a level's screen, presses its Play and the store's Continue, and runs until the level's round is on.
+		public static void Play(int level) {
+			LevelScreen.i.Show(level);
+			Press(LevelScreen.i, "PlayPressed");
+			Assert.True(StoreScreen.i.Visible);
+			StoreScreen.i.continueButton.GetComponent<UIButton>().ForceClick();
+			Assert.True(RunUntil(() => CourtManager.i.GameOn, 20f));
 		}
 	}
 }
