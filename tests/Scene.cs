@@ -151,7 +151,7 @@ public abstract class GameTest : IDisposable {
 			Obj<LeaderboardManager>("Leaderboard Manager", l => l.leaderboards = new[] { "EASY", "MEDIUM", "HARD" }
 				.Select(d => new Leaderboard("ARCADE_THREE_BALL_" + d, "board-" + d.ToLowerInvariant(), d)).ToArray()),
 			Obj<ParseUserManager>("Parse User Manager"), Obj<AdManager>("Ad Manager"), Obj<AchievementManager>("Achievement Manager"),
-			Obj<AnimationManager>("Animation Manager", a => a.shootAnimationLength = 0.6f),
+			Obj<AnimationManager>("Animation Manager", a => { a.shootAnimationLength = 0.6f; Dunk.Animations(a); }),
 		}) UnityEngine.Object.DontDestroyOnLoad(m);
 
 		// The main scene's managers.
@@ -182,7 +182,8 @@ public abstract class GameTest : IDisposable {
 		Obj<ShootingSpotManager>("Shooting Spot Manager");
 		Obj<ShootManager>("Shoot Manager", s => s.basketDistanceDifficulty = new AnimationCurve(new Keyframe(0f, 10f), new Keyframe(100f, 10f)));
 		Obj<WindForce>("Wind Force");
-		Obj<DunkManager>("Dunk Manager");
+		Obj<DunkManager>("Dunk Manager", Dunk.Manager);
+		Obj<DunkEmitters>("Dunk Emitters");
 		Obj<MultiplayerGameManager>("Multiplayer Game Manager");
 		Obj<TutorialManager>("Tutorial Manager");
 		Obj<Tutorial>("Tutorial");
@@ -191,11 +192,11 @@ public abstract class GameTest : IDisposable {
 			f.beatLevelTextPrefab = Prefab<FlyingText>("Beat Level Text", t => t.gameObject.AddComponent<AudioSource>());
 		});
 		Obj<SweepTransform>("Sweep Transform");
-		Obj<Vignette>("Vignette", v => v.gameObject.AddComponent<MeshRenderer>());
+		Obj<Vignette>("Vignette", v => { v.gameObject.AddComponent<MeshRenderer>(); v.textures = new[] { new Texture2D(1, 1) }; });
 		Obj<Swiper>("Swiper");
 		Obj<GameCamera>("Main Camera", g => {
 			g.tag = "MainCamera";
-			foreach (Type t in new[] { typeof(Camera), typeof(CameraShake), typeof(CameraSway) }) g.gameObject.AddComponent(t);
+			foreach (Type t in new[] { typeof(Camera), typeof(CameraShake), typeof(CameraSway), typeof(CameraUtilities) }) g.gameObject.AddComponent(t);
 		});
 
 		// The game's UI.
@@ -211,7 +212,7 @@ public abstract class GameTest : IDisposable {
 		Obj<WindUI>("Wind UI");
 		Obj<LimitsUI>("Limits UI");
 		Obj<MissesUI>("Misses UI");
-		Obj<ThreeBallsUI>("Three Balls UI");
+		Obj<ThreeBallsUI>("Three Balls UI", t => t.missTransforms = new[] { 0, 1, 2 }.Select(i => Spot(t.transform, "Miss " + i, Vector3.zero)).ToArray());
 		Obj<MultiplayerScoreUI>("Multiplayer Score UI", s => s.gameObject.AddComponent<AudioSource>());
 		Obj<FloatingTrophy>("Floating Trophy", f => f.trophyTextures = new[] { new Texture2D(1, 1), new Texture2D(1, 1), new Texture2D(1, 1) });
 		Obj<LevelScreen>("Level Screen");
@@ -313,7 +314,8 @@ public abstract class GameTest : IDisposable {
 			c.collidersTransform.gameObject.layer = 10;
 			c.rightTwoPointRegion.gameObject.layer = c.leftTwoPointRegion.gameObject.layer = 22;
 			Transform views = c.cameraViewsTransform, spots = c.courtLocationsTransform;
-			foreach (string view in new[] { "Game End 1", "Replay View", "Start", "End" }) Spot(views, view, new Vector3(0f, 8f, -30f));
+			foreach (string view in new[] { "Game End 1", "Replay View", "Start", "End", "Dunk View 1", "Dunk End View" }) Spot(views, view, new Vector3(0f, 8f, -30f));
+			foreach (string view in new[] { "1", "2" }) Spot(views.Find("Dunk End View"), view, Vector3.zero);
 			c.gameObject.AddComponent<StartViewSets>().cameraViewPairs = new[] {
 				new CameraViewPair { start = views.Find("Start"), end = views.Find("End"), time = 1f } };
 			foreach (string group in new[] { "Base Spots", "Base Spots (Harder)" }) {
@@ -337,7 +339,87 @@ public abstract class GameTest : IDisposable {
 				box.size = new Vector3(1.5f, 0.5f, 1.5f);
 			}
 			Utilityx.SetLayer(b.transform, 12);
+			Dunk.Backboard(b);
 		});
+	}
+
+	// ---- Dunks (issue 8): the dunk's UI, clips and curves, the basket's backboard glass (BuildRound uses these), a challenge round whose
+	// HUD shows the dunk meter, a dunk spot, and a finger on the timing circles ----
+	protected static class Dunk {
+		// Three timing circles, the rating and points texts, and a speed curve that slows time to 0.3 while the dunk is in the air.
+		public static void Manager(DunkManager d) {
+			d.gameObject.AddComponent<AudioSource>();
+			d.circles = new[] { 0, 1, 2 }.Select(i => Spot(d.transform, "Circle " + i, Vector3.zero)).Select(c => new DunkCircle {
+				mainCircle = (Transform)Part(c, "Main", typeof(Transform)), movingCircle = (Transform)Part(c, "Moving", typeof(Transform)),
+				background = (Transform)Part(c, "Background", typeof(Transform)), failTransform = (Transform)Part(c, "Fail", typeof(Transform)),
+				particles = (ParticleSystem)Part(c, "Particles", typeof(ParticleSystem)) }).ToArray();
+			d.thumbTextures = new[] { new Texture2D(1, 1), new Texture2D(1, 1) };
+			d.speedCurve = new AnimationCurve(new Keyframe(0f, 1f), new Keyframe(0.15f, 0.3f), new Keyframe(0.9f, 0.3f), new Keyframe(1f, 1f));
+			d.fadeCurve = new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(1f, 0f));
+		}
+
+		// One dunk clip of 1 s, whose jump keeps the start height.
+		public static void Animations(AnimationManager a) {
+			a.dunkAnimations = new[] { new AnimationClip { name = "Dunk 1" } };
+			a.dunkSpeedCurve = new AnimationCurve(new Keyframe(0f, 1f), new Keyframe(1f, 1f));
+		}
+
+		// The glass that a dunk breaks: two fragments with rigidbodies, kept inactive until they fly.
+		public static void Backboard(Basket b) {
+			Obj<BackboardGlass>("Backboard Glass", g => {
+				g.transform.SetParent(b.transform, false);
+				g.parentTransform = g.transform;
+				g.breakCrumb.clip = new AudioClip();
+				foreach (string piece in new[] { "Glass 1", "Glass 2" }) {
+					Transform t = Spot(g.transform, piece, Vector3.up * 10f);
+					t.gameObject.AddComponent<Rigidbody>();
+					t.gameObject.SetActive(false);
+					g.fragments.Add(t);
+				}
+			});
+		}
+
+		// A challenge round (as the challenge screen starts one) on a level of the Brooklyn court with three misses and
+		// no goals, on the equipped ball 1501 (250 points): the HUD shows the dunk meter.
+		public static void StartChallenge() {
+			Directory.CreateDirectory(Application.persistentDataPath);
+			File.WriteAllText(Path.Combine(Application.persistentDataPath, "Levels.csv"), "1,Brooklyn,-1,-1,3,Base Spots,-1,-1,-1,-1,0,100,200,300,regular:1,10,25,50,100,Dunk\n");
+			PlayerPrefs.SetInt("SelectedBallID", 1501);
+			BuildRound();
+			Assert.True(RunUntil(() => LevelManager.i.Levels != null, 1f));
+			PlayerPrefs.SetInt("GameType", (int)GameType.Challenges);
+			PlayerPrefs.SetInt("LevelNum", 0);
+			GameManager.i.Launch();
+			Assert.True(RunUntil(() => CourtManager.i.GameOn && PlayerManager.i.MainPlayer.CanShoot(), 15f));
+		}
+
+		// A dunk spot that appears where the main player stands (no code of the game spawns CourtManager.dunkSpotPrefab).
+		public static DunkSpot SpotUnderPlayer() {
+			return Obj<DunkSpot>("Dunk Spot", s => {
+				s.transform.position = PlayerManager.i.MainPlayer.transform.position;
+				s.spinner = s.gameObject.AddComponent<Spinner>();
+				BoxCollider box = s.gameObject.AddComponent<BoxCollider>();
+				box.isTrigger = true;
+				box.size = new Vector3(4f, 1f, 4f);
+			});
+		}
+
+		// A finger on timing circle i: once the circle runs, it taps (down for a frame) when the moving ring has grown to `size` (the
+		// ring it homes onto is size 1), or never when size is infinite. Returns the rating the dunk then shows.
+		public static string Tap(int i, float size) {
+			DunkManager d = DunkManager.i;
+			Transform ring = d.circles[i].movingCircle;
+			Assert.True(RunUntil(() => ring.localScale.x < 1f, 10f));
+			Assert.True(RunUntil(() => ring.localScale.x >= size || d.AnalyticsDunkResults.Length > i, 10f));
+			if (d.AnalyticsDunkResults.Length == i) {
+				Input.SetMouseButton(0, true);
+				Engine.Frame();
+				Input.SetMouseButton(0, false);
+				Engine.Frame();
+			}
+			Assert.Equal(i + 1, d.AnalyticsDunkResults.Length);
+			return d.text.Text;
+		}
 	}
 
 	// ---- Scores (issue 14): local high scores, the leaderboard panel, Play Games boards and achievements, the Facebook login's screens ----

@@ -1,6 +1,7 @@
 // Stand-in for Unity's physics (Unity is not present): each fixed step moves non-kinematic bodies by velocity, gravity and forces, and
-// sends OnTriggerEnter/OnTriggerExit when a body's collider bounds start or stop overlapping a trigger. No contacts; a raycast hits the
-// nearest enabled collider on its layers (a box collider by its own box, other shapes by their world bounds), not one it starts inside.
+// sends OnTriggerEnter/OnTriggerExit when the collider bounds of a body or a character controller start or stop overlapping a trigger. No
+// contacts; a raycast hits the nearest enabled collider on its layers (a box collider by its own box, other shapes by their world bounds),
+// not one it starts inside.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -24,12 +25,13 @@ namespace UnityEngine {
 			Dictionary<Collider, Rigidbody> bodyOf = colliders.ToDictionary(c => c, c => c.attachedRigidbody);
 			HashSet<Tuple<Collider, Collider>> now = new HashSet<Tuple<Collider, Collider>>();
 			foreach (Collider a in colliders) {
+				// A character controller meets triggers as a kinematic body would.
 				Rigidbody body = bodyOf[a];
-				if (body == null || !body.detectCollisions) continue;
+				if (body == null ? !(a is CharacterController) : !body.detectCollisions) continue;
 				Bounds box = a.bounds;
 				foreach (Collider b in colliders) {
 					Rigidbody other = bodyOf[b];
-					if (other == body || (other != null && !other.detectCollisions) || !(a.isTrigger || b.isTrigger)) continue;
+					if (b == a || (body != null && other == body) || (other != null && !other.detectCollisions) || !(a.isTrigger || b.isTrigger)) continue;
 					Tuple<Collider, Collider> pair = Pair(a, b);
 					if (!ignored.Contains(pair) && box.Intersects(b.bounds)) now.Add(pair);
 				}
