@@ -75,6 +75,7 @@ public class TitleManager : SingletonScript<TitleManager>
 		if (!Tutorial.i.HasCompleted)
 		{
 			PlayerPrefs.SetInt("GameType", (int)GameType.Challenges);
+			PlayerPrefs.SetInt("LevelNum", 0);
 			PlayerPrefs.SetInt("GameDifficulty", (int)OpponentDifficulty.Normal);
 			// The level scene index is read back from PlayerPrefs by the game manager when it
 			// launches.

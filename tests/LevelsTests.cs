@@ -15,7 +15,7 @@ public class LevelsTests : GameTest {
 		PlayerPrefs.SetInt("StarsEarned1", 1);
 		LevelManager levels = Make<LevelManager>("Level Manager");
 		Engine.Run(0.1f);
-		Assert.Equal(new[] { "30s 300 pts", "5 shots 450 pts", "20s 300 pts / 3 streak", "45s 600 pts / 3 p shots", "3 misses 600 pts / 1 dunk",
+		Assert.Equal(new[] { "10 shots 300 pts", "5 shots 450 pts", "20s 300 pts / 3 streak", "45s 600 pts / 3 p shots", "3 misses 600 pts / 1 dunk",
 			"40s 600 pts", "8 shots 900 pts / 1 p dunk", "2 misses 900 pts / 4 streak", "60s 1,500 pts / 5 streak / 2 p shots", "4 shots 300 pts" },
 			levels.Levels.Select(l => l.LimitsMiniDisplay() + " " + l.MiniDisplay()));
 		Level windy = levels.Levels[7];
@@ -61,7 +61,7 @@ public class LevelsTests : GameTest {
 		Assert.True(map.Visible);
 		LevelButton[] buttons = map.screenTransform.GetComponentsInChildren<LevelButton>();
 		Assert.Equal(13, buttons.Length);
-		Assert.Equal(new[] { "Level Header 0:   ", "Level 0: CHALLENGE 1 30s 950 pts", "Level 1: CHALLENGE 2 5 shots 450 pts",
+		Assert.Equal(new[] { "Level Header 0:   ", "Level 0: CHALLENGE 1 10 shots 950 pts", "Level 1: CHALLENGE 2 5 shots 450 pts",
 			"Level 2: CHALLENGE 3 20s 300 pts / 3 streak", "Level 3: CHALLENGE 4 45s locked" }, buttons.Take(5).Select(Shown));
 		Assert.Equal(new[] { "Level Header 1", "Level 5", "Level 9", "More Levels" }, new[] { 6, 7, 11, 12 }.Select(i => buttons[i].name));
 		Assert.Same(LevelManager.i.levelImages[2], buttons[0].backgroundRenderer.material.mainTexture);

@@ -145,8 +145,9 @@ public abstract class GameTest : IDisposable {
 		Obj<Camera>("Vignette Camera", c => c.tag = "VignetteCamera");
 		Spot(new GameObject("Audio").transform, "Music", Vector3.zero).gameObject.AddComponent<AudioSource>();
 
-		// Persistent managers.
-		foreach (Component m in new Component[] {
+		// Persistent managers, the level table's among them (a first run's title launches level 0 at once); a reload of the main
+		// scene finds them kept.
+		if (!Fader.Exists()) foreach (Component m in new Component[] {
 			Obj<DeviceManager>("Device Manager"), Obj<AudioManager>("Audio Manager"), Obj<MusicManager>("Music Manager"),
 			Obj<UIManager>("UI Manager"), Obj<Fader>("Fader"), Obj<PauseManager>("Pause Manager"),
 			Obj<LocalHighScoreManager>("Local High Score Manager"), Obj<CurrencyManager>("Currency Manager"),
@@ -154,13 +155,13 @@ public abstract class GameTest : IDisposable {
 				.Select(d => new Leaderboard("ARCADE_THREE_BALL_" + d, "board-" + d.ToLowerInvariant(), d)).ToArray()),
 			Obj<ParseUserManager>("Parse User Manager"), Obj<AdManager>("Ad Manager"), Obj<AchievementManager>("Achievement Manager"),
 			Obj<AnimationManager>("Animation Manager", a => { a.shootAnimationLength = 0.6f; Dunk.Animations(a); }),
+			Obj<LevelManager>("Level Manager", l => {
+				l.sceneNames.AddRange(courts.Take(4));
+				l.levelImages = courts.Take(4).Select(_ => new Texture2D(1, 1)).ToArray();
+			}),
 		}) UnityEngine.Object.DontDestroyOnLoad(m);
 
 		// The main scene's managers.
-		Obj<LevelManager>("Level Manager", l => {
-			l.sceneNames.AddRange(courts.Take(4));
-			l.levelImages = courts.Take(4).Select(_ => new Texture2D(1, 1)).ToArray();
-		});
 		Obj<StoreManager>("Store Manager", s => s.inventory = new[] { 1500, 1501 }.Select(id => new StoreItem { type = StoreItemType.Balls, id = id }).ToArray());
 		Obj<CharacterManager>("Character Manager", c => {
 			c.playerPrefab = PlayerPrefab();
@@ -191,7 +192,7 @@ public abstract class GameTest : IDisposable {
 		Obj<DunkEmitters>("Dunk Emitters");
 		Obj<MultiplayerGameManager>("Multiplayer Game Manager");
 		Obj<TutorialManager>("Tutorial Manager");
-		Obj<Tutorial>("Tutorial");
+		Obj<Tutorial>("Tutorial", Lessons.Dialogs);
 		Obj<FlyingTextManager>("Flying Text Manager", f => {
 			f.flyingTextPrefab = Prefab<FlyingText>("Flying Text", t => t.gameObject.AddComponent<AudioSource>());
 			f.beatLevelTextPrefab = Prefab<FlyingText>("Beat Level Text", t => t.gameObject.AddComponent<AudioSource>());
@@ -1295,9 +1296,12 @@ public abstract class GameTest : IDisposable {
 
 		// The round (BuildRound) with the title's locker room, menus and store (Title.Menu) in front of it and the game manager switched
 		// off beside the title, the level end's popups, and the screen's camera effects; runs until the title has launched and shows
-		// its menu. A game then starts as the player starts one: a screen's Play opens the store, whose Continue hands it to the title.
+		// its menu (a first run, the tutorial not done, launches its game instead). A game then starts as the player starts one: a
+		// screen's Play opens the store, whose Continue hands it to the title.
 		public static void Scene() {
 			BuildRound(true);
+			// The level table is in before the title starts, as the intro's seconds leave it.
+			Assert.True(RunUntil(() => LevelManager.i.Levels != null, 1f));
 			Title.LockerRoom();
 			Make<CameraEffects>("Camera Effects", e => e.desaturate = e.gameObject.AddComponent<DesaturateEffect>());
 			Obj<LevelFailedUI>("Level Failed UI");
@@ -1305,7 +1309,7 @@ public abstract class GameTest : IDisposable {
 			Obj<ShotUI>("Shot UI");
 			Blank(Title.Menu().gameManager.GetComponent<GameManager>()).lastShotClips = new[] { new AudioClip(), new AudioClip() };
 			Blank(LevelSelectScreen.i).earnedStarClip = new[] { new AudioClip(), new AudioClip(), new AudioClip() };
-			Assert.True(RunUntil(() => ArcadeScreen.i.settingsButton.Visible, 5f));
+			if (Tutorial.i.HasCompleted) Assert.True(RunUntil(() => ArcadeScreen.i.settingsButton.Visible, 5f));
 		}
 
 		// Opens a level's screen, presses its Play and the store's Continue, and runs until the level's round is on.
@@ -1315,6 +1319,15 @@ public abstract class GameTest : IDisposable {
 			Assert.True(StoreScreen.i.Visible);
 			StoreScreen.i.continueButton.GetComponent<UIButton>().ForceClick();
 			Assert.True(RunUntil(() => CourtManager.i.GameOn, 20f));
+		}
+	}
+
+	// ---- Tutorials (issue 10): the first-run tutorial's dialogs (BuildRound uses these) ----
+	protected static class Lessons {
+		// A dialog for each TutorialScreen, in the enum's order (the code indexes them by it); the Shooting one slides its "Dialog" child.
+		public static void Dialogs(Tutorial t) {
+			t.dialogTransforms = Enum.GetNames(typeof(TutorialScreen)).Select(n => Part(t.transform, n, typeof(Renderer)).transform).ToArray();
+			Part(t.dialogTransforms[0], "Dialog", typeof(Renderer));
 		}
 	}
 }
