@@ -476,7 +476,7 @@ public class Tutorial : SingletonScript<Tutorial>
 		}
 
 		shotsInARowMissed = 0;
-		// Normal shots hand the ball straight back so the tutorial never stalls without a ball.
+		// Jump shots hand the ball straight back so the tutorial never stalls without a ball.
 		if(shotType == ShotType.Jump)
 			GameManager.i.GiveBall(PlayerManager.i.MainPlayer);
 		// Dunk power is kept only on the dunk steps. Every other score clears it.
