@@ -8,7 +8,7 @@ public class ArcadeTests : GameTest {
 	public void PickACourtAndDifficultyThenStartTheRound() {
 		PlayerPrefs.SetInt("CurrentLevel", 10);
 		Challenge.Scene();
-		Title.Press("Arcade Screen/1 Arcade");
+		Press("Arcade Screen/1 Arcade");
 		ArcadePlayScreen screen = ArcadePlayScreen.i;
 
 		Press(screen, "PreviousLevelPressed");

@@ -10,15 +10,15 @@ public class DefenderTests : GameTest {
 	public void PlayDefenderOpensTheStoreWhosePlayLaunchesADefenderGame() {
 		PlayerPrefsx.SetInt("CompletedTutorial", 1);
 		TitleManager title = Title.Scene();
-		Title.Button(GameObject.Find("Arcade Games Menu").transform, "Defender", GameObject.Find("Title UI"), "PlayDefenderPressed");
+		Button(GameObject.Find("Arcade Games Menu").transform, "Defender", GameObject.Find("Title UI"), "PlayDefenderPressed");
 		Assert.True(RunUntil(() => SingletonScript<ArcadeScreen>.i.settingsButton.Visible, 2f));
 
-		Title.Press("Arcade Games Menu/Defender");
+		Press("Arcade Games Menu/Defender");
 		Engine.Run(0.2f);
 		Assert.True(StoreScreen.i.Visible);
 		Assert.Equal("PLAY", StoreScreen.i.continueButtonText.Text);
 		Assert.False(SingletonScript<ArcadeScreen>.i.settingsButton.Visible);
-		Title.Press("Store Screen/Continue");
+		Press("Store Screen/Continue");
 		Assert.True(RunUntil(() => !title.gameObject.activeSelf, 2f));
 		Assert.Equal((int)GameType.Defender, PlayerPrefs.GetInt("GameType"));
 		Assert.Equal(GameType.Defender, GameManager.i.GameType);

@@ -8,7 +8,7 @@ using Xunit;
 public class EntryTests : GameTest {
 	[Fact]
 	public void MusicPlaysTheAskedTrackFadesStopsAndStaysOffOnceTurnedOff() {
-		AudioSource source = Title.Part<AudioSource>(new GameObject("Audio").transform, "Music");
+		AudioSource source = Part<AudioSource>(new GameObject("Audio").transform, "Music");
 		source.loop = true;
 		AudioClip title = new AudioClip(), game = new AudioClip(), store = new AudioClip();
 		System.Action<MusicManager> tracks = m => { m.titleTrack = title; m.gameTrack = game; m.storeTrack = store; };
@@ -51,7 +51,7 @@ public class EntryTests : GameTest {
 	public void StoreLinkButtonsOpenTheirStorePages() {
 		Scores.Ui();
 		string[] opened = new[] { typeof(RateUsButton), typeof(HighwayRiderButton) }.Select(link => {
-			UIButton button = Title.Button(null, link.Name, null, "ButtonPressed");
+			UIButton button = Button(null, link.Name, null, "ButtonPressed");
 			button.target = button.gameObject;
 			button.gameObject.AddComponent(link);
 			button.ForceClick();
@@ -65,10 +65,10 @@ public class EntryTests : GameTest {
 	public void ANewerVersionNumberShowsThePanelWithItsTipAndContinueOpensTheStore() {
 		Scores.Ui();
 		NewVersionUI panel = Make<NewVersionUI>("New Version UI", n => {
-			Title.Art("Panel", n.transform);
-			n.tipText = Title.Part<CCText>(n.transform, "Tip");
+			Art("Panel", n.transform);
+			n.tipText = Part<CCText>(n.transform, "Tip");
 			n.tipText.Text = "SCENE TIP";
-			n.continueButton = Title.Button(n.transform, "Continue", n.gameObject, "ContinuePressed");
+			n.continueButton = Button(n.transform, "Continue", n.gameObject, "ContinuePressed");
 		});
 		Renderer art = panel.transform.Find("Panel").GetComponent<Renderer>();
 		// The addresses the code names are http ones: they fail here, and the panel stays hidden with the scene's tip.

@@ -35,7 +35,7 @@ public class FacebookTests : GameTest {
 		Played(2, new[] { 150, 1, 3, 20, 10, 4 }, new[] { 250, 2, 1, 9, 7, 5 });
 		Scores.Levels(3);
 		GameObject title = new GameObject("Title UI", typeof(TitleUIActionManager));
-		UIButton facebook = Scores.Button(title.transform, "Facebook Button", title, "FacebookPressed");
+		UIButton facebook = Button(title.transform, "Facebook Button", title, "FacebookPressed");
 		Engine.Run(0.1f);
 
 		facebook.ForceClick();

@@ -56,7 +56,7 @@ public class LevelsTests : GameTest {
 			("LevelPlays2", 4), ("TotalShotsTaken2", 10), ("TotalShotsMade2", 7), ("LongestStreak2", 2) }) PlayerPrefs.SetInt(key, value);
 		Challenge.Scene();
 
-		Title.Press("Arcade Screen/2 Tournament");
+		Press("Arcade Screen/2 Tournament");
 		LevelSelectScreen map = LevelSelectScreen.i;
 		Assert.True(map.Visible);
 		LevelButton[] buttons = map.screenTransform.GetComponentsInChildren<LevelButton>();

@@ -11,9 +11,9 @@ public class MultiplayerTests : GameTest {
 	[Fact]
 	public void PlayOnAnUnlockedCourtLooksForAMatchAndTheScreenWaitsForAnOpponent() {
 		Online.Title();
-		Title.Press("Arcade Screen/3 Multiplayer");
+		Press("Arcade Screen/3 Multiplayer");
 		Assert.True(MultiplayerStartScreen.i.playLevelButton.AcceptsInput);
-		Title.Press("Multiplayer Start Screen/Play");
+		Press("Multiplayer Start Screen/Play");
 
 		MultiplayerPlayScreen play = MultiplayerPlayScreen.i;
 		Assert.False(MultiplayerStartScreen.i.Visible);
@@ -77,7 +77,7 @@ public class MultiplayerTests : GameTest {
 		Assert.Equal(Time.realtimeSinceStartup + 5f, NetworkTime.Time(), 3);
 
 		MultiplayerPlayScreen play = MultiplayerPlayScreen.i;
-		Title.Press("Multiplayer Play Screen/Ready");
+		Press("Multiplayer Play Screen/Ready");
 		Assert.False(play.readyButton.Visible);
 		Assert.Single(Online.Sent(PacketType.OPPONENT_READY));
 		Engine.Run(1f);

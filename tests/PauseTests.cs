@@ -11,12 +11,12 @@ public class PauseTests : GameTest {
 	static Dialog TapPause() {
 		Assert.True(RunUntil(() => PauseButton.i.Visible, 2f));
 		Engine.Run(1f);
-		Pause.Tap(PauseButton.i);
+		Tap(PauseButton.i);
 		return GameObject.Find("Three Button Dialog(Clone)").GetComponent<Dialog>();
 	}
 
 	static void TapButton(Dialog dialog, string button) {
-		Pause.Tap(dialog.transform.Find(button));
+		Tap(dialog.transform.Find(button));
 	}
 
 	[Fact]
@@ -29,7 +29,7 @@ public class PauseTests : GameTest {
 		Ball ball = PlayerManager.i.MainPlayer.HoldingBall;
 		Swipe(0f, PowerUI.i.TargetPos / 1.9f * Screen.height);
 		Assert.True(RunUntil(() => ball.IsShooting(), 2f));
-		Pause.Tap(PauseButton.i);
+		Tap(PauseButton.i);
 		PauseManager.pauseEvent -= listen;
 
 		Assert.True(PauseManager.i.Paused);

@@ -121,6 +121,62 @@ public abstract class GameTest : IDisposable {
 		return t;
 	}
 
+	// ---- Plain scene parts: children with only the components named, the UI's texts and buttons, and a finger on them ----
+
+	protected static GameObject Child(Transform parent, string name, params Type[] components) {
+		GameObject go = new GameObject(name);
+		go.transform.SetParent(parent, false);
+		foreach (Type t in components) go.AddComponent(t);
+		return go;
+	}
+
+	// A child with a component of type T alone (unlike Part(parent, name, type): no renderer, nothing blanked).
+	protected static T Part<T>(Transform parent, string name) where T : Component {
+		return Child(parent, name, typeof(T)).GetComponent<T>();
+	}
+
+	// A placeholder piece of art: an object with a renderer.
+	protected static Transform Art(string name, Transform parent = null) {
+		return Child(parent, name, typeof(MeshRenderer)).transform;
+	}
+
+	// A text mesh with its renderer.
+	protected static CCText Text(Transform parent, string name) {
+		return Child(parent, name, typeof(CCText), typeof(MeshRenderer)).GetComponent<CCText>();
+	}
+
+	// A UI button that sends its target the message named; a test presses it as a player would, through ForceClick.
+	protected static UIButton Button(Transform parent, string name, GameObject target, string message) {
+		UIButton button = Part<UIButton>(parent, name);
+		button.target = target;
+		button.messageName = message;
+		return button;
+	}
+
+	// Presses the button found at a path.
+	protected static void Press(string path) {
+		GameObject.Find(path).GetComponent<UIButton>().ForceClick();
+	}
+
+	// Where the UI camera shows a point.
+	protected static Vector3 OnScreen(Vector3 world) {
+		Camera cam = GameObject.FindWithTag("UICamera").GetComponent<Camera>();
+		Vector3 p = Quaternion.Inverse(cam.transform.rotation) * (world - cam.transform.position);
+		float half = cam.orthographic ? cam.orthographicSize : p.z * Mathf.Tan(cam.fieldOfView * 0.5f * Mathf.Deg2Rad);
+		return new Vector3((p.x / (half * cam.aspect) + 1f) * Screen.width / 2f, (p.y / half + 1f) * Screen.height / 2f, 0f);
+	}
+
+	// A finger's tap on a point or a UI button, through the Input stand-in where the UI camera shows it.
+	protected static void Tap(Component button) { Tap(button.transform.position); }
+
+	protected static void Tap(Vector3 world) {
+		Input.mousePosition = OnScreen(world);
+		Input.SetMouseButton(0, true);
+		Engine.Run(0.05f);
+		Input.SetMouseButton(0, false);
+		Engine.Run(0.05f);
+	}
+
 	// ---- An arcade round: what GameManager.NewGame and a round read ----
 	// BuildRound() makes the main scene of a round: the managers (the persistent ones kept with DontDestroyOnLoad), the game's
 	// UI, the cameras, the ball (ids 1500 and 1501, worth 100 and 250) and player prefabs, and registers the court scenes
@@ -143,7 +199,7 @@ public abstract class GameTest : IDisposable {
 		// Cameras and the art-less objects found by name or tag.
 		Obj<Camera>("UI Camera", c => c.tag = "UICamera");
 		Obj<Camera>("Vignette Camera", c => c.tag = "VignetteCamera");
-		Spot(new GameObject("Audio").transform, "Music", Vector3.zero).gameObject.AddComponent<AudioSource>();
+		Part<AudioSource>(new GameObject("Audio").transform, "Music");
 
 		// Persistent managers, the level table's among them (a first run's title launches level 0 at once); a reload of the main
 		// scene finds them kept.
@@ -437,20 +493,9 @@ public abstract class GameTest : IDisposable {
 	protected static class Scores {
 		public static readonly string[] Boards = { "ARCADE_THREE_BALL_EASY", "ARCADE_THREE_BALL_MEDIUM", "ARCADE_THREE_BALL_HARD" };
 
-		static GameObject Part(Transform parent, string name) { GameObject go = new GameObject(name); go.transform.parent = parent; return go; }
-		static CCText Text(Transform parent, string name) { GameObject go = Part(parent, name); go.AddComponent<MeshRenderer>(); return go.AddComponent<CCText>(); }
-		static Renderer Art(Transform parent, string name) { return Part(parent, name).AddComponent<MeshRenderer>(); }
-		public static UIButton Button(Transform parent, string name, GameObject target, string message) {
-			UIButton b = Part(parent, name).AddComponent<UIButton>();
-			b.textures = new Texture2D[0]; b.colors = new Color[0]; b.target = target; b.messageName = message;
-			b.buttonCrumb = new AudioCrumb { clip = new AudioClip() };
-			return b;
-		}
-		static void Cam(string name, string tag) { GameObject go = new GameObject(name); go.tag = tag; go.AddComponent<Camera>(); }
-
 		// The UI's sounds and the camera that buttons look up.
 		public static void Ui() {
-			Cam("UI Camera", "UICamera");
+			Make<Camera>("UI Camera", c => c.tag = "UICamera");
 			Make<AudioManager>("Audio Manager");
 			Make<UIManager>("UI Manager", u => u.mainButtonCrumb = u.altButtonCrumb = u.selectButton = new AudioCrumb { clip = new AudioClip() });
 		}
@@ -470,7 +515,7 @@ public abstract class GameTest : IDisposable {
 			return Make<LeaderboardUI>("Leaderboard", l => {
 				Transform t = l.transform;
 				l.scoreItems = new LeaderboardUI.Item[3];
-				for (int i = 0; i < 3; i++) l.scoreItems[i] = new LeaderboardUI.Item { icon = Art(t, "Icon " + i), number = Art(t, "Number " + i), name = Text(t, "Name " + i), score = Text(t, "Score " + i) };
+				for (int i = 0; i < 3; i++) l.scoreItems[i] = new LeaderboardUI.Item { icon = Part<MeshRenderer>(t, "Icon " + i), number = Part<MeshRenderer>(t, "Number " + i), name = Text(t, "Name " + i), score = Text(t, "Score " + i) };
 				l.playerColor = Color.red;
 				l.headerText = Text(t, "Header");
 				l.noScoresText = Text(t, "No Scores");
@@ -501,7 +546,7 @@ public abstract class GameTest : IDisposable {
 			main.tag = "MainCamera";
 			main.AddComponent<Camera>(); main.AddComponent<CameraShake>(); main.AddComponent<CameraSway>();
 			new GameObject("Device Manager", typeof(DeviceManager));
-			Cam("Vignette Camera", "VignetteCamera");
+			Make<Camera>("Vignette Camera", c => c.tag = "VignetteCamera");
 			new GameObject("Vignette", typeof(MeshRenderer), typeof(Vignette));
 			Make<GameCamera>("Game Camera", c => {
 				c.blurMotion = main.AddComponent<AmplifyMotionEffect>();
@@ -510,28 +555,28 @@ public abstract class GameTest : IDisposable {
 			});
 			Make<CurrencyManager>("Currency Manager");
 			Make<CoinUI>("Coin UI", c => {
-				c.brokenHeartTransform = Part(c.transform, "Broken Heart").transform;
-				c.rechargeTransform = Part(c.transform, "Recharge").transform;
+				c.brokenHeartTransform = Child(c.transform, "Broken Heart").transform;
+				c.rechargeTransform = Child(c.transform, "Recharge").transform;
 				c.currencyMesh = Text(c.transform, "Coins");
 				c.starsMesh = Text(c.transform, "Stars");
 			});
 			UIScroller scroller = Scroller("Level Scroller");
 			LevelSelectScreen map = Make<LevelSelectScreen>("Level Select", s => {
-				s.screenTransform = Part(s.transform, "Screen").transform;
-				LevelButton b = Part(s.screenTransform, "Level 0").AddComponent<LevelButton>();
+				s.screenTransform = Child(s.transform, "Screen").transform;
+				LevelButton b = Part<LevelButton>(s.screenTransform, "Level 0");
 				b.headerText = Text(b.transform, "Header");
 				b.scoreText = Text(b.transform, "Score");
 				b.limitText = Text(b.transform, "Limit");
-				b.backgroundRenderer = Art(b.transform, "Background");
-				b.starTransforms = new[] { Art(b.transform, "Star 1").transform, Art(b.transform, "Star 2").transform, Art(b.transform, "Star 3").transform };
+				b.backgroundRenderer = Part<MeshRenderer>(b.transform, "Background");
+				b.starTransforms = new[] { Art("Star 1", b.transform), Art("Star 2", b.transform), Art("Star 3", b.transform) };
 				b.button = Button(b.transform, "Button", s.gameObject, "LevelPressed");
 				s.uiScroller = scroller;
 				s.baseMaterial = new Material((Shader)null);
-				s.particleSystem = Part(s.transform, "Particles").transform;
+				s.particleSystem = Child(s.transform, "Particles").transform;
 				s.maxLevelButtons = 8;
 			});
 			Make<PlayerIconManager>("Player Icons", m => {
-				m.playerIcon = Part(map.screenTransform, "Player Icon").AddComponent<LevelSelectPlayerIcon>();
+				m.playerIcon = Part<LevelSelectPlayerIcon>(map.screenTransform, "Player Icon");
 				m.playerIcon.rend = m.playerIcon.gameObject.AddComponent<MeshRenderer>();
 			});
 			return map;
@@ -541,11 +586,11 @@ public abstract class GameTest : IDisposable {
 		public static LevelHighScoreUI LevelScores() {
 			UIScroller scroller = Scroller("Level Scores Scroller");
 			return Make<LevelHighScoreUI>("Level High Scores", u => {
-				u.playerIconGroup = Part(u.transform, "Player 0").transform;
-				Art(u.playerIconGroup, "Icon");
-				Art(u.playerIconGroup, "background");
+				u.playerIconGroup = Child(u.transform, "Player 0").transform;
+				Art("Icon", u.playerIconGroup);
+				Art("background", u.playerIconGroup);
 				Text(u.playerIconGroup, "Score Text");
-				u.backgroundTransform = Art(u.transform, "Background").transform;
+				u.backgroundTransform = Art("Background", u.transform);
 				u.normalBackground = new Texture2D(1, 1);
 				u.facebookBackground = new Texture2D(1, 1);
 				u.scroller = scroller;
@@ -556,34 +601,6 @@ public abstract class GameTest : IDisposable {
 
 	// Title side: the global managers the intro and the title use, the title scene's objects, the main menu screens and their buttons.
 	protected static class Title {
-		// A placeholder piece of art: an object with a renderer.
-		public static Transform Art(string name, Transform parent = null) {
-			return Child(parent, name, typeof(MeshRenderer)).transform;
-		}
-
-		public static GameObject Child(Transform parent, string name, params Type[] components) {
-			GameObject go = new GameObject(name);
-			go.transform.SetParent(parent, false);
-			foreach (Type t in components) go.AddComponent(t);
-			return go;
-		}
-
-		public static T Part<T>(Transform parent, string name) where T : Component {
-			return Child(parent, name, typeof(T)).GetComponent<T>();
-		}
-
-		// A UI button that sends its target the message named; a test presses it as a player would, through ForceClick.
-		public static UIButton Button(Transform parent, string name, GameObject target, string message) {
-			UIButton button = Part<UIButton>(parent, name);
-			button.target = target;
-			button.messageName = message;
-			return button;
-		}
-
-		public static void Press(string path) {
-			GameObject.Find(path).GetComponent<UIButton>().ForceClick();
-		}
-
 		// The global managers' black cover and sound pool, kept across scene loads as GlobalManagers keeps them.
 		public static Fader Fader() {
 			Fader fader = Make<Fader>("Fader", f => f.gameObject.AddComponent<MeshRenderer>());
@@ -632,17 +649,22 @@ public abstract class GameTest : IDisposable {
 			});
 			Make<SweepTransform>("Sweep Transform");
 			Make<CameraEffects>("Camera Effects", e => e.desaturate = e.gameObject.AddComponent<DesaturateEffect>());
-			Make<CharacterManager>("Character Manager", m => {
-				m.baseTorsoMat = m.baseLegsMat = m.baseHeadMat = m.baseJerseyMat = m.baseShortsMat = m.baseShoesMat = m.baseUnderwearMat = new Material((Shader)null);
-				m.playerPrefab = PlayerPrefab();
-				GameObject combine = Engine.Prefab("Combine Textures Camera");
-				combine.AddComponent<Camera>();
-				m.combineTexturesCameraPrefab = combine.AddComponent<CombineTexturesCamera>();
-			});
+			Characters(PlayerPrefab);
 			Make<BallManager>("Ball Manager", m => { m.ballPrefabs = new[] { BallPrefab(1500) }; m.bounceClips = new[] { new AudioClip() }; });
 			Make<StoreManager>("Store Manager", m => m.inventory = new[] { new StoreItem { id = 1500, type = StoreItemType.Balls, name = "BALL", icon = new Texture2D(1, 1) } });
 			Make<CoinUI>("Coin UI", c => { c.brokenHeartTransform = c.rechargeTransform = Art("Heart", c.transform); c.currencyMesh = c.starsMesh = Part<CCText>(c.transform, "Coins"); });
 			Hud();
+		}
+
+		// The character manager, with the outfit's base materials, the player prefab that playerPrefab builds and the camera that combines textures.
+		public static void Characters(Func<Player> playerPrefab) {
+			Make<CharacterManager>("Character Manager", m => {
+				m.baseTorsoMat = m.baseLegsMat = m.baseHeadMat = m.baseJerseyMat = m.baseShortsMat = m.baseShoesMat = m.baseUnderwearMat = new Material((Shader)null);
+				m.playerPrefab = playerPrefab();
+				GameObject combine = Engine.Prefab("Combine Textures Camera");
+				combine.AddComponent<Camera>();
+				m.combineTexturesCameraPrefab = combine.AddComponent<CombineTexturesCamera>();
+			});
 		}
 
 		// The player prefab: the model's parts by the names MultipartCharacter sorts them by, the bones the code looks up, the spinnable centre.
@@ -671,7 +693,7 @@ public abstract class GameTest : IDisposable {
 			return player;
 		}
 
-		static Ball BallPrefab(int id) {
+		public static Ball BallPrefab(int id) {
 			GameObject go = Engine.Prefab("Ball " + id);
 			go.AddComponent<SphereCollider>();
 			go.AddComponent<Rigidbody>();
@@ -757,8 +779,8 @@ public abstract class GameTest : IDisposable {
 				p.leaderboard.previousButton = Button(board, "Previous", p.leaderboard.gameObject, "PreviousScoresPressed");
 				p.leaderboard.nextButton = Button(board, "Next", p.leaderboard.gameObject, "NextScoresPressed");
 				p.leaderboard.headerText = Part<CCText>(board, "Header");
-				p.leaderboard.noScoresText = Child(board, "No Scores", typeof(CCText), typeof(MeshRenderer)).GetComponent<CCText>();
-				p.leaderboard.connectToFacebookText = Child(board, "Connect", typeof(CCText), typeof(MeshRenderer)).GetComponent<CCText>();
+				p.leaderboard.noScoresText = Text(board, "No Scores");
+				p.leaderboard.connectToFacebookText = Text(board, "Connect");
 				p.playLevelTransform = p.endGameTransform = p.scoreGroup = p.highScoreGroup = p.coinsEarnedGroup = p.levelSelectGroup = p.difficultyGroup = p.ratingGroup
 					= p.playLevelBackgroundTransform = Art("Groups", t);
 				p.playLevelButton = Button(t, "Play", p.gameObject, "PlayPressed");
@@ -820,7 +842,7 @@ public abstract class GameTest : IDisposable {
 				s.storeInventory = inventory;
 				s.headerText = Part<CCText>(t, "Header");
 				s.costGroup = s.starsGroup = s.purchasableGroup = s.ballInfoScreenTransform = Child(t, "Groups").transform;
-				s.priceText = s.starsText = s.purchasableText = s.ballPointsText = s.powerUpText = Child(t, "Text", typeof(CCText), typeof(MeshRenderer)).GetComponent<CCText>();
+				s.priceText = s.starsText = s.purchasableText = s.ballPointsText = s.powerUpText = Text(t, "Text");
 				s.purchasableGroupBGRegular = s.purchasableGroupBGBig = Child(t, "Purchasable BG");
 				s.buyButton = Button(t, "Buy", s.gameObject, "BuyPressed");
 				s.buyButtonRenderer = s.buyButton.gameObject.AddComponent<MeshRenderer>();
@@ -873,17 +895,6 @@ public abstract class GameTest : IDisposable {
 			return new StoreItem { id = id, type = type, name = "ITEM " + id, cost = cost, stars = stars, icon = new Texture2D(1, 1) { name = "Icon " + id } };
 		}
 
-		static GameObject Child(Transform parent, string name, params Type[] components) {
-			GameObject go = new GameObject(name);
-			go.transform.SetParent(parent, false);
-			foreach (Type t in components) go.AddComponent(t);
-			return go;
-		}
-
-		static T Part<T>(Transform parent, string name) where T : Component {
-			return Child(parent, name, typeof(T)).GetComponent<T>();
-		}
-
 		// Cameras and managers; stars come from the stock level table (level 1 holds them).
 		public static StoreManager Managers(int coins, int stars, params StoreItem[] items) {
 			PlayerPrefsx.SetInt("Currency", coins);
@@ -909,30 +920,28 @@ public abstract class GameTest : IDisposable {
 				g.inputBlockerHalf = Part<BoxCollider>(g.transform, "Input Blocker Half");
 				g.transform.position = new Vector3(0f, 100f, 0f);
 			});
-			Make<DialogManager>("Dialog Manager", d => {
-				d.oneButtonDialogPrefab = DialogPrefab("One Button Dialog", "Button 1");
-				d.twoButtonDialogPrefab = DialogPrefab("Two Button Dialog", "Button 1", "Cancel Button");
-				d.threeButtonDialogPrefab = DialogPrefab("Three Button Dialog", "Button 1", "Button 2", "Cancel Button");
-			});
-			Make<BallManager>("Ball Manager", m => { m.ballPrefabs = new[] { BallPrefab(1500), BallPrefab(1501) }; m.bounceClips = new[] { new AudioClip() }; });
-			Make<CharacterManager>("Character Manager", m => {
-				m.baseTorsoMat = m.baseLegsMat = m.baseHeadMat = m.baseJerseyMat = m.baseShortsMat = m.baseShoesMat = m.baseUnderwearMat = new Material((Shader)null);
-				m.playerPrefab = CharacterPrefab();
-				GameObject combine = Engine.Prefab("Combine Textures Camera");
-				combine.AddComponent<Camera>();
-				m.combineTexturesCameraPrefab = combine.AddComponent<CombineTexturesCamera>();
-			});
+			Dialogs();
+			Make<BallManager>("Ball Manager", m => { m.ballPrefabs = new[] { Title.BallPrefab(1500), Title.BallPrefab(1501) }; m.bounceClips = new[] { new AudioClip() }; });
+			Title.Characters(CharacterPrefab);
 			StoreManager store = Make<StoreManager>("Store Manager", s => { s.inventory = items; s.noneTex = new Texture2D(1, 1); });
 			Make<PackManager>("Billing", p => p.packs = new[] { new Pack { productIdentifier = "250_COINS" }, new Pack { productIdentifier = "SCRATCHER_PACK" } });
 			Make<AdManager>("Ads");
 			Make<CoinUI>("Coin UI", c => {
 				c.currencyMesh = Part<CCText>(c.transform, "Coins");
 				c.starsMesh = Part<CCText>(c.transform, "Stars");
-				c.coinTransform = Child(c.transform, "Coin", typeof(MeshRenderer)).transform;
-				c.brokenHeartTransform = c.rechargeTransform = c.starTransform = Child(c.transform, "Heart", typeof(MeshRenderer)).transform;
+				c.coinTransform = Art("Coin", c.transform);
+				c.brokenHeartTransform = c.rechargeTransform = c.starTransform = Art("Heart", c.transform);
 			});
 			RunUntil(() => SingletonScript<LevelManager>.i.StarsEarned() >= 0, 1f);
 			return store;
+		}
+
+		public static DialogManager Dialogs() {
+			return Make<DialogManager>("Dialog Manager", d => {
+				d.oneButtonDialogPrefab = DialogPrefab("One Button Dialog", "Button 1");
+				d.twoButtonDialogPrefab = DialogPrefab("Two Button Dialog", "Button 1", "Cancel Button");
+				d.threeButtonDialogPrefab = DialogPrefab("Three Button Dialog", "Button 1", "Button 2", "Cancel Button");
+			});
 		}
 
 		public static Dialog DialogPrefab(string name, params string[] buttons) {
@@ -942,17 +951,6 @@ public abstract class GameTest : IDisposable {
 			dialog.bodyText = Part<CCText>(dialog.transform, "Body");
 			dialog.buttonText = Array.ConvertAll(buttons, b => Part<DialogButton>(dialog.transform, b).text = Part<CCText>(dialog.transform.Find(b), "Text"));
 			return dialog;
-		}
-
-		static Ball BallPrefab(int id) {
-			GameObject go = Engine.Prefab("Ball " + id);
-			go.AddComponent<SphereCollider>();
-			go.AddComponent<Rigidbody>();
-			Child(go.transform, "Ball", typeof(MeshRenderer));
-			Ball ball = go.AddComponent<Ball>();
-			ball.id = id;
-			ball.shadowTransform = Child(go.transform, "Shadow", typeof(MeshRenderer)).transform;
-			return ball;
 		}
 
 		// The player prefab: the model's parts by the names MultipartCharacter sorts them by, the bones the code looks up, the store's camera views.
@@ -967,7 +965,7 @@ public abstract class GameTest : IDisposable {
 			foreach (string part in new[] { "head 1000", "head 1002", "head 1003", "torso skinny", "torso strong", "torso hands skinny", "torso hands strong", "legs skinny", "legs strong",
 				"shoes", "underwear", "jersey skinny", "jersey strong", "hoodie skinny", "hoodie strong", "muscle shirt skinny", "muscle shirt strong",
 				"tshirt skinny", "tshirt strong", "shorts skinny", "shorts strong", "sweatpants skinny", "sweatpants strong" })
-				Child(model.transform, part, typeof(MeshRenderer));
+				Art(part, model.transform);
 			Transform hips = Child(model.transform, "Player_Hips").transform;
 			Child(hips, "Hips");
 			Child(hips, "Head");
@@ -980,7 +978,7 @@ public abstract class GameTest : IDisposable {
 			center.layer = 8;
 			Player player = go.AddComponent<Player>();
 			player.characterController = controller;
-			player.shadowTransform = Child(go.transform, "Shadow", typeof(MeshRenderer)).transform;
+			player.shadowTransform = Art("Shadow", go.transform);
 			model.GetComponent<PlayerFace>().player = player;
 			model.AddComponent<MultipartCharacter>();
 			return player;
@@ -999,31 +997,6 @@ public abstract class GameTest : IDisposable {
 			return title.TitlePlayer;
 		}
 
-		public static void Press(string button) {
-			GameObject.Find(button).GetComponent<UIButton>().ForceClick();
-		}
-
-		// Where the UI camera (orthographic, centred, 360 pixels a unit) shows a point.
-		static Vector3 OnScreen(Vector3 world) {
-			return new Vector3(640f + 360f * world.x, 360f + 360f * world.y, 0f);
-		}
-
-		// A tap through the Input stand-in.
-		public static void Tap(Vector3 world) {
-			Input.mousePosition = OnScreen(world);
-			Input.SetMouseButton(0, true);
-			Engine.Run(0.05f);
-			Input.SetMouseButton(0, false);
-			Engine.Run(0.05f);
-		}
-
-		static UIButton Button(Transform parent, string name, GameObject target, string message) {
-			UIButton button = Part<UIButton>(parent, name);
-			button.target = target;
-			button.messageName = message;
-			return button;
-		}
-
 		// The store screen over its item carousel; the buttons send the screen the messages its handlers are named for.
 		public static StoreScreen StoreUI() {
 			return Make<StoreScreen>("Store Screen", s => {
@@ -1036,16 +1009,15 @@ public abstract class GameTest : IDisposable {
 					s.storeInventory = c.mainObject.AddComponent<StoreInventory>();
 					s.storeInventory.uiScroller = c;
 					s.storeInventory.firstItem = Button(c.mainObject.transform, "Item 1", s.gameObject, "ItemPressed").transform;
-					foreach (string part in new[] { "lock", "new item", "quad" }) Child(s.storeInventory.firstItem, part, typeof(MeshRenderer));
+					foreach (string part in new[] { "lock", "new item", "quad" }) Art(part, s.storeInventory.firstItem);
 				});
 				s.headerText = Part<CCText>(t, "Header");
 				s.costGroup = Child(t, "Cost").transform;
 				s.starsGroup = Child(t, "Stars").transform;
 				s.purchasableGroup = Child(t, "Purchasable").transform;
-				s.priceText = Part<CCText>(s.costGroup, "Price");
-				s.starsText = Part<CCText>(s.starsGroup, "Stars Needed");
-				s.purchasableText = Part<CCText>(s.purchasableGroup, "Purchasable Name");
-				foreach (CCText text in new[] { s.priceText, s.starsText, s.purchasableText }) text.gameObject.AddComponent<MeshRenderer>();
+				s.priceText = Text(s.costGroup, "Price");
+				s.starsText = Text(s.starsGroup, "Stars Needed");
+				s.purchasableText = Text(s.purchasableGroup, "Purchasable Name");
 				s.purchasableGroupBGRegular = Child(t, "Purchasable BG");
 				s.purchasableGroupBGBig = Child(t, "Purchasable BG Big");
 				s.buyButton = Button(t, "Buy Button", s.gameObject, "BuyPressed");
@@ -1076,7 +1048,7 @@ public abstract class GameTest : IDisposable {
 
 		public static MysteryBoxUI MysteryBox() {
 			return Make<MysteryBoxUI>("Mystery Box", m => {
-				m.centerItem = Part<MeshRenderer>(m.transform, "Center Item").transform;
+				m.centerItem = Art("Center Item", m.transform);
 				m.centerItem.GetComponent<Renderer>().material.mainTexture = new Texture2D(1, 1) { name = "Mystery Box" };
 				m.titleText = Part<CCText>(m.transform, "Title");
 				m.continueButton = Button(m.transform, "Continue Button", m.gameObject, "ContinuePressed");
@@ -1087,9 +1059,9 @@ public abstract class GameTest : IDisposable {
 
 		public static NewStoreItemsUI NewItems() {
 			return Make<NewStoreItemsUI>("New Store Items", n => {
-				n.leftItem = Part<MeshRenderer>(n.transform, "Left Item").transform;
-				n.centerItem = Part<MeshRenderer>(n.transform, "Center Item").transform;
-				n.rightItem = Part<MeshRenderer>(n.transform, "Right Item").transform;
+				n.leftItem = Art("Left Item", n.transform);
+				n.centerItem = Art("Center Item", n.transform);
+				n.rightItem = Art("Right Item", n.transform);
 				n.titleText = Part<CCText>(n.transform, "Title");
 				n.continueButton = Button(n.transform, "Continue Button", n.gameObject, "ContinuePressed");
 			});
@@ -1106,7 +1078,7 @@ public abstract class GameTest : IDisposable {
 				r.scratchOffItems = new ScratchOffItem[3];
 				r.rewardTransforms = new Transform[3];
 				for (int i = 0; i < 3; i++) {
-					r.rewardTransforms[i] = Part<MeshRenderer>(r.windowTransform, "Reward " + (i + 1)).transform;
+					r.rewardTransforms[i] = Art("Reward " + (i + 1), r.windowTransform);
 					r.rewardTransforms[i].localPosition = new Vector3(0.5f * (i - 1), 0f, 0.1f);
 					GameObject card = Child(r.windowTransform, "Card " + (i + 1), typeof(MeshRenderer), typeof(AudioSource));
 					card.transform.localPosition = new Vector3(0.5f * (i - 1), 0f, 0f);
@@ -1133,7 +1105,7 @@ public abstract class GameTest : IDisposable {
 		}
 	}
 
-	// ---- Pause and dialogs (issue 12): the round's pause button and dialog manager, and a finger's tap on a UI button ----
+	// ---- Pause and dialogs (issue 12): the round's pause button and dialog manager ----
 	protected static class Pause {
 		// The pause button sends its own Pause; on the UI layer (31, which a swipe ignores), at the top left of the UI camera's view.
 		public static void Button(PauseButton p) {
@@ -1146,33 +1118,17 @@ public abstract class GameTest : IDisposable {
 
 		// The store's dialogs, their buttons side by side with a collider each and their texts drawn.
 		public static void Dialogs() {
-			Make<DialogManager>("Dialog Manager", d => {
-				d.oneButtonDialogPrefab = Pressable(Store.DialogPrefab("One Button Dialog", "Button 1"));
-				d.twoButtonDialogPrefab = Pressable(Store.DialogPrefab("Two Button Dialog", "Button 1", "Cancel Button"));
-				d.threeButtonDialogPrefab = Pressable(Store.DialogPrefab("Three Button Dialog", "Button 1", "Button 2", "Cancel Button"));
-			});
+			DialogManager m = Store.Dialogs();
+			foreach (Dialog d in new[] { m.oneButtonDialogPrefab, m.twoButtonDialogPrefab, m.threeButtonDialogPrefab }) Pressable(d);
 		}
 
-		static Dialog Pressable(Dialog d) {
+		static void Pressable(Dialog d) {
 			DialogButton[] buttons = d.GetComponentsInChildren<DialogButton>(true);
 			for (int i = 0; i < buttons.Length; i++) {
 				buttons[i].transform.localPosition = new Vector3(0.2f * i - 0.2f, -0.1f, 0f);
 				buttons[i].gameObject.AddComponent<BoxCollider>().size = new Vector3(0.15f, 0.08f, 0.01f);
 				buttons[i].text.gameObject.AddComponent<MeshRenderer>();
 			}
-			return d;
-		}
-
-		// A finger's tap on a UI button, through the Input stand-in at the point where the UI camera shows it.
-		public static void Tap(Component button) {
-			Camera cam = GameObject.FindWithTag("UICamera").GetComponent<Camera>();
-			Vector3 p = Quaternion.Inverse(cam.transform.rotation) * (button.transform.position - cam.transform.position);
-			float half = cam.orthographic ? cam.orthographicSize : p.z * Mathf.Tan(cam.fieldOfView * 0.5f * Mathf.Deg2Rad);
-			Input.mousePosition = new Vector3((p.x / (half * cam.aspect) + 1f) * Screen.width / 2f, (p.y / half + 1f) * Screen.height / 2f, 0f);
-			Input.SetMouseButton(0, true);
-			Engine.Run(0.05f);
-			Input.SetMouseButton(0, false);
-			Engine.Run(0.05f);
 		}
 	}
 
@@ -1237,8 +1193,8 @@ public abstract class GameTest : IDisposable {
 		// From the main menu: Multiplayer, Play, a room joined, our info sent for a second; then the opponent's info (its seed
 		// against ours) and its ack arrive. Returns our seed.
 		public static float Join(float seedOverOurs) {
-			GameTest.Title.Press("Arcade Screen/3 Multiplayer");
-			GameTest.Title.Press("Multiplayer Start Screen/Play");
+			Press("Arcade Screen/3 Multiplayer");
+			Press("Multiplayer Start Screen/Play");
 			Prime31.GPGMultiplayerManager.onJoinedRoomEvent(new Prime31.GPGRoom(), default(Prime31.GPGRoomUpdateStatus));
 			Assert.True(RunUntil(() => Sent(PacketType.OPPONENT_INFO).Length > 0, 5f));
 			Engine.Run(1f);

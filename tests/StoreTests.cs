@@ -15,7 +15,7 @@ public class StoreTests : GameTest {
 		StoreScreen screen = Store.StoreUI();
 		Engine.Run(0.1f);
 		screen.Show(false, GameType.Arcade, -1);
-		Store.Press("Next Category");
+		Press("Next Category");
 		screen.storeInventory.ItemList[1].GetComponent<UIButton>().ForceClick();
 		Engine.Run(2f);
 		return screen;
@@ -31,7 +31,7 @@ public class StoreTests : GameTest {
 		screen.Show(false, GameType.Arcade, -1);
 		Assert.Equal("BALLS", screen.headerText.Text);
 		Assert.Equal(1500, screen.visibleItemID);
-		Store.Press("Next Category");
+		Press("Next Category");
 		Assert.Equal("CHARACTERS", screen.headerText.Text);
 		Assert.Equal(1000, screen.visibleItemID);
 		Assert.Same(player.transform.Find("Store Views/Store View (Profiles)"), SingletonScript<GameCamera>.i.FollowTransform);
@@ -53,11 +53,11 @@ public class StoreTests : GameTest {
 		Assert.Equal("100", screen.priceText.Text);
 		Assert.Equal(1000, PlayerPrefsx.GetInt("SelectedProfileID", 1000));
 
-		Store.Press("Next Item");
+		Press("Next Item");
 		Assert.Equal(1003, screen.visibleItemID);
 		Assert.Equal("9", screen.starsText.Text);
-		Store.Press("Previous Category");
-		Store.Press("Previous Category");
+		Press("Previous Category");
+		Press("Previous Category");
 		Assert.Equal("COINS", screen.headerText.Text);
 		Assert.Equal("WATCH", screen.buyButtonText.Text);
 	}
@@ -69,7 +69,7 @@ public class StoreTests : GameTest {
 		StoreScreen screen = PickSecondCharacter(player);
 		Assert.Equal("BUY", screen.buyButtonText.Text);
 
-		Store.Tap(buyButton);
+		Tap(buyButton);
 		Engine.Run(0.6f);
 		Assert.Equal(400, PlayerPrefs.GetInt("Currency"));
 		Assert.True(PlayerPrefs.HasKey("LastYearCurrencyChange"));
@@ -84,23 +84,23 @@ public class StoreTests : GameTest {
 	public void WithTooFewStarsTheItemStaysLockedAndWithTooFewCoinsTheDialogOffersCoins() {
 		Store.Managers(50, 5, Store.Item(1000), Store.Item(1002, 100, 2), Store.Item(1003, 20, 9), Store.Item(1500), Store.Item(2000));
 		StoreScreen screen = PickSecondCharacter(Store.TitleCharacter());
-		Store.Press("Next Item");
+		Press("Next Item");
 		Assert.Equal("LOCKED", screen.buyButtonText.Text);
-		Store.Tap(buyButton);
+		Tap(buyButton);
 		Assert.Equal(50, PlayerPrefs.GetInt("Currency"));
 		Assert.Empty(PlayerPrefsx.GetIntArray("Inventory"));
 		Assert.False(SingletonScript<DialogManager>.i.Visible);
 
-		Store.Press("Previous Item");
-		Store.Tap(buyButton);
+		Press("Previous Item");
+		Tap(buyButton);
 		Dialog dialog = GameObject.Find("Two Button Dialog(Clone)").GetComponent<Dialog>();
 		Assert.Equal("NOT ENOUGH COINS", dialog.titleText.Text);
 		Assert.Equal("SORRY, YOU DON'T HAVE THE 100 COINS FOR THIS ITEM!", dialog.bodyText.Text);
-		Store.Press("Cancel Button");
+		Press("Cancel Button");
 		Assert.False(dialog.Visible);
 		Assert.Equal("CHARACTERS", screen.headerText.Text);
-		Store.Tap(buyButton);
-		Store.Press("Button 1");
+		Tap(buyButton);
+		Press("Button 1");
 		Assert.False(SingletonScript<DialogManager>.i.Visible);
 		Assert.Equal("COINS", screen.headerText.Text);
 		Assert.Equal(50, PlayerPrefs.GetInt("Currency"));
@@ -115,21 +115,21 @@ public class StoreTests : GameTest {
 		StoreScreen screen = Store.StoreUI();
 		Engine.Run(0.1f);
 		screen.Show(false, GameType.Arcade, -1);
-		Store.Press("Next Category");
-		Store.Press("Next Category");
-		Store.Press("Next Category");
+		Press("Next Category");
+		Press("Next Category");
+		Press("Next Category");
 		Assert.Equal("JERSEYS", screen.headerText.Text);
 		Renderer jersey = player.GetComponentInChildren<MultipartCharacter>().transform.Find("jersey skinny").GetComponent<Renderer>();
 
 		screen.storeInventory.ItemList[1].GetComponent<UIButton>().ForceClick();
 		Assert.Equal("Jersey 1210", jersey.sharedMaterial.mainTexture.name);
-		Store.Press("Next Category");
+		Press("Next Category");
 		Assert.Equal("Jersey 1200", jersey.sharedMaterial.mainTexture.name);
 		Assert.Equal(1200, PlayerPrefsx.GetInt("SelectedJerseyID", 1200));
 
-		Store.Press("Previous Category");
+		Press("Previous Category");
 		screen.storeInventory.ItemList[2].GetComponent<UIButton>().ForceClick();
-		Store.Press("Next Category");
+		Press("Next Category");
 		Assert.Equal(1250, PlayerPrefs.GetInt("SelectedJerseyID"));
 		Assert.Equal("Jersey 1250", jersey.sharedMaterial.mainTexture.name);
 		Assert.True(Shown(player, "hoodie skinny"));
@@ -145,18 +145,18 @@ public class StoreTests : GameTest {
 		StoreScreen screen = Store.StoreUI();
 		Engine.Run(0.1f);
 		screen.Show(false, GameType.Arcade, -1);
-		Store.Press("Previous Category");
+		Press("Previous Category");
 		return screen;
 	}
 
 	[Fact]
 	public void ACoinPackIsPaidOnlyWhenTheStoreCompletesThePurchaseWithOurPayload() {
 		StoreScreen screen = Purchasables(10);
-		Store.Press("Next Item");
+		Press("Next Item");
 		Assert.Equal("$1.99", screen.buyButtonText.Text);
-		Store.Tap(buyButton);
+		Tap(buyButton);
 		Prime31.GoogleIABManager.billingSupportedEvent();
-		Store.Tap(buyButton);
+		Tap(buyButton);
 		Assert.Equal(10, PlayerPrefs.GetInt("Currency"));
 		Assert.False(PackManager.HasBoughtSomething());
 
@@ -172,7 +172,7 @@ public class StoreTests : GameTest {
 	public void AWatchedRewardedVideoGivesFiveCoins() {
 		StoreScreen screen = Purchasables(10);
 		Assert.Equal("WATCH", screen.buyButtonText.Text);
-		Store.Tap(buyButton);
+		Tap(buyButton);
 		Assert.Equal(10, PlayerPrefs.GetInt("Currency"));
 		Ads.rewardedVideoCompletedEvent();
 		Assert.Equal(15, PlayerPrefs.GetInt("Currency"));
@@ -221,7 +221,7 @@ public class StoreTests : GameTest {
 		Assert.Contains(1003, PlayerPrefsx.GetIntArray("Inventory"));
 		Assert.Same(prize.icon, box.centerItem.GetComponent<Renderer>().material.mainTexture);
 		Assert.Equal("YOU'VE UNLOCKED...", box.titleText.Text);
-		Store.Press("Continue Button");
+		Press("Continue Button");
 		Assert.False(box.Visible);
 	}
 
@@ -235,7 +235,7 @@ public class StoreTests : GameTest {
 		Assert.Equal("Icon 1003", popup.leftItem.GetComponent<Renderer>().material.mainTexture.name);
 		Assert.Equal("Icon 1200", popup.rightItem.GetComponent<Renderer>().material.mainTexture.name);
 		Assert.False(popup.centerItem.GetComponent<Renderer>().enabled);
-		Store.Press("Continue Button");
+		Press("Continue Button");
 		Assert.False(popup.Visible);
 		Assert.False(popup.leftItem.GetComponent<Renderer>().enabled);
 	}
@@ -256,7 +256,7 @@ public class StoreTests : GameTest {
 			Assert.False(rewards.continueButton.Visible);
 			Assert.All(rewards.scratchOffItems.Where(c => c != card), c => Assert.Equal(Color.gray, c.GetComponent<Renderer>().material.color));
 			Store.Scratch(card, 12);
-			Store.Press("Continue Button");
+			Press("Continue Button");
 			Assert.True(RunUntil(() => !rewards.Visible, 6f));
 		}
 

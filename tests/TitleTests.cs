@@ -7,7 +7,7 @@ public class TitleTests : GameTest {
 	public void IntroShowsTheLogoWaitsOutItsAnimationThenFadesToMain() {
 		Fader fader = Title.Fader();
 		AudioClip logo = new AudioClip();
-		IntroManager intro = Make<IntroManager>("Intro Manager", m => { m.batteryTransform = Title.Art("Battery"); m.logoClip = logo; });
+		IntroManager intro = Make<IntroManager>("Intro Manager", m => { m.batteryTransform = Art("Battery"); m.logoClip = logo; });
 		Renderer battery = intro.batteryTransform.GetComponent<Renderer>();
 
 		Engine.Run(1f);
@@ -26,7 +26,7 @@ public class TitleTests : GameTest {
 	[Fact]
 	public void ATapAfterTheIntroStartsSkipsTheRestOfItsWait() {
 		Title.Fader();
-		Make<IntroManager>("Intro Manager", m => m.batteryTransform = Title.Art("Battery"));
+		Make<IntroManager>("Intro Manager", m => m.batteryTransform = Art("Battery"));
 		Engine.Run(0.5f);
 		Input.SetMouseButton(0, true);
 		Assert.True(RunUntil(() => Application.loadedLevelName == "Main", 1.6f));
@@ -47,31 +47,31 @@ public class TitleTests : GameTest {
 		Assert.Equal(1, QualitySettings.GetQualityLevel());
 		Assert.Equal("GRAPHICS: MED", graphics.Text);
 
-		Title.Press("Settings UI/Dialog/Graphics");
+		Press("Settings UI/Dialog/Graphics");
 		Assert.Equal(2, QualitySettings.GetQualityLevel());
 		Assert.Equal(1, PlayerPrefs.GetInt("HighQuality"));
 		Assert.True(quality);
 		Assert.Equal("GRAPHICS: HIGH", graphics.Text);
-		Title.Press("Settings UI/Dialog/Graphics");
+		Press("Settings UI/Dialog/Graphics");
 		QualityManager.qualityChangedEvent -= changed;
 		Assert.Equal(1, QualitySettings.GetQualityLevel());
 		Assert.False(quality);
 
 		AudioSource music = GameObject.Find("Audio/Music").GetComponent<AudioSource>();
-		Title.Press("Settings UI/Dialog/Music");
+		Press("Settings UI/Dialog/Music");
 		Assert.False(SingletonScript<MusicManager>.i.MusicOn);
 		Assert.Equal(0, PlayerPrefs.GetInt("Music"));
-		Title.Press("Settings UI/Dialog/Music");
+		Press("Settings UI/Dialog/Music");
 		Assert.Equal(1, PlayerPrefs.GetInt("Music"));
 		Assert.True(music.isPlaying);
 
-		Title.Press("Settings UI/Dialog/Facebook");
+		Press("Settings UI/Dialog/Facebook");
 		Assert.True(SingletonScript<ParseUserManager>.i.UserHasGivenAccess);
 		Assert.Equal("FACEBOOK: ON", GameObject.Find("Settings UI/Dialog/Facebook/Text").GetComponent<CCText>().Text);
-		Title.Press("Settings UI/Dialog/Facebook");
+		Press("Settings UI/Dialog/Facebook");
 		Assert.False(SingletonScript<ParseUserManager>.i.UserHasGivenAccess);
 
-		Title.Press("Settings UI/Dialog/Tutorial");
+		Press("Settings UI/Dialog/Tutorial");
 		Assert.True(RunUntil(() => Application.loadedLevelName == "Main", 1f));
 		Assert.Equal(0, PlayerPrefs.GetInt("CompletedTutorial"));
 		Assert.Equal(1f, SingletonScript<Fader>.i.BlackOverlay);
@@ -80,7 +80,7 @@ public class TitleTests : GameTest {
 	[Fact]
 	public void ThreeTitlePressesInQuickSuccessionFlipBigHeads() {
 		Title.Managers();
-		UIButton title = Title.Button(null, "Title Button", null, "ButtonPressed");
+		UIButton title = Button(null, "Title Button", null, "ButtonPressed");
 		title.target = title.gameObject;
 		title.gameObject.AddComponent<TitleButton>();
 		Engine.Run(1f);
@@ -159,39 +159,39 @@ public class TitleTests : GameTest {
 		UIButton settings = SingletonScript<ArcadeScreen>.i.settingsButton;
 		Assert.True(RunUntil(() => settings.Visible, 2f));
 
-		Title.Press("Arcade Screen/1 Arcade");
+		Press("Arcade Screen/1 Arcade");
 		Assert.True(ArcadePlayScreen.i.Visible);
 		Assert.False(settings.Visible);
 		Assert.Equal("Selected Play", AnalyticsAgent.loggedEvents.Last().Key);
-		Title.Press("Arcade Games Menu/Back");
+		Press("Arcade Games Menu/Back");
 		Assert.False(ArcadePlayScreen.i.Visible);
 		Assert.True(settings.Visible);
 
-		Title.Press("Arcade Screen/2 Tournament");
+		Press("Arcade Screen/2 Tournament");
 		Assert.True(LevelSelectScreen.i.Visible);
-		Title.Press("Arcade Games Menu/Back");
+		Press("Arcade Games Menu/Back");
 		Assert.False(LevelSelectScreen.i.Visible);
 
-		Title.Press("Arcade Screen/3 Multiplayer");
+		Press("Arcade Screen/3 Multiplayer");
 		Assert.True(MultiplayerStartScreen.i.Visible);
-		Title.Press("Arcade Games Menu/Back");
+		Press("Arcade Games Menu/Back");
 		Assert.False(MultiplayerStartScreen.i.Visible);
 
-		Title.Press("Arcade Screen/Settings");
+		Press("Arcade Screen/Settings");
 		Assert.True(SettingsUI.i.Visible);
 		Assert.False(settings.Visible);
-		Title.Press("Settings UI/Dialog/Done");
+		Press("Settings UI/Dialog/Done");
 		Assert.False(SettingsUI.i.Visible);
 		Assert.True(settings.Visible);
 
-		Title.Press("Arcade Screen/5 Store");
+		Press("Arcade Screen/5 Store");
 		Engine.Run(0.2f);
 		Assert.True(StoreScreen.i.Visible);
 		Assert.False(settings.Visible);
 		Assert.Equal(MenuState.Store, title.state);
-		Title.Press("Arcade Games Menu/Back");
+		Press("Arcade Games Menu/Back");
 		Assert.Equal(MenuState.Arcade, title.state);
-		Title.Press("Arcade Screen/Roster");
+		Press("Arcade Screen/Roster");
 		Engine.Run(0.2f);
 		Assert.Equal(MenuState.Store, title.state);
 		Assert.Equal(2, AnalyticsAgent.loggedEvents.Count(e => e.Key == "Store Enter"));

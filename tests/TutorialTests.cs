@@ -82,8 +82,8 @@ public class TutorialTests : GameTest {
 		Challenge.Scene();
 		Make<QualityManager>("Quality Manager");
 		Engine.Scenes["Main"] = Challenge.Scene;
-		Title.Press("Arcade Screen/Settings");
-		Title.Press("Settings UI/Dialog/Tutorial");
+		Press("Arcade Screen/Settings");
+		Press("Settings UI/Dialog/Tutorial");
 		Assert.True(RunUntil(() => Application.loadedLevelName == "Main", 2f));
 		Assert.Equal(0, PlayerPrefsx.GetInt("CompletedTutorial"));
 		Assert.True(RunUntil(() => Shows(TutorialScreen.Shooting), 15f));
