@@ -9,7 +9,7 @@ public class TutorialTests : GameTest {
 
 	// A player reads a screen's dialog, then makes the shots it asks for, each after longer than a change of screen takes (1.2 s):
 	// the screen stays up until the last of them.
-	static void Scores(TutorialScreen screen, int shots, TutorialScreen next) {
+	static void ScoreShotsUntil(TutorialScreen screen, int shots, TutorialScreen next) {
 		for (int i = 1; i <= shots; i++) {
 			Engine.Run(1.5f);
 			Assert.True(Shows(screen));
@@ -50,10 +50,10 @@ public class TutorialTests : GameTest {
 		Assert.False(hand.enabled);
 		Assert.True(RunUntil(() => PlayerManager.i.MainPlayer.ShotsMissed == 1, 5f));
 		Assert.True(hand.enabled);
-		Scores(TutorialScreen.Shooting, 3, TutorialScreen.PowerBar);
-		Scores(TutorialScreen.PowerBar, 5, TutorialScreen.PowerUpsMultiplier);
-		Scores(TutorialScreen.PowerUpsMultiplier, 1, TutorialScreen.PowerUpsDunk);
-		Scores(TutorialScreen.PowerUpsDunk, 3, TutorialScreen.Dunk);
+		ScoreShotsUntil(TutorialScreen.Shooting, 3, TutorialScreen.PowerBar);
+		ScoreShotsUntil(TutorialScreen.PowerBar, 5, TutorialScreen.PowerUpsMultiplier);
+		ScoreShotsUntil(TutorialScreen.PowerUpsMultiplier, 1, TutorialScreen.PowerUpsDunk);
+		ScoreShotsUntil(TutorialScreen.PowerUpsDunk, 3, TutorialScreen.Dunk);
 		Assert.True(RunUntil(() => DunkPowerUI.i.IsFull, 1f));
 		Press(DunkPowerUI.i, "ButtonPressed");
 		Assert.True(RunUntil(() => Shows(TutorialScreen.DunkCircle), 3f));
