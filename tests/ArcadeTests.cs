@@ -194,21 +194,23 @@ public class ArcadeTests : GameTest {
 		Assert.NotNull(PlayerManager.i.MainPlayer.HoldingBall);
 	}
 
-	// Back and Store switch the title manager on and the game off, then the title launches (the locker room loads); what the
-	// title does next is the title's own scene part, not built here.
+	// Back and Store switch the title manager on and the game off; the title launches in the locker room and shows its main menu
+	// (Back) or opens the store (Store).
 	[Theory]
 	[InlineData("BackPressed")]
 	[InlineData("StorePressed")]
 	public void TheEndScreenHandsTheSceneBackToTheTitle(string button) {
-		StartRound();
+		Challenge.Arcade();
 		MissOut();
 		GameObject title = GameManager.i.titleManager;
 
 		Press(ArcadeEndScreen.i, button);
-		Engine.Run(1.5f);
+		bool store = button == "StorePressed";
+		Assert.True(RunUntil(() => store ? StoreScreen.i.Visible : ArcadeScreen.i.settingsButton.Visible, 5f));
 		Assert.True(title.activeSelf);
 		Assert.False(GameManager.i.gameObject.activeSelf);
 		Assert.False(ArcadeEndScreen.i.Visible);
 		Assert.Equal("Court (Locker Room)", Court.current.name);
+		Assert.Equal(store ? MenuState.Store : MenuState.Arcade, TitleManager.i.state);
 	}
 }

@@ -101,7 +101,7 @@ public class PauseTests : GameTest {
 
 	[Fact]
 	public void EndGameLeavesTheRoundForTheTitle() {
-		StartRound();
+		Challenge.Arcade();
 		Shoot(0f);
 		List<EndGameType> ends = new List<EndGameType>();
 		System.Action<EndGameType, int> listen = (type, level) => ends.Add(type);
@@ -119,7 +119,7 @@ public class PauseTests : GameTest {
 		Assert.False(PauseButton.i.Visible);
 		Assert.False(ScoreUI.i.Visible);
 		GameObject title = GameManager.i.titleManager;
-		Engine.Run(1.5f);
+		Assert.True(RunUntil(() => ArcadeScreen.i.settingsButton.Visible, 5f));
 		Assert.True(title.activeSelf);
 		Assert.False(GameManager.i.gameObject.activeSelf);
 		Assert.Equal("Court (Locker Room)", Court.current.name);

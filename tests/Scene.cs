@@ -26,9 +26,12 @@ public abstract class GameTest : IDisposable {
 		Prime31.PlayGameServices.unlockedAchievements.Clear();
 	}
 
+	// A script that throws is logged and the loop goes on, as in Unity: the test fails all the same.
 	public void Dispose() {
+		string[] thrown = Engine.Log.Where(line => line.StartsWith("Exception: ")).ToArray();
 		Engine.Reset(dataPath);
 		if (Directory.Exists(dataPath)) Directory.Delete(dataPath, true);
+		Assert.Empty(thrown);
 	}
 
 	// A scene object: its fields are set before it wakes, as Unity deserializes them before Awake.
@@ -206,7 +209,7 @@ public abstract class GameTest : IDisposable {
 		if (!Fader.Exists()) foreach (Component m in new Component[] {
 			Obj<DeviceManager>("Device Manager"), Obj<AudioManager>("Audio Manager"), Obj<MusicManager>("Music Manager"),
 			Obj<UIManager>("UI Manager"), Obj<Fader>("Fader"), Obj<PauseManager>("Pause Manager"),
-			Obj<LocalHighScoreManager>("Local High Score Manager"), Obj<CurrencyManager>("Currency Manager"),
+			Obj<LocalHighScoreManager>("Local High Score Manager"), Obj<CurrencyManager>("Currency Manager"), Obj<TimestampManager>("Timestamp Manager"),
 			Obj<LeaderboardManager>("Leaderboard Manager", l => l.leaderboards = new[] { "EASY", "MEDIUM", "HARD" }
 				.Select(d => new Leaderboard("ARCADE_THREE_BALL_" + d, "board-" + d.ToLowerInvariant(), d)).ToArray()),
 			Obj<ParseUserManager>("Parse User Manager"), Obj<AdManager>("Ad Manager"), Obj<AchievementManager>("Achievement Manager"),
@@ -391,6 +394,8 @@ public abstract class GameTest : IDisposable {
 				for (int i = 0; i < 4; i++) Spot(g, "Spot " + i, new Vector3(x, 0f, -9f + 6f * i));
 			}
 			Spot(spots, "End Arcade Game Transform", new Vector3(30f, 0f, 0f));
+			// A round hands the scene back to the title in the locker room.
+			if (scene == "Locker Room") Title.LockerRoomViews(c);
 		});
 		Obj<Basket>("Basket", b => {
 			Blank(b);
@@ -729,13 +734,17 @@ public abstract class GameTest : IDisposable {
 		public static void LockerRoom() {
 			Engine.Scenes["Locker Room"] = () => Make<Court>("Court (Locker Room)", c => {
 				c.cameraViewsTransform = Child(c.transform, "Camera Views").transform;
-				Transform intro = Child(c.cameraViewsTransform, "Start Views Intro").transform;
-				for (int i = 1; i <= 6; i++) Child(intro, i.ToString()).transform.position = new Vector3(i, 5f, -10f);
-				Child(c.cameraViewsTransform, "Title View 1").transform.position = new Vector3(2f, 4f, 8f);
-				Child(c.cameraViewsTransform, "Title View 4").transform.position = new Vector3(-2f, 4f, 8f);
 				c.courtLocationsTransform = Child(c.transform, "Court Locations").transform;
-				Child(c.courtLocationsTransform, "Title Character Transform");
+				LockerRoomViews(c);
 			});
+		}
+
+		public static void LockerRoomViews(Court c) {
+			Transform intro = Child(c.cameraViewsTransform, "Start Views Intro").transform;
+			for (int i = 1; i <= 6; i++) Child(intro, i.ToString()).transform.position = new Vector3(i, 5f, -10f);
+			Child(c.cameraViewsTransform, "Title View 1").transform.position = new Vector3(2f, 4f, 8f);
+			Child(c.cameraViewsTransform, "Title View 4").transform.position = new Vector3(-2f, 4f, 8f);
+			Child(c.courtLocationsTransform, "Title Character Transform");
 		}
 
 		static UIScroller Scroller(string name, Action<GameObject> setup = null) {
@@ -750,7 +759,6 @@ public abstract class GameTest : IDisposable {
 		public static TitleManager Menu() {
 			TitleManager title = Manager();
 			Make<LocalHighScoreManager>("Local High Score Manager");
-			Make<PlayerIconManager>("Player Icon Manager", m => m.playerIcon = Part<LevelSelectPlayerIcon>(m.transform, "Player Icon"));
 			GameObject actions = new GameObject("Title UI", typeof(TitleUIActionManager));
 			Make<UIScreen>("Arcade Games Menu", m => Button(m.transform, "Back", actions, "BackPressed"));
 			Make<ArcadeScreen>("Arcade Screen", a => {
@@ -808,6 +816,11 @@ public abstract class GameTest : IDisposable {
 				level.starTransforms = new[] { Art("Star 1", level.transform), Art("Star 2", level.transform), Art("Star 3", level.transform) };
 				level.backgroundRenderer = Part<MeshRenderer>(level.transform, "Background");
 			});
+			// The player's icon rides the level map.
+			Make<PlayerIconManager>("Player Icon Manager", m => {
+				m.playerIcon = Part<LevelSelectPlayerIcon>(LevelSelectScreen.i.screenTransform, "Player Icon");
+				m.playerIcon.rend = m.playerIcon.gameObject.AddComponent<MeshRenderer>();
+			});
 			Make<MultiplayerStartScreen>("Multiplayer Start Screen", m => {
 				Transform t = m.transform;
 				m.playLevelButton = Button(t, "Play", m.gameObject, "PlayPressed");
@@ -847,6 +860,7 @@ public abstract class GameTest : IDisposable {
 				s.buyButton = Button(t, "Buy", s.gameObject, "BuyPressed");
 				s.buyButtonRenderer = s.buyButton.gameObject.AddComponent<MeshRenderer>();
 				s.buyButtonText = Part<CCText>(s.buyButton.transform, "Text");
+				GameTest.Store.Materials(s);
 				s.glowRenderer = Part<MeshRenderer>(t, "Glow");
 				s.backButton = Button(t, "Back", s.gameObject, "BackPressed").transform;
 				s.continueButton = Button(t, "Continue", s.gameObject, "ContinuePressed").transform;
@@ -997,6 +1011,14 @@ public abstract class GameTest : IDisposable {
 			return title.TitlePlayer;
 		}
 
+		// The item locks' and the buy button's materials.
+		public static void Materials(StoreScreen s) {
+			s.buyButtonMat = new Material((Shader)null) { name = "Buy" };
+			s.lockedButtonMat = new Material((Shader)null) { name = "Locked" };
+			s.lockMat = new Material((Shader)null) { name = "Lock" };
+			s.softLockMat = new Material((Shader)null) { name = "Soft Lock" };
+		}
+
 		// The store screen over its item carousel; the buttons send the screen the messages its handlers are named for.
 		public static StoreScreen StoreUI() {
 			return Make<StoreScreen>("Store Screen", s => {
@@ -1025,10 +1047,7 @@ public abstract class GameTest : IDisposable {
 				s.buyButton.gameObject.AddComponent<BoxCollider>().size = new Vector3(0.3f, 0.1f, 0.1f);
 				s.buyButtonRenderer = s.buyButton.gameObject.AddComponent<MeshRenderer>();
 				s.buyButtonText = Part<CCText>(s.buyButton.transform, "Buy Text");
-				s.buyButtonMat = new Material((Shader)null) { name = "Buy" };
-				s.lockedButtonMat = new Material((Shader)null) { name = "Locked" };
-				s.lockMat = new Material((Shader)null) { name = "Lock" };
-				s.softLockMat = new Material((Shader)null) { name = "Soft Lock" };
+				Materials(s);
 				s.glowRenderer = Part<MeshRenderer>(t, "Glow");
 				s.backButton = Button(t, "Back Button", s.gameObject, "BackPressed").transform;
 				s.continueButton = Button(t, "Continue Button", s.gameObject, "ContinuePressed").transform;
@@ -1259,6 +1278,7 @@ public abstract class GameTest : IDisposable {
 			// The level table is in before the title starts, as the intro's seconds leave it.
 			Assert.True(RunUntil(() => LevelManager.i.Levels != null, 1f));
 			Title.LockerRoom();
+			Make<QualityManager>("Quality Manager");
 			Make<CameraEffects>("Camera Effects", e => e.desaturate = e.gameObject.AddComponent<DesaturateEffect>());
 			Obj<LevelFailedUI>("Level Failed UI");
 			Obj<HintUI>("Hint UI");
@@ -1266,6 +1286,15 @@ public abstract class GameTest : IDisposable {
 			Blank(Title.Menu().gameManager.GetComponent<GameManager>()).lastShotClips = new[] { new AudioClip(), new AudioClip() };
 			Blank(LevelSelectScreen.i).earnedStarClip = new[] { new AudioClip(), new AudioClip(), new AudioClip() };
 			if (Tutorial.i.HasCompleted) Assert.True(RunUntil(() => ArcadeScreen.i.settingsButton.Visible, 5f));
+		}
+
+		// Challenge.Scene's title starts an arcade round on the first court as the player does: Arcade, Play, the store's Continue.
+		public static void Arcade() {
+			Scene();
+			Press("Arcade Screen/1 Arcade");
+			ArcadePlayScreen.i.playLevelButton.ForceClick();
+			StoreScreen.i.continueButton.GetComponent<UIButton>().ForceClick();
+			Assert.True(RunUntil(() => CourtManager.i.GameOn, 15f));
 		}
 
 		// Opens a level's screen, presses its Play and the store's Continue, and runs until the level's round is on.

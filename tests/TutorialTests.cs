@@ -80,7 +80,6 @@ public class TutorialTests : GameTest {
 		// The tutorial is done and the last level played was the fourth.
 		PlayerPrefs.SetInt("LevelNum", 3);
 		Challenge.Scene();
-		Make<QualityManager>("Quality Manager");
 		Engine.Scenes["Main"] = Challenge.Scene;
 		Press("Arcade Screen/Settings");
 		Press("Settings UI/Dialog/Tutorial");
