@@ -36,7 +36,7 @@ public class DunkTests : GameTest {
 	static Basket PressDunk() {
 		Dunk.SpotUnderPlayer();
 		Assert.True(RunUntil(() => DunkPowerUI.i.IsFull, 2f));
-		Press(DunkPowerUI.i, "ButtonPressed");
+		DunkPowerUI.i.button.ForceClick();
 		Assert.True(RunUntil(() => PlayerManager.i.MainPlayer.IsDunking(), 2f));
 		return PlayerManager.i.MainPlayer.TargetBasket;
 	}

@@ -275,7 +275,7 @@ public abstract class GameTest : IDisposable {
 		Pause.Dialogs();
 		Obj<ChainUI>("Chain UI");
 		Obj<OnFireUI>("On Fire UI");
-		Obj<DunkPowerUI>("Dunk Power UI");
+		Obj<DunkPowerUI>("Dunk Power UI", u => u.button = Button(u.transform, "Dunk Button", u.gameObject, "ButtonPressed"));
 		Obj<WindUI>("Wind UI");
 		Obj<LimitsUI>("Limits UI", l => l.mats = new[] { new Material((Shader)null) { name = "Time" }, new Material((Shader)null) { name = "Shots" } });
 		Obj<MissesUI>("Misses UI");

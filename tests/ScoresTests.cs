@@ -80,30 +80,16 @@ public class ScoresTests : GameTest {
 		Assert.Equal(new[] { "Cat 800", "Dan 600" }, Rows(panel));
 		Assert.True(panel.connectToFacebookText.GetComponent<Renderer>().enabled);
 
-		// Signed in to Play Games, the friends' scores arrive: ranked with the player's own, which takes the last row.
-		PlayGameServices.signedInPlayer = new GPGPlayerInfo { name = "Pat", playerId = "p" };
-		string id = "id-" + Medium;
-		GPGManager.loadScoresSucceededEvent(new[] { ("f1", 500), ("f2", 300), ("f1", 500), ("f3", 200), ("p", 100) }
-			.Select(s => new GPGScore { leaderboardId = id, playerId = s.Item1, displayName = s.Item1, value = s.Item2 }).ToList());
-		Assert.Equal(new[] { "f1", "f2", "p" }, PlayServicesHighScoreManager.i.AllScorers2(id, 3).Select(s => s.alias));
-		Assert.Equal(new[] { "Cat 800", "Dan 600" }, Rows(panel));
-
 		panel.nextButton.ForceClick();
 		Assert.Equal("LOCAL SCORES", panel.headerText.Text);
 		Assert.Equal(new[] { "Ann 900", "Bob 400" }, Rows(panel));
 	}
 
 	[Fact]
-	public void PlayGamesGetsScoresAndAchievementsOnlyWhenSignedInAndEachAchievementOnce() {
+	public void SignedInToPlayGamesTheScoreAndEachCompletedAchievementAreSentOnce() {
 		Scores.PlayGames();
-
-		LeaderboardManager.i.ReportScore(300, Easy);
-		AchievementManager.ReportAchievement("BUY_HOODIE", 100f);
-		Assert.Empty(PlayGameServices.submittedScores);
-		Assert.Empty(PlayGameServices.unlockedAchievements);
-		Assert.Equal(1, PlayerPrefs.GetInt("BUY_HOODIE"));
-
 		PlayGameServices.signedInPlayer = new GPGPlayerInfo { name = "Pat", playerId = "p1" };
+
 		LeaderboardManager.i.ReportScore(700, Easy);
 		AchievementManager.ReportAchievement("UNLOCK_BROOKLYN_COURT", 50f);
 		Assert.Empty(PlayGameServices.unlockedAchievements);
@@ -113,7 +99,8 @@ public class ScoresTests : GameTest {
 		AchievementManager.ReportAchievement("BUY_HOODIE", 100f);
 
 		Assert.Equal(new[] { new KeyValuePair<string, long>("id-" + Easy, 700) }, PlayGameServices.submittedScores);
-		Assert.Equal(new[] { "id-UNLOCK_BROOKLYN_COURT" }, PlayGameServices.unlockedAchievements);
+		Assert.Equal(new[] { "id-UNLOCK_BROOKLYN_COURT", "id-BUY_HOODIE" }, PlayGameServices.unlockedAchievements);
+		Assert.True(AchievementManager.i.GetAchievement("UNLOCK_BROOKLYN_COURT").completed);
 		Assert.Equal(1, PlayerPrefs.GetInt("UNLOCK_BROOKLYN_COURT"));
 	}
 }

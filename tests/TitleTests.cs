@@ -189,7 +189,9 @@ public class TitleTests : GameTest {
 		Assert.True(StoreScreen.i.Visible);
 		Assert.False(settings.Visible);
 		Assert.Equal(MenuState.Store, title.state);
-		Press("Arcade Games Menu/Back");
+		Press("Store Screen/Back");
+		Assert.False(StoreScreen.i.Visible);
+		Assert.True(settings.Visible);
 		Assert.Equal(MenuState.Arcade, title.state);
 		Press("Arcade Screen/Roster");
 		Engine.Run(0.2f);

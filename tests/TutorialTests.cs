@@ -55,7 +55,7 @@ public class TutorialTests : GameTest {
 		ScoreShotsUntil(TutorialScreen.PowerUpsMultiplier, 1, TutorialScreen.PowerUpsDunk);
 		ScoreShotsUntil(TutorialScreen.PowerUpsDunk, 3, TutorialScreen.Dunk);
 		Assert.True(RunUntil(() => DunkPowerUI.i.IsFull, 1f));
-		Press(DunkPowerUI.i, "ButtonPressed");
+		DunkPowerUI.i.button.ForceClick();
 		Assert.True(RunUntil(() => Shows(TutorialScreen.DunkCircle), 3f));
 
 		// The first circle waits, time all but stopped, for a tap at its perfect size; the next two are tapped as the dunk tests tap them.
