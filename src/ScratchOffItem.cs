@@ -48,6 +48,7 @@ public class ScratchOffItem : UIButton
     public override void Show()
     {
         base.Show();
+        isScratching = false;
 
         for (int i = 0; i < vertices.Length; i++)
         {

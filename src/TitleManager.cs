@@ -129,15 +129,11 @@ public class TitleManager : SingletonScript<TitleManager>
 		dialog.Close();
 	}
 	
-	/// <summary>
-	/// The ForceChallenge value read here does not affect which screen opens; every call lands on
-	/// the arcade title.
-	/// </summary>
 	public void Launch(bool initialLaunch = false)
 	{
-		bool loadStore = PlayerPrefs.GetInt("ForceChallenge", 0) == 1;
+		bool loadStore = PlayerPrefs.GetInt("ForceStore", 0) == 1;
 		
-		StartCoroutine (LaunchHelper(initialLaunch, false, false));
+		StartCoroutine (LaunchHelper(initialLaunch, false, loadStore));
 	}
 	
 	/// <summary>

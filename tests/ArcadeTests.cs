@@ -213,4 +213,20 @@ public class ArcadeTests : GameTest {
 		Assert.Equal("Court (Locker Room)", Court.current.name);
 		Assert.Equal(store ? MenuState.Store : MenuState.Arcade, TitleManager.i.state);
 	}
+
+	// The coins counter beside the end screen leaves the round for the store: the title comes back in its Store state.
+	[Fact]
+	public void TheCoinsCounterAfterARoundQuitsToTheTitlesStore() {
+		Challenge.Arcade();
+		MissOut();
+		Tap(CoinUI.i.transform.Find("Counter"));
+
+		Assert.True(RunUntil(() => StoreScreen.i.Visible, 5f));
+		Assert.Equal(MenuState.Store, TitleManager.i.state);
+		Assert.False(GameManager.i.gameObject.activeSelf);
+		Assert.Equal(0, PlayerPrefs.GetInt("ForceStore"));
+		TitleManager.i.Launch();
+		Assert.True(RunUntil(() => ArcadeScreen.i.settingsButton.Visible, 5f));
+		Assert.Equal(MenuState.Arcade, TitleManager.i.state);
+	}
 }

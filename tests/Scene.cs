@@ -270,7 +270,13 @@ public abstract class GameTest : IDisposable {
 		Obj<PowerUI>("Power UI");
 		Obj<CountdownUI>("Countdown UI");
 		Obj<ScoreUI>("Score UI", s => s.gameObject.AddComponent<AudioSource>());
-		Obj<CoinUI>("Coin UI");
+		// The coins counter: a button on the UI layer at the top right of the UI camera's view.
+		Obj<CoinUI>("Coin UI", c => {
+			UIButton counter = Button(c.transform, "Counter", c.gameObject, "ButtonPressed");
+			counter.gameObject.layer = 31;
+			counter.gameObject.AddComponent<BoxCollider>().size = new Vector3(0.2f, 0.2f, 0.1f);
+			counter.transform.position = new Vector3(1.5f, 0.8f, 2f);
+		});
 		Obj<PauseButton>("Pause Button", Pause.Button);
 		Pause.Dialogs();
 		Obj<ChainUI>("Chain UI");
@@ -882,6 +888,7 @@ public abstract class GameTest : IDisposable {
 		public static TitleManager Manager() {
 			GameObject game = new GameObject("Game Manager");
 			game.SetActive(false);
+			game.AddComponent<GameUIActionManager>();
 			game.AddComponent<GameManager>().titleManager = Make<TitleManager>("Title Manager", t => t.gameManager = game).gameObject;
 			return game.GetComponent<GameManager>().titleManager.GetComponent<TitleManager>();
 		}
@@ -1279,6 +1286,7 @@ public abstract class GameTest : IDisposable {
 			Assert.True(RunUntil(() => LevelManager.i.Levels != null, 1f));
 			Title.LockerRoom();
 			Make<QualityManager>("Quality Manager");
+			Store.Rewards();
 			Make<CameraEffects>("Camera Effects", e => e.desaturate = e.gameObject.AddComponent<DesaturateEffect>());
 			Obj<LevelFailedUI>("Level Failed UI");
 			Obj<HintUI>("Hint UI");

@@ -265,8 +265,12 @@ public class StoreTests : GameTest {
 		Assert.Equal(5, PlayerPrefs.GetInt("Currency"));
 		Round(2002);
 		Assert.Equal(30, PlayerPrefs.GetInt("Currency"));
+		// A card scratched on an earlier showing greys out the others again, and only it pays.
+		Round(2001);
+		Assert.Equal(35, PlayerPrefs.GetInt("Currency"));
+		Assert.DoesNotContain(1210, PlayerPrefsx.GetIntArray("Inventory"));
 		Round(1210);
 		Assert.Contains(1210, PlayerPrefsx.GetIntArray("Inventory"));
-		Assert.Equal(30, PlayerPrefs.GetInt("Currency"));
+		Assert.Equal(35, PlayerPrefs.GetInt("Currency"));
 	}
 }

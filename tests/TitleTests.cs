@@ -122,7 +122,7 @@ public class TitleTests : GameTest {
 	[Fact]
 	public void WithTheTutorialDoneTheTitleLoadsTheLockerRoomBuildsItsBotSweepsTheCameraAndShowsTheMainMenu() {
 		PlayerPrefsx.SetInt("CompletedTutorial", 1);
-		foreach (string key in new[] { "ForceMultiplayer", "ForceStore", "ForceChallenge" }) PlayerPrefs.SetInt(key, 1);
+		foreach (string key in new[] { "ForceMultiplayer", "ForceChallenge" }) PlayerPrefs.SetInt(key, 1);
 		bool? initial = null;
 		System.Action<bool> launched = i => initial = i;
 		TitleManager.titleLaunchedEvent += launched;
