@@ -61,36 +61,36 @@ public class EntryTests : GameTest {
 		Assert.NotEqual(opened[0], opened[1]);
 	}
 
+	// The two fixed addresses the check reads are files under the test's web folder.
 	[Fact]
 	public void ANewerVersionNumberShowsThePanelWithItsTipAndContinueOpensTheStore() {
-		Scores.Ui();
-		NewVersionUI panel = Make<NewVersionUI>("New Version UI", n => {
-			Art("Panel", n.transform);
-			n.tipText = Part<CCText>(n.transform, "Tip");
-			n.tipText.Text = "SCENE TIP";
-			n.continueButton = Button(n.transform, "Continue", n.gameObject, "ContinuePressed");
-		});
-		Renderer art = panel.transform.Find("Panel").GetComponent<Renderer>();
-		// The addresses the code names are http ones: they fail here, and the panel stays hidden with the scene's tip.
-		Engine.Run(3f);
-		Assert.False(art.enabled);
-		Assert.Equal("SCENE TIP", panel.tipText.Text);
+		WWW.webRoot = Path.Combine(dataPath, "web");
+		string site = Path.Combine(WWW.webRoot, "updates.example");
+		Directory.CreateDirectory(site);
+		File.WriteAllText(Path.Combine(site, "LatestVersion-Info.txt"), "NEW COURTS");
+		System.Func<string, NewVersionUI> check = version => {
+			Engine.Reset(dataPath);
+			File.WriteAllText(Path.Combine(site, "LatestVersion-Num.txt"), version);
+			Scores.Ui();
+			NewVersionUI made = Make<NewVersionUI>("New Version UI", n => {
+				Art("Panel", n.transform);
+				n.tipText = Part<CCText>(n.transform, "Tip");
+				// The button wakes first: the check's WWW is done at once here and may show the panel within its Awake.
+				n.continueButton = (UIButton)Part(n.transform, "Continue", typeof(UIButton));
+				n.continueButton.target = n.gameObject;
+				n.continueButton.messageName = "ContinuePressed";
+			});
+			Engine.Run(0.1f);
+			return made;
+		};
+		NewVersionUI panel = check("103");
+		Assert.False(panel.transform.Find("Panel").GetComponent<Renderer>().enabled);
 
-		string num = Path.Combine(dataPath, "num.txt"), info = Path.Combine(dataPath, "info.txt");
-		Directory.CreateDirectory(dataPath);
-		File.WriteAllText(num, "103");
-		File.WriteAllText(info, "NEW COURTS");
-		panel.StartCoroutine("CheckForNewVersion", "file://" + num);
-		Engine.Run(0.1f);
-		Assert.False(art.enabled);
-		File.WriteAllText(num, "104");
-		panel.StartCoroutine("CheckForNewVersion", "file://" + num);
-		panel.StartCoroutine("CheckForNewVersionInfo", "file://" + info);
-		Engine.Run(0.1f);
+		panel = check("110");
+		Renderer art = panel.transform.Find("Panel").GetComponent<Renderer>();
 		Assert.True(art.enabled);
 		Assert.True(panel.continueButton.Visible);
 		Assert.Equal("NEW COURTS", panel.tipText.Text);
-
 		panel.continueButton.ForceClick();
 		Assert.False(art.enabled);
 		Assert.Contains("OpenURL https://play.google.com/store/apps/details?id=com.example.hoopsgame", Engine.Log);

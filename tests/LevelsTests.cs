@@ -85,6 +85,27 @@ public class LevelsTests : GameTest {
 		Assert.True(RunUntil(() => screen.playLevelButton.Visible, 0.5f));
 	}
 
+	// A finger's drag through Input: the list follows it down, and the fling after the release stops at the end of the list's range.
+	[Fact]
+	public void AFingerDragsTheLevelMapWhichFollowsItAndFlingsNoFurtherThanItsRange() {
+		Challenge.Scene();
+		Press("Arcade Screen/2 Tournament");
+		Transform list = LevelSelectScreen.i.screenTransform;
+		Vector3 start = list.localPosition;
+		Input.mousePosition = OnScreen(list.position);
+		Input.SetMouseButton(0, true);
+		Engine.Frame();
+		for (int i = 0; i < 5; i++) {
+			Input.mousePosition -= new Vector3(0f, 20f, 0f);
+			Engine.Frame();
+		}
+		Assert.Equal(Input.mousePosition.y, OnScreen(list.position).y, 0);
+
+		Input.SetMouseButton(0, false);
+		Engine.Run(2f);
+		Assert.Equal(start + new Vector3(0f, LevelSelectScreen.i.uiScroller.scrollYRange.min, 0f), list.localPosition);
+	}
+
 	[Fact]
 	public void ALevelPlayedFromItsScreenCountsDownItsShotsAndMeetingItsTargetCompletesItWithStarsCoinsAndTheNextLevelAndCourt() {
 		PlayerPrefs.SetInt("CurrentLevel", 9);

@@ -16,6 +16,7 @@ public abstract class GameTest : IDisposable {
 	// The outside services' stand-ins keep static state for a run: each test starts them clean too.
 	protected GameTest() {
 		Engine.Reset(dataPath);
+		WWW.webRoot = null;
 		Facebook.Unity.FB.LogOut();
 		Parse.ParseObject.ClearStore();
 		Prime31.GPGMultiplayer.sentMessages.Clear();
@@ -263,6 +264,9 @@ public abstract class GameTest : IDisposable {
 			g.tag = "MainCamera";
 			foreach (Type t in new[] { typeof(Camera), typeof(CameraShake), typeof(CameraSway) }) g.gameObject.AddComponent(t);
 			g.gameObject.AddComponent<CameraUtilities>().cameraTransform = g.transform;
+			// The dialogs' input blocker is off until a dialog shows.
+			g.inputBlocker = Part<BoxCollider>(g.transform, "Input Blocker");
+			g.inputBlocker.enabled = false;
 		});
 
 		// The game's UI.
@@ -799,12 +803,18 @@ public abstract class GameTest : IDisposable {
 				p.levelDifficultyText = Part<CCText>(t, "Difficulty");
 				p.startLevelContinueButtonText = Part<CCText>(p.playLevelButton.transform, "Text");
 			});
-			UIScroller levelScroller = Scroller("Level Scroller");
+			// The level list is the scroller's panel, in front of the UI camera under the screen.
+			UIScroller levelScroller = Scroller("Level Scroller", list => {
+				list.name = "Levels";
+				list.transform.localPosition = new Vector3(0f, 0f, 5f);
+				list.GetComponent<BoxCollider>().size = new Vector3(10f, 10f, 0.01f);
+			});
 			Make<LevelSelectScreen>("Level Select Screen", l => {
 				l.uiScroller = levelScroller;
 				l.maxLevelButtons = 13;
 				l.baseMaterial = new Material((Shader)null);
-				l.screenTransform = Child(l.transform, "Levels").transform;
+				l.screenTransform = levelScroller.mainObject.transform;
+				l.screenTransform.SetParent(l.transform, false);
 				l.particleSystem = Child(l.transform, "Particles").transform;
 				LevelButton level = Part<LevelButton>(l.screenTransform, "Level 0");
 				level.headerText = Part<CCText>(level.transform, "Header");

@@ -1,4 +1,6 @@
-// Stand-in for FingerGestures' drag recognizer (a bought plug-in): a drag fed to Feed by the host or a test is sent to the object as OnDrag(DragGesture).
+// Stand-in for FingerGestures' drag recognizer (a bought plug-in): while enabled, it reads mouse button 0 of the Input stand-in as one
+// finger each frame (pressed: Started at the pointer, held and moved: Updated, released: Ended) and sends each step to its object as
+// OnDrag(DragGesture).
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -17,20 +19,27 @@ public class DragGesture {
 public class DragRecognizer : MonoBehaviour {
 	DragGesture gesture;
 
-	// One finger's drag at a screen position: Started begins a new gesture, Updated and Ended move its finger.
-	public void Feed(ContinuousGesturePhase phase, Vector2 position) {
-		if (!isActiveAndEnabled) return;
-		if (phase == ContinuousGesturePhase.Started) {
+	void Update() {
+		Vector2 position = Input.mousePosition;
+		if (gesture == null) {
+			if (!Input.GetMouseButtonDown(0)) return;
 			gesture = new DragGesture();
 			gesture.Fingers.Add(new Finger { Position = position });
+			Send(ContinuousGesturePhase.Started, position);
 		}
-		else if (gesture == null) return;
+		else if (!Input.GetMouseButton(0)) {
+			Send(ContinuousGesturePhase.Ended, position);
+			gesture = null;
+		}
+		else if (position != gesture.Fingers[0].Position) Send(ContinuousGesturePhase.Updated, position);
+	}
+
+	void Send(ContinuousGesturePhase phase, Vector2 position) {
 		Finger finger = gesture.Fingers[0];
 		finger.PreviousPosition = phase == ContinuousGesturePhase.Started ? position : finger.Position;
 		finger.Position = position;
 		gesture.DeltaMove = finger.Position - finger.PreviousPosition;
 		gesture.Phase = phase;
 		gameObject.SendMessage("OnDrag", gesture, SendMessageOptions.DontRequireReceiver);
-		if (phase == ContinuousGesturePhase.Ended) gesture = null;
 	}
 }

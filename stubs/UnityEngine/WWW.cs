@@ -1,11 +1,15 @@
-// Stand-in for UnityEngine.WWW (Unity is not present): a file:// address reads the file; any other address fails at once with an error,
-// as these machines have no outside network, so the code's own error or time-out path runs.
+// Stand-in for UnityEngine.WWW (Unity is not present): a file:// address reads the file; an http(s) address reads the file at
+// <webRoot>/host/path when a test or the host sets webRoot (a missing file fails as a 404 would); any other address fails at once
+// with an error, as these machines have no outside network, so the code's own error or time-out path runs.
 using System;
 using System.IO;
 using System.Text;
 
 namespace UnityEngine {
 	public class WWW : IDisposable {
+		// The folder that stands in for the web: null, every http(s) address fails.
+		public static string webRoot;
+
 		public string url { get; private set; }
 		public byte[] bytes { get; private set; }
 		public string error { get; private set; }
@@ -15,11 +19,19 @@ namespace UnityEngine {
 
 		public WWW(string url) {
 			this.url = url;
-			if (!url.StartsWith("file://", StringComparison.OrdinalIgnoreCase)) {
+			string path;
+			if (url.StartsWith("file://", StringComparison.OrdinalIgnoreCase)) path = "/" + url.Substring("file://".Length).TrimStart('/');
+			else if (webRoot != null && (url.StartsWith("http://", StringComparison.OrdinalIgnoreCase) || url.StartsWith("https://", StringComparison.OrdinalIgnoreCase))) {
+				path = Path.Combine(webRoot, url.Substring(url.IndexOf("://") + 3));
+				if (!File.Exists(path)) {
+					error = "404 Not Found";
+					return;
+				}
+			}
+			else {
 				error = "Couldn't resolve host name (no network here)";
 				return;
 			}
-			string path = "/" + url.Substring("file://".Length).TrimStart('/');
 			try { bytes = File.ReadAllBytes(path); }
 			catch (Exception e) { error = e.Message; }
 		}
