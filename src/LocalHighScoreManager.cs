@@ -28,7 +28,7 @@ public class LocalHighScoreManager : SingletonScript<LocalHighScoreManager> {
 		get{ return localScoresDict;}
 	}
 	
-	public string[] leaderboardNames = new string[]{ "ARCADE_THREE_BALL_EASY", "ARCADE_THREE_BALL_MEDIUM", "ARCADE_THREE_BALL_HARD" };
+	public string[] leaderboardNames = new string[]{ "ARCADE_THREE_BALL" };
 
 	public string defaultName = "Speed Junkie";
 	

@@ -209,7 +209,8 @@ public abstract class GameTest : IDisposable {
 		if (!Fader.Exists()) foreach (Component m in new Component[] {
 			Obj<DeviceManager>("Device Manager"), Obj<AudioManager>("Audio Manager"), Obj<MusicManager>("Music Manager"),
 			Obj<UIManager>("UI Manager"), Obj<Fader>("Fader"), Obj<PauseManager>("Pause Manager"),
-			Obj<LocalHighScoreManager>("Local High Score Manager"), Obj<CurrencyManager>("Currency Manager"), Obj<TimestampManager>("Timestamp Manager"),
+			Obj<LocalHighScoreManager>("Local High Score Manager", l => l.leaderboardNames = Scores.Boards),
+			Obj<CurrencyManager>("Currency Manager"), Obj<TimestampManager>("Timestamp Manager"),
 			Obj<LeaderboardManager>("Leaderboard Manager", l => l.leaderboards = new[] { "EASY", "MEDIUM", "HARD" }
 				.Select(d => new Leaderboard("ARCADE_THREE_BALL_" + d, "board-" + d.ToLowerInvariant(), d)).ToArray()),
 			Obj<ParseUserManager>("Parse User Manager"), Obj<AdManager>("Ad Manager"), Obj<AchievementManager>("Achievement Manager"),
@@ -758,7 +759,7 @@ public abstract class GameTest : IDisposable {
 		// title's UI action manager, and the screens they show.
 		public static TitleManager Menu() {
 			TitleManager title = Manager();
-			Make<LocalHighScoreManager>("Local High Score Manager");
+			Make<LocalHighScoreManager>("Local High Score Manager", l => l.leaderboardNames = Scores.Boards);
 			GameObject actions = new GameObject("Title UI", typeof(TitleUIActionManager));
 			Make<UIScreen>("Arcade Games Menu", m => Button(m.transform, "Back", actions, "BackPressed"));
 			Make<ArcadeScreen>("Arcade Screen", a => {

@@ -31,8 +31,6 @@ namespace Facebook.Unity {
 		static FacebookDelegate<ILoginResult> loginCallback;
 		static readonly List<KeyValuePair<string, FacebookDelegate<IGraphResult>>> requests = new List<KeyValuePair<string, FacebookDelegate<IGraphResult>>>();
 
-		public static bool IsLoggedIn { get { return AccessToken.CurrentAccessToken != null; } }
-
 		public static void LogInWithReadPermissions(IEnumerable<string> permissions, FacebookDelegate<ILoginResult> callback) {
 			loginPermissions = permissions;
 			loginCallback = callback;

@@ -4,8 +4,8 @@ using System;
 using System.Collections.Generic;
 
 namespace UnityEngine {
-	public enum HumanBodyBones { Hips = 0, LeftFoot = 5, Head = 10, RightHand = 18 }
-	public enum AvatarIKGoal { LeftHand = 2, RightHand = 3 }
+	public enum HumanBodyBones { Hips, LeftFoot, Head, RightHand }
+	public enum AvatarIKGoal { LeftHand, RightHand }
 
 	public struct AnimatorStateInfo {
 		public int nameHash { get; internal set; }

@@ -3,21 +3,14 @@ using System.Linq;
 
 namespace UnityEngine {
 	public class AnimationCurve {
-		Keyframe[] m_Keys;
+		Keyframe[] keys;
 
-		public AnimationCurve(params Keyframe[] keys) { this.keys = keys; }
-		public AnimationCurve() { m_Keys = new Keyframe[0]; }
-
-		// Reads and writes copies; keys are kept sorted by time (stable for equal times).
-		public Keyframe[] keys {
-			get { return (Keyframe[])m_Keys.Clone(); }
-			set { m_Keys = value == null ? new Keyframe[0] : value.OrderBy(k => k.time).ToArray(); }
-		}
-
-		public int length { get { return m_Keys.Length; } }
+		// Keys are kept sorted by time (stable for equal times).
+		public AnimationCurve(params Keyframe[] keys) { this.keys = keys == null ? new Keyframe[0] : keys.OrderBy(k => k.time).ToArray(); }
+		public AnimationCurve() { keys = new Keyframe[0]; }
 
 		public float Evaluate(float time) {
-			Keyframe[] k = m_Keys;
+			Keyframe[] k = keys;
 			int n = k.Length;
 			if (n == 0) return 0f;
 			if (time <= k[0].time) return k[0].value;

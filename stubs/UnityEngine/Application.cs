@@ -3,8 +3,6 @@ using System;
 using System.IO;
 
 namespace UnityEngine {
-	public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11 }
-
 	public static class Application {
 		internal static string persistentDataPathField;
 		public static string loadedLevelName { get; internal set; }
@@ -12,12 +10,10 @@ namespace UnityEngine {
 
 		public static bool isPlaying { get { return true; } }
 		public static bool isEditor { get { return false; } }
-		public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
 		public static string persistentDataPath { get { return persistentDataPathField ?? Path.Combine(Directory.GetCurrentDirectory(), "PersistentData"); } }
 		public static string streamingAssetsPath { get { return Path.Combine(AppContext.BaseDirectory, "StreamingAssets"); } }
 
 		public static void LoadLevel(string name) { Engine.LoadLevel(name, false, false); }
-		public static void LoadLevelAdditive(string name) { Engine.LoadLevel(name, true, false); }
 		public static AsyncOperation LoadLevelAdditiveAsync(string name) { return Engine.LoadLevel(name, true, true); }
 		public static void OpenURL(string url) { Debug.Log("OpenURL " + url); }
 		public static void CaptureScreenshot(string filename, int superSize) { Debug.Log("CaptureScreenshot " + filename); }

@@ -3,30 +3,24 @@ using System;
 
 namespace UnityEngine {
 	public struct Bounds : IEquatable<Bounds> {
-		Vector3 m_Center, m_Extents;
+		Vector3 centerField, extentsField;
 
-		public Bounds(Vector3 center, Vector3 size) { m_Center = center; m_Extents = size * 0.5f; }
+		public Bounds(Vector3 center, Vector3 size) { centerField = center; extentsField = size * 0.5f; }
 
-		public Vector3 center { get { return m_Center; } set { m_Center = value; } }
-		public Vector3 extents { get { return m_Extents; } set { m_Extents = value; } }
-		public Vector3 size { get { return m_Extents * 2f; } set { m_Extents = value * 0.5f; } }
-		public Vector3 min { get { return m_Center - m_Extents; } set { SetMinMax(value, max); } }
-		public Vector3 max { get { return m_Center + m_Extents; } set { SetMinMax(min, value); } }
+		public Vector3 center { get { return centerField; } set { centerField = value; } }
+		public Vector3 size { get { return extentsField * 2f; } set { extentsField = value * 0.5f; } }
+		public Vector3 min { get { return centerField - extentsField; } set { SetMinMax(value, max); } }
+		public Vector3 max { get { return centerField + extentsField; } set { SetMinMax(min, value); } }
 
 		public void SetMinMax(Vector3 min, Vector3 max) {
-			m_Extents = (max - min) * 0.5f;
-			m_Center = min + m_Extents;
+			extentsField = (max - min) * 0.5f;
+			centerField = min + extentsField;
 		}
 
 		public void Encapsulate(Vector3 point) { SetMinMax(Vector3.Min(min, point), Vector3.Max(max, point)); }
-		public void Encapsulate(Bounds bounds) {
-			Encapsulate(bounds.center - bounds.extents);
-			Encapsulate(bounds.center + bounds.extents);
-		}
 
 		// Grows the total size by amount (half on each side).
-		public void Expand(float amount) { amount *= 0.5f; m_Extents += new Vector3(amount, amount, amount); }
-		public void Expand(Vector3 amount) { m_Extents += amount * 0.5f; }
+		public void Expand(Vector3 amount) { extentsField += amount * 0.5f; }
 
 		// Faces count as touching.
 		public bool Intersects(Bounds other) {
@@ -39,12 +33,9 @@ namespace UnityEngine {
 			return point.x >= lo.x && point.x <= hi.x && point.y >= lo.y && point.y <= hi.y && point.z >= lo.z && point.z <= hi.z;
 		}
 
-		public static bool operator ==(Bounds a, Bounds b) { return a.center == b.center && a.extents == b.extents; }
-		public static bool operator !=(Bounds a, Bounds b) { return !(a == b); }
-
-		public bool Equals(Bounds other) { return m_Center.Equals(other.m_Center) && m_Extents.Equals(other.m_Extents); }
+		public bool Equals(Bounds other) { return centerField.Equals(other.centerField) && extentsField.Equals(other.extentsField); }
 		public override bool Equals(object other) { return other is Bounds && Equals((Bounds)other); }
-		public override int GetHashCode() { return m_Center.GetHashCode() ^ (m_Extents.GetHashCode() << 2); }
-		public override string ToString() { return "Center: " + m_Center + ", Extents: " + m_Extents; }
+		public override int GetHashCode() { return centerField.GetHashCode() ^ (extentsField.GetHashCode() << 2); }
+		public override string ToString() { return "Center: " + centerField + ", Extents: " + extentsField; }
 	}
 }

@@ -3,8 +3,8 @@
 using System.Linq;
 
 namespace UnityEngine {
-	public enum CameraClearFlags { Skybox = 1, Color = 2 }
-	public enum RenderingPath { DeferredLighting = 2 }
+	public enum CameraClearFlags { Skybox, Color }
+	public enum RenderingPath { DeferredLighting }
 
 	public sealed class Camera : Behaviour {
 		public float fieldOfView = 60f;

@@ -15,15 +15,11 @@ namespace UnityEngine {
 	public class AsyncOperation : YieldInstruction {
 		internal int requestFrame;
 		public bool isDone { get; internal set; }
-		public float progress { get { return isDone ? 1f : 0f; } }
-		public bool allowSceneActivation = true;
-		public int priority;
 	}
 
 	public sealed class Coroutine : YieldInstruction {
 		internal MonoBehaviour owner;
 		internal string methodName;
-		internal IEnumerator root;
 		internal bool done, stopped;
 		readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
 		readonly List<Coroutine> waiters = new List<Coroutine>();
@@ -33,7 +29,6 @@ namespace UnityEngine {
 
 		internal Coroutine(MonoBehaviour owner, IEnumerator routine, string methodName) {
 			this.owner = owner;
-			this.root = routine;
 			this.methodName = methodName;
 			stack.Push(routine);
 		}

@@ -26,7 +26,7 @@ namespace UnityEngine {
 		public static void SetQualityLevel(int index) { level = Mathf.Clamp(index, 0, Levels - 1); }
 	}
 
-	public enum TouchScreenKeyboardType { ASCIICapable = 1 }
+	public enum TouchScreenKeyboardType { ASCIICapable }
 
 	// Nobody types here: a keyboard closes as soon as it opens, holding the text it was given.
 	public sealed class TouchScreenKeyboard {

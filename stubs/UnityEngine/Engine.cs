@@ -1,5 +1,5 @@
 // Stand-in for the Unity player loop (Unity is not present): every frame is a fixed 1/60 s step of starts, fixed updates and physics,
-// updates, invokes and coroutines, late updates, end of frame, destroys and scene loads. Reset drops everything so each test starts clean.
+// updates and coroutines, late updates, end of frame, destroys and scene loads. Reset drops everything so each test starts clean.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -17,11 +17,9 @@ namespace UnityEngine {
 		public static readonly List<string> Log = new List<string>();
 
 		internal enum Phase { Update, Fixed, EndOfFrame }
-		internal class Invocation { public MonoBehaviour owner; public string method; public float time, repeat; }
 		internal static bool InFixedStep;
 		internal static int FixedSteps;
 		internal static readonly List<Coroutine> Coroutines = new List<Coroutine>();
-		internal static readonly List<Invocation> Invokes = new List<Invocation>();
 		static readonly List<KeyValuePair<Object, float>> destroyQueue = new List<KeyValuePair<Object, float>>();
 		static readonly List<KeyValuePair<string, AsyncOperation>> pendingLoads = new List<KeyValuePair<string, AsyncOperation>>();
 		static readonly List<string> levelNames = new List<string>();
@@ -32,7 +30,6 @@ namespace UnityEngine {
 			foreach (GameObject go in Objects.ToArray()) if (go.transform.parent == null) DestroyNow(go);
 			Objects.Clear();
 			Coroutines.Clear();
-			Invokes.Clear();
 			destroyQueue.Clear();
 			pendingLoads.Clear();
 			Scenes.Clear();
@@ -86,12 +83,6 @@ namespace UnityEngine {
 			}
 			if (steps > 20) Time.fixedTimeField = Time.scaledTime;
 			CallAll("Update");
-			foreach (Invocation inv in Invokes.ToArray()) {
-				if (inv.time > Time.time) continue;
-				if (inv.repeat > 0f) inv.time += inv.repeat; else Invokes.Remove(inv);
-				if (!inv.owner) { Invokes.Remove(inv); continue; }
-				Invoke(inv.owner, inv.method, null, false);
-			}
 			RunCoroutines(Phase.Update);
 			CallAll("LateUpdate");
 			RunCoroutines(Phase.EndOfFrame);
@@ -196,10 +187,6 @@ namespace UnityEngine {
 			if (received == 0 && options == SendMessageOptions.RequireReceiver) Debug.LogError("SendMessage " + name + " has no receiver!");
 		}
 
-		internal static Type FindType(string name) {
-			return typeof(Engine).Assembly.GetTypes().FirstOrDefault(t => t.Name == name);
-		}
-
 		internal static void QueueDestroy(Object obj, float time) {
 			destroyQueue.Add(new KeyValuePair<Object, float>(obj, time));
 		}
@@ -232,10 +219,7 @@ namespace UnityEngine {
 
 		static void EndComponent(Component c) {
 			MonoBehaviour m = c as MonoBehaviour;
-			if (m != null) {
-				StopCoroutines(co => co.owner == m);
-				Invokes.RemoveAll(i => i.owner == m);
-			}
+			if (m != null) StopCoroutines(co => co.owner == m);
 			Behaviour b = c as Behaviour;
 			if (b != null && b.awakened) Call(b, "OnDestroy");
 			c.destroyed = true;

@@ -2,7 +2,5 @@
 namespace UnityEngine {
 	public struct GradientAlphaKey {
 		public float alpha, time;
-
-		public GradientAlphaKey(float alpha, float time) { this.alpha = alpha; this.time = time; }
 	}
 }

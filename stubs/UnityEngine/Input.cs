@@ -3,23 +3,20 @@ using System;
 using System.Collections.Generic;
 
 namespace UnityEngine {
-	public enum TouchPhase { Began = 0, Moved = 1, Stationary = 2, Ended = 3, Canceled = 4 }
+	public enum TouchPhase { Began, Moved, Ended, Canceled }
 
 	public struct Touch {
 		public int fingerId;
 		public Vector2 position;
-		public Vector2 deltaPosition;
 		public TouchPhase phase;
-		public int tapCount;
 	}
 
-	public enum KeyCode { Escape = 27, Space = 32, A = 97, B = 98, S = 115, Y = 121 }
+	public enum KeyCode { Escape, Space, A, B, S, Y }
 
 	// Keys are held under Unity's key names ("escape", "a", "joystick button 16"); mouse buttons as "mouse 0".
 	public static class Input {
 		static readonly HashSet<string> held = new HashSet<string>(), pressed = new HashSet<string>(), released = new HashSet<string>();
 		static readonly HashSet<string> pressedNow = new HashSet<string>(), releasedNow = new HashSet<string>();
-		static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
 
 		public static Vector3 mousePosition { get; set; }
 		public static Vector3 acceleration { get; set; }
@@ -29,7 +26,7 @@ namespace UnityEngine {
 		public static Touch GetTouch(int index) { return touches[index]; }
 
 		internal static void ResetState() {
-			held.Clear(); pressed.Clear(); released.Clear(); pressedNow.Clear(); releasedNow.Clear(); axes.Clear();
+			held.Clear(); pressed.Clear(); released.Clear(); pressedNow.Clear(); releasedNow.Clear();
 			mousePosition = acceleration = Vector3.zero;
 			touches = new Touch[0];
 		}
@@ -47,18 +44,15 @@ namespace UnityEngine {
 		}
 		public static void SetKey(KeyCode key, bool down) { SetKey(Name(key), down); }
 		public static void SetMouseButton(int button, bool down) { SetKey("mouse " + button, down); }
-		public static void SetAxis(string axisName, float value) { axes[axisName] = value; }
 
 		public static bool GetKey(string name) { return held.Contains(name); }
 		public static bool GetKeyDown(string name) { return pressedNow.Contains(name); }
 		public static bool GetKeyUp(string name) { return releasedNow.Contains(name); }
 		public static bool GetKey(KeyCode key) { return GetKey(Name(key)); }
 		public static bool GetKeyDown(KeyCode key) { return GetKeyDown(Name(key)); }
-		public static bool GetKeyUp(KeyCode key) { return GetKeyUp(Name(key)); }
 		public static bool GetMouseButton(int button) { return GetKey("mouse " + button); }
 		public static bool GetMouseButtonDown(int button) { return GetKeyDown("mouse " + button); }
-		public static bool GetMouseButtonUp(int button) { return GetKeyUp("mouse " + button); }
-		public static float GetAxis(string axisName) { float v; return axes.TryGetValue(axisName, out v) ? v : 0f; }
+		public static float GetAxis(string axisName) { return 0f; }
 		public static bool anyKey { get { return held.Count > 0; } }
 		public static bool anyKeyDown { get { return pressedNow.Count > 0; } }
 	}

@@ -13,7 +13,6 @@ namespace UnityEngine {
 	}
 
 	public sealed class ParticleEmitter : Component {
-		public bool emit = true;
 		public float minEmission, maxEmission;
 		public void Emit(Vector3 pos, Vector3 velocity, float size, float energy, Color color, float rotation, float angularVelocity) { }
 	}

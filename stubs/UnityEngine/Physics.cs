@@ -210,13 +210,11 @@ namespace UnityEngine {
 	}
 
 	public struct ClothSphereColliderPair {
-		public SphereCollider first, second;
-		public ClothSphereColliderPair(SphereCollider a) { first = a; second = null; }
+		public ClothSphereColliderPair(SphereCollider a) { }
 	}
 
 	public class Cloth : Component {
-		public bool enabled = true;
 		public ClothSphereColliderPair[] sphereColliders = new ClothSphereColliderPair[0];
-		public void SetEnabledFading(bool enabled, float interpolationTime) { this.enabled = enabled; }
+		public void SetEnabledFading(bool enabled, float interpolationTime) { }
 	}
 }

@@ -1,25 +1,25 @@
 // Stand-in for UnityEngine.Random (Unity is not present): one owned System.Random, reproducible after setting seed.
 namespace UnityEngine {
 	public static class Random {
-		static int s_Seed = System.Environment.TickCount;
-		static System.Random s_Rng = new System.Random(s_Seed);
+		static int seedField = System.Environment.TickCount;
+		static System.Random rng = new System.Random(seedField);
 
 		// Setting the seed restarts the sequence, so equal seeds give equal runs.
 		public static int seed {
-			get { return s_Seed; }
-			set { s_Seed = value; s_Rng = new System.Random(value); }
+			get { return seedField; }
+			set { seedField = value; rng = new System.Random(value); }
 		}
 
 		// Uniform in [0, 1], both ends included (a 24-bit grid, exact in float).
-		public static float value { get { return s_Rng.Next(0, (1 << 24) + 1) / (float)(1 << 24); } }
+		public static float value { get { return rng.Next(0, (1 << 24) + 1) / (float)(1 << 24); } }
 
 		// Both ends included.
 		public static float Range(float min, float max) { return min + (max - min) * value; }
 
 		// min included, max excluded; equal bounds give min, and min > max gives a value in (max, min].
 		public static int Range(int min, int max) {
-			if (min < max) return (int)s_Rng.NextInt64(min, max);
-			if (min > max) return (int)(min - s_Rng.NextInt64(0, (long)min - max));
+			if (min < max) return (int)rng.NextInt64(min, max);
+			if (min > max) return (int)(min - rng.NextInt64(0, (long)min - max));
 			return min;
 		}
 

@@ -17,7 +17,6 @@ namespace UnityEngine {
 			placeholder.name = name;
 			return placeholder;
 		}
-		public static T Load<T>(string path) where T : Object { return (T)Load(path, typeof(T)); }
 		public static void UnloadUnusedAssets() { }
 	}
 }

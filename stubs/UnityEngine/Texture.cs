@@ -3,8 +3,8 @@
 using System;
 
 namespace UnityEngine {
-	public enum TextureFormat { RGB24 = 3, ARGB32 = 5 }
-	public enum RenderTextureFormat { Depth = 1 }
+	public enum TextureFormat { RGB24, ARGB32 }
+	public enum RenderTextureFormat { Depth }
 	public enum CubemapFace { }
 
 	public class Texture : Object {

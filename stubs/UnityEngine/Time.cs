@@ -7,12 +7,10 @@ namespace UnityEngine {
 
 		public static float timeScale { get { return scale; } set { scale = Mathf.Max(0f, value); } }
 		public static float fixedDeltaTime = 0.02f;
-		public static float maximumDeltaTime = 0.3333333f;
 		public static float unscaledDeltaTime { get { return Engine.FrameStep; } }
 		public static float deltaTime { get { return Engine.InFixedStep ? fixedDeltaTime : Engine.FrameStep * scale; } }
 		public static float smoothDeltaTime { get { return deltaTime; } }
 		public static float time { get { return Engine.InFixedStep ? fixedTimeField : scaledTime; } }
-		public static float fixedTime { get { return fixedTimeField; } }
 		public static float realtimeSinceStartup { get { return unscaledTime; } }
 		public static float timeSinceLevelLoad { get { return scaledTime - levelLoadTime; } }
 		public static int frameCount { get { return frames; } }

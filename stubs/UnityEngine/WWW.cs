@@ -6,15 +6,12 @@ using System.Text;
 
 namespace UnityEngine {
 	public class WWW : IDisposable {
-		public string url { get; private set; }
 		public byte[] bytes { get; private set; }
 		public string error { get; private set; }
 		public bool isDone { get { return true; } }
-		public float progress { get { return 1f; } }
 		public string text { get { return bytes == null ? "" : Encoding.UTF8.GetString(bytes); } }
 
 		public WWW(string url) {
-			this.url = url;
 			if (!url.StartsWith("file://", StringComparison.OrdinalIgnoreCase)) {
 				error = "Couldn't resolve host name (no network here)";
 				return;
