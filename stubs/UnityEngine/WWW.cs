@@ -10,15 +10,12 @@ namespace UnityEngine {
 		// The folder that stands in for the web: null, every http(s) address fails.
 		public static string webRoot;
 
-		public string url { get; private set; }
 		public byte[] bytes { get; private set; }
 		public string error { get; private set; }
 		public bool isDone { get { return true; } }
-		public float progress { get { return 1f; } }
 		public string text { get { return bytes == null ? "" : Encoding.UTF8.GetString(bytes); } }
 
 		public WWW(string url) {
-			this.url = url;
 			string path;
 			if (url.StartsWith("file://", StringComparison.OrdinalIgnoreCase)) path = "/" + url.Substring("file://".Length).TrimStart('/');
 			else if (webRoot != null && (url.StartsWith("http://", StringComparison.OrdinalIgnoreCase) || url.StartsWith("https://", StringComparison.OrdinalIgnoreCase))) {
