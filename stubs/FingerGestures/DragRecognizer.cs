@@ -31,7 +31,7 @@ public class DragRecognizer : MonoBehaviour {
 			Send(ContinuousGesturePhase.Ended, position);
 			gesture = null;
 		}
-		else if (position != gesture.Fingers[0].Position) Send(ContinuousGesturePhase.Updated, position);
+		else if (!position.Equals(gesture.Fingers[0].Position)) Send(ContinuousGesturePhase.Updated, position);
 	}
 
 	void Send(ContinuousGesturePhase phase, Vector2 position) {
