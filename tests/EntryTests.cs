@@ -69,7 +69,7 @@ public class EntryTests : GameTest {
 		Directory.CreateDirectory(site);
 		File.WriteAllText(Path.Combine(site, "LatestVersion-Info.txt"), "NEW COURTS");
 		System.Func<string, NewVersionUI> check = version => {
-			Engine.Reset(dataPath);
+			Restart();
 			File.WriteAllText(Path.Combine(site, "LatestVersion-Num.txt"), version);
 			Scores.Ui();
 			NewVersionUI made = Make<NewVersionUI>("New Version UI", n => {

@@ -32,7 +32,7 @@ public class LevelsTests : GameTest {
 
 		string header = File.ReadLines(Path.Combine(Application.streamingAssetsPath, "Levels.csv")).First() + "\n";
 		File.WriteAllText(Path.Combine(Application.persistentDataPath, "Levels.csv"), header + "1,Stadium,-1,-1,3,Base Spots,-1,-1,-1,-1,0,100,200,300,extratime:5,1,2,3,1,HINT\n");
-		Engine.Reset(dataPath);
+		Restart();
 		levels = Make<LevelManager>("Level Manager");
 		Engine.Run(0.1f);
 		Assert.Equal("Stadium", levels.Levels.Single().levelScene);
@@ -40,7 +40,7 @@ public class LevelsTests : GameTest {
 		Assert.Equal(1, levels.CurrentLevel);
 
 		File.WriteAllText(Path.Combine(Application.persistentDataPath, "Levels.csv"), header);
-		Engine.Reset(dataPath);
+		Restart();
 		levels = Make<LevelManager>("Level Manager");
 		Engine.Run(0.1f);
 		Assert.Empty(levels.Levels);

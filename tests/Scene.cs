@@ -27,10 +27,17 @@ public abstract class GameTest : IDisposable {
 		Prime31.PlayGameServices.unlockedAchievements.Clear();
 	}
 
-	// A script that throws is logged and the loop goes on, as in Unity: the test fails all the same.
-	public void Dispose() {
-		string[] thrown = Engine.Log.Where(line => line.StartsWith("Exception: ")).ToArray();
+	// A script that throws is logged and the loop goes on, as in Unity: the test fails all the same, whichever run of it threw.
+	readonly List<string> thrown = new List<string>();
+
+	// The game starts again on the same device (its saved files stay).
+	protected void Restart() {
+		thrown.AddRange(Engine.Log.Where(line => line.StartsWith("Exception: ")));
 		Engine.Reset(dataPath);
+	}
+
+	public void Dispose() {
+		Restart();
 		if (Directory.Exists(dataPath)) Directory.Delete(dataPath, true);
 		Assert.Empty(thrown);
 	}

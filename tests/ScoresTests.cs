@@ -34,7 +34,7 @@ public class ScoresTests : GameTest {
 		Assert.Equal(200, PlayerPrefs.GetInt("LocalScore-" + Easy + "5Score"));
 		local.UpdateScoreName("Ace", 700, Easy);
 
-		Engine.Reset(dataPath);
+		Restart();
 		Scores.Local();
 		Assert.Equal(new[] { "Ace 700", "Pat 600", "Pat 500", "Pat 400", "Pat 300", "Pat 200" }, Board(Easy));
 		Assert.Empty(Board(Medium));
