@@ -187,11 +187,7 @@ public class ArcadeTests : GameTest {
 
 		Press(end, "ReplayPressed");
 		Assert.False(end.Visible);
-		Assert.True(RunUntil(() => CourtManager.i.GameOn, 15f));
-		Assert.Same(court, Court.current);
-		Assert.Equal(0, CourtManager.i.OurScore());
-		Assert.Equal(3, GameManager.i.MissesLeft);
-		Assert.NotNull(PlayerManager.i.MainPlayer.HoldingBall);
+		NextRoundStartsFresh(court);
 	}
 
 	// Back and Store switch the title manager on and the game off; the title launches in the locker room and shows its main menu

@@ -92,11 +92,7 @@ public class PauseTests : GameTest {
 		Assert.False(dialog.Visible);
 		Assert.Equal(0, BallManager.i.ActiveBallCount());
 		Assert.True(RunUntil(() => !CourtManager.i.GameOn, 2f));
-		Assert.True(RunUntil(() => CourtManager.i.GameOn, 15f));
-		Assert.Same(court, Court.current);
-		Assert.Equal(0, CourtManager.i.OurScore());
-		Assert.Equal(3, GameManager.i.MissesLeft);
-		Assert.NotNull(PlayerManager.i.MainPlayer.HoldingBall);
+		NextRoundStartsFresh(court);
 	}
 
 	[Fact]

@@ -319,6 +319,15 @@ public abstract class GameTest : IDisposable {
 		Assert.True(RunUntil(() => CourtManager.i.GameOn, 15f));
 	}
 
+	// Runs until the next round on the same court is on, and checks it starts fresh: no score, three misses left, a ball in hand.
+	protected static void NextRoundStartsFresh(Court court) {
+		Assert.True(RunUntil(() => CourtManager.i.GameOn, 15f));
+		Assert.Same(court, Court.current);
+		Assert.Equal(0, CourtManager.i.OurScore());
+		Assert.Equal(3, GameManager.i.MissesLeft);
+		Assert.NotNull(PlayerManager.i.MainPlayer.HoldingBall);
+	}
+
 	// Waits for the player to hold a ball, swipes up to the power bar's target and dx pixels sideways, and runs until the
 	// ball has scored or missed.
 	protected static void Shoot(float dx) {
