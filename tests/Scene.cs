@@ -592,26 +592,7 @@ public abstract class GameTest : IDisposable {
 				c.currencyMesh = Text(c.transform, "Coins");
 				c.starsMesh = Text(c.transform, "Stars");
 			});
-			UIScroller scroller = Scroller("Level Scroller");
-			LevelSelectScreen map = Make<LevelSelectScreen>("Level Select", s => {
-				s.screenTransform = Child(s.transform, "Screen").transform;
-				LevelButton b = Part<LevelButton>(s.screenTransform, "Level 0");
-				b.headerText = Text(b.transform, "Header");
-				b.scoreText = Text(b.transform, "Score");
-				b.limitText = Text(b.transform, "Limit");
-				b.backgroundRenderer = Part<MeshRenderer>(b.transform, "Background");
-				b.starTransforms = new[] { Art("Star 1", b.transform), Art("Star 2", b.transform), Art("Star 3", b.transform) };
-				b.button = Button(b.transform, "Button", s.gameObject, "LevelPressed");
-				s.uiScroller = scroller;
-				s.baseMaterial = new Material((Shader)null);
-				s.particleSystem = Child(s.transform, "Particles").transform;
-				s.maxLevelButtons = 8;
-			});
-			Make<PlayerIconManager>("Player Icons", m => {
-				m.playerIcon = Part<LevelSelectPlayerIcon>(map.screenTransform, "Player Icon");
-				m.playerIcon.rend = m.playerIcon.gameObject.AddComponent<MeshRenderer>();
-			});
-			return map;
+			return Title.LevelSelect(Scroller("Level Scroller"), new GameObject("Screen").transform, 8);
 		}
 
 		// The strip of a level's scores: a slot of icon, background and score text that it copies.
@@ -781,6 +762,32 @@ public abstract class GameTest : IDisposable {
 			});
 		}
 
+		// The level map over its list: the first level's button, which the screen copies for each level, and the player's icon on the list.
+		public static LevelSelectScreen LevelSelect(UIScroller scroller, Transform list, int maxLevelButtons) {
+			LevelSelectScreen map = Make<LevelSelectScreen>("Level Select Screen", l => {
+				l.uiScroller = scroller;
+				l.maxLevelButtons = maxLevelButtons;
+				l.baseMaterial = new Material((Shader)null);
+				l.screenTransform = list;
+				l.screenTransform.SetParent(l.transform, false);
+				l.particleSystem = Child(l.transform, "Particles").transform;
+				LevelButton level = Part<LevelButton>(l.screenTransform, "Level 0");
+				level.headerText = Part<CCText>(level.transform, "Header");
+				level.scoreText = Part<CCText>(level.transform, "Score");
+				level.limitText = Part<CCText>(level.transform, "Limit");
+				level.button = level.gameObject.AddComponent<UIButton>();
+				level.button.target = l.gameObject;
+				level.button.messageName = "LevelPressed";
+				level.starTransforms = new[] { Art("Star 1", level.transform), Art("Star 2", level.transform), Art("Star 3", level.transform) };
+				level.backgroundRenderer = Part<MeshRenderer>(level.transform, "Background");
+			});
+			Make<PlayerIconManager>("Player Icon Manager", m => {
+				m.playerIcon = Part<LevelSelectPlayerIcon>(map.screenTransform, "Player Icon");
+				m.playerIcon.rend = m.playerIcon.gameObject.AddComponent<MeshRenderer>();
+			});
+			return map;
+		}
+
 		// The title scene: its manager (started on the next frame, when all is built), the main menu's buttons sending their messages to the
 		// title's UI action manager, and the screens they show.
 		public static TitleManager Menu() {
@@ -832,28 +839,7 @@ public abstract class GameTest : IDisposable {
 				list.transform.localPosition = new Vector3(0f, 0f, 5f);
 				list.GetComponent<BoxCollider>().size = new Vector3(10f, 10f, 0.01f);
 			});
-			Make<LevelSelectScreen>("Level Select Screen", l => {
-				l.uiScroller = levelScroller;
-				l.maxLevelButtons = 13;
-				l.baseMaterial = new Material((Shader)null);
-				l.screenTransform = levelScroller.mainObject.transform;
-				l.screenTransform.SetParent(l.transform, false);
-				l.particleSystem = Child(l.transform, "Particles").transform;
-				LevelButton level = Part<LevelButton>(l.screenTransform, "Level 0");
-				level.headerText = Part<CCText>(level.transform, "Header");
-				level.scoreText = Part<CCText>(level.transform, "Score");
-				level.limitText = Part<CCText>(level.transform, "Limit");
-				level.button = level.gameObject.AddComponent<UIButton>();
-				level.button.target = l.gameObject;
-				level.button.messageName = "LevelPressed";
-				level.starTransforms = new[] { Art("Star 1", level.transform), Art("Star 2", level.transform), Art("Star 3", level.transform) };
-				level.backgroundRenderer = Part<MeshRenderer>(level.transform, "Background");
-			});
-			// The player's icon rides the level map.
-			Make<PlayerIconManager>("Player Icon Manager", m => {
-				m.playerIcon = Part<LevelSelectPlayerIcon>(LevelSelectScreen.i.screenTransform, "Player Icon");
-				m.playerIcon.rend = m.playerIcon.gameObject.AddComponent<MeshRenderer>();
-			});
+			LevelSelect(levelScroller, levelScroller.mainObject.transform, 13);
 			Make<MultiplayerStartScreen>("Multiplayer Start Screen", m => {
 				Transform t = m.transform;
 				m.playLevelButton = Button(t, "Play", m.gameObject, "PlayPressed");
