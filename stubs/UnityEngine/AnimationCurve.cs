@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.AnimationCurve (Unity is not present): cubic Hermite curve through keyframes, clamped outside the key range.
+// Stand-in for UnityEngine.AnimationCurve (Unity is not present): cubic Hermite curve through keyframes with flat slopes, clamped outside the key range.
 using System.Linq;
 
 namespace UnityEngine {
@@ -20,11 +20,9 @@ namespace UnityEngine {
 			Keyframe a = k[hi - 1], b = k[hi];
 			float dt = b.time - a.time;
 			if (dt <= 0f) return b.value;
-			// An infinite tangent on either side makes the segment a step that holds the left value.
-			if (float.IsInfinity(a.outTangent) || float.IsInfinity(b.inTangent)) return a.value;
-			float s = (time - a.time) / dt, s2 = s * s, s3 = s2 * s;
-			float h00 = 2f * s3 - 3f * s2 + 1f, h10 = s3 - 2f * s2 + s, h01 = -2f * s3 + 3f * s2, h11 = s3 - s2;
-			return h00 * a.value + h10 * dt * a.outTangent + h01 * b.value + h11 * dt * b.inTangent;
+			// Keys have flat slopes: the Hermite segment between two keys eases out of one and into the next.
+			float s = (time - a.time) / dt, h01 = s * s * (3f - 2f * s);
+			return a.value + (b.value - a.value) * h01;
 		}
 	}
 }

@@ -1,8 +1,8 @@
-// Stand-in for UnityEngine.Keyframe (Unity is not present): one key of an AnimationCurve (time, value, in/out slopes).
+// Stand-in for UnityEngine.Keyframe (Unity is not present): one key of an AnimationCurve (time and value; its slopes are flat).
 namespace UnityEngine {
 	public struct Keyframe {
-		public float time, value, inTangent, outTangent;
+		public float time, value;
 
-		public Keyframe(float time, float value) { this.time = time; this.value = value; inTangent = 0f; outTangent = 0f; }
+		public Keyframe(float time, float value) { this.time = time; this.value = value; }
 	}
 }

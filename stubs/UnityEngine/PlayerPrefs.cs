@@ -23,7 +23,6 @@ namespace UnityEngine {
 					if (parts.Length != 3) continue;
 					string key = Unescape(parts[1]), value = Unescape(parts[2]);
 					if (parts[0] == "i") prefs[key] = int.Parse(value, CultureInfo.InvariantCulture);
-					else if (parts[0] == "f") prefs[key] = float.Parse(value, CultureInfo.InvariantCulture);
 					else prefs[key] = value;
 				}
 				return prefs;
@@ -45,7 +44,7 @@ namespace UnityEngine {
 			Directory.CreateDirectory(Application.persistentDataPath);
 			List<string> lines = new List<string>();
 			foreach (KeyValuePair<string, object> p in Prefs) {
-				string kind = p.Value is int ? "i" : p.Value is float ? "f" : "s";
+				string kind = p.Value is int ? "i" : "s";
 				lines.Add(kind + "\t" + Escape(p.Key) + "\t" + Escape(Convert.ToString(p.Value, CultureInfo.InvariantCulture)));
 			}
 			File.WriteAllLines(FilePath, lines);
