@@ -75,10 +75,7 @@ public class EntryTests : GameTest {
 			NewVersionUI made = Make<NewVersionUI>("New Version UI", n => {
 				Art("Panel", n.transform);
 				n.tipText = Part<CCText>(n.transform, "Tip");
-				// The button wakes first: the check's WWW is done at once here and may show the panel within its Awake.
-				n.continueButton = (UIButton)Part(n.transform, "Continue", typeof(UIButton));
-				n.continueButton.target = n.gameObject;
-				n.continueButton.messageName = "ContinuePressed";
+				n.continueButton = Button(n.transform, "Continue", n.gameObject, "ContinuePressed");
 			});
 			Engine.Run(0.1f);
 			return made;

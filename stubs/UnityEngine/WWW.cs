@@ -1,6 +1,7 @@
 // Stand-in for UnityEngine.WWW (Unity is not present): a file:// address reads the file; an http(s) address reads the file at
 // <webRoot>/host/path when a test or the host sets webRoot (a missing file fails as a 404 would); any other address fails at once
-// with an error, as these machines have no outside network, so the code's own error or time-out path runs.
+// with an error, as these machines have no outside network, so the code's own error or time-out path runs. A download finishes on
+// the frame after the one it was made in.
 using System;
 using System.IO;
 using System.Text;
@@ -12,7 +13,9 @@ namespace UnityEngine {
 
 		public byte[] bytes { get; private set; }
 		public string error { get; private set; }
-		public bool isDone { get { return true; } }
+		readonly int madeFrame = Time.frameCount;
+
+		public bool isDone { get { return Time.frameCount > madeFrame; } }
 		public string text { get { return bytes == null ? "" : Encoding.UTF8.GetString(bytes); } }
 
 		public WWW(string url) {
