@@ -169,10 +169,11 @@ public class BallRack : MonoBehaviour
 		Ball rackBall = ballList[0];
 
 		// A despawned ball can still sit in the list as a destroyed reference, so it is checked
-		// before use.
+		// before use and dropped from the list.
 		if( rackBall == null )
 		{
 			Debug.Log("rackBall is null, odd");
+			ballList.RemoveAt(0);
 			return;
 		}
 	

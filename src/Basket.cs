@@ -216,10 +216,12 @@ public class Basket : MonoBehaviour
 
 		if (netCloth != null && ball != null)
 		{
-			// The ball is added as a cloth collider so the net reacts to the shot; each shot with
-			// the same ball adds another pair.
+			// The ball is added as a cloth collider so the net reacts to the shot; a ball shot
+			// again is added only once.
 			List<ClothSphereColliderPair> pairs = new List<ClothSphereColliderPair>(netCloth.sphereColliders);
-			pairs.Add(new ClothSphereColliderPair(ball.SphereCollider));
+			ClothSphereColliderPair pair = new ClothSphereColliderPair(ball.SphereCollider);
+			if (!pairs.Contains(pair))
+				pairs.Add(pair);
 			netCloth.sphereColliders = pairs.ToArray();
 		}
 	}

@@ -110,9 +110,9 @@ public class Cone : MonoBehaviour {
 			transform.position = Vector3.Lerp(startPos, endPos, timer/length);
 
 			UpdateShadow();
-			// This overrides the colour that UpdateShadow just set. The factor goes 1 to 0, so the
-			// shadow starts transparent white and moves toward its starting colour.
-			shadowTransform.GetComponent<Renderer>().material.color = Color.Lerp(shadowStartCol, Colorx.transparentWhite, (1-(timer/length)));
+			// This overrides the colour that UpdateShadow just set: the shadow fades from its
+			// starting colour to transparent white along with the cone.
+			shadowTransform.GetComponent<Renderer>().material.color = Color.Lerp(shadowStartCol, Colorx.transparentWhite, timer/length);
 
 			timer += Time.deltaTime;
 			yield return null;

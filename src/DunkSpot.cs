@@ -78,6 +78,7 @@ public class DunkSpot : MonoBehaviour
 		if( collidingPlayer!=null && collidingPlayer==playerInside )
 		{
 			collidingPlayer.DunkPower=0;
+			playerInside=null;
 		}
 	}
 	void Die( bool immediately=false )

@@ -876,10 +876,9 @@ public class Player : MonoBehaviour {
 		}
 		
 		jumpVel = Vector3.zero;
-		// Faces the target basket. The angle is negated here, unlike FacePosition, so the block
-		// jump turns the other way round.
+		// Faces the target basket, as FacePosition does.
 		Vector3 towardsTarget = new Vector3(targetBasket.RimCenterPosition().x - transform.position.x, 0, targetBasket.RimCenterPosition().z - transform.position.z).normalized;
-		transform.rotation = Quaternion.Euler(0, -(Mathf.Atan2(towardsTarget.x, towardsTarget.z) * Mathf.Rad2Deg), 0);
+		transform.rotation = Quaternion.Euler(0, Mathf.Atan2(towardsTarget.x, towardsTarget.z) * Mathf.Rad2Deg, 0);
 		
 		shootStartPos = transform.position;
 		shootTime = 0.0f;
@@ -940,7 +939,7 @@ public class Player : MonoBehaviour {
 		SingletonScript<AudioManager>.i.PlayClipAtPosition(SingletonScript<PlayerManager>.i.jumpClips[UnityEngine.Random.Range(0, SingletonScript<PlayerManager>.i.jumpClips.Length)], transform.position, 1.0f, Random.Range(0.9f, 1.0f));
 		if(jumpBackwards) {
 			Vector3 towardsTarget = new Vector3(targetBasket.RimCenterPosition().x - transform.position.x, 0, targetBasket.RimCenterPosition().z - transform.position.z).normalized;
-			jumpVel = new Vector3(towardsTarget.x * 2.0f, 0.0f, towardsTarget.z * 2.0f) ;
+			jumpVel = new Vector3(towardsTarget.x * -2.0f, 0.0f, towardsTarget.z * -2.0f) ;
 		}
 		else {
 			jumpVel = Vector3.zero;
@@ -1473,9 +1472,9 @@ public class Player : MonoBehaviour {
 		if(SingletonScript<Tutorial>.i.Visible)
 			return;
 		
-		// Dunks are counted in DunkFinished instead, so stopping here keeps them from being
-		// counted twice.
-		if(shotType == ShotType.Dunk)
+		// Dunks and alley-oops are counted in DunkFinished instead, so stopping here keeps them
+		// from being counted twice.
+		if(shotType == ShotType.Dunk || shotType == ShotType.AlleyOop)
 			return;
 		
 		
