@@ -60,10 +60,9 @@ public class Court : MonoBehaviour {
 			return pos;
 		}
 
-		// Near the centre line in z, x is capped at 40 percent of the width. For team 1 the Clamp
-		// bounds are reversed, so any x given there comes out as -0.4*width.
+		// Near the centre line in z, x is capped at 40 percent of the width on either side.
 		if (Mathf.Abs(pos.z) < current.depth*0.25f) {
-			pos.x = Mathf.Clamp(pos.x, current.width*0.2f*side, current.width*0.4f*side);
+			pos.x = Mathf.Clamp(pos.x*side, current.width*0.2f, current.width*0.4f)*side;
 		}
 
 		return pos;

@@ -255,6 +255,8 @@ public class GameCamera : SingletonScript<GameCamera>
 	{
 		// Stopping by name only works because the pan was started by name.
 		StopCoroutine("PanForNewGameHelper");
+		panningForNewGame = false;
+		panning = false;
 		
 		SetFOV(FOVForMode());
 		

@@ -1146,7 +1146,8 @@ public class GameManager : SingletonScript<GameManager>
 	
 	private void addShotsEvent(int shots)
 	{
-		if (gameActive &&
+		ballsLeft += shots;
+		if (gameActive && !shotLastBall &&
 			(SingletonScript<GameCamera>.i.CameraState == GameCamera.State.FollowingBall ||
 			 SingletonScript<GameCamera>.i.CameraState == GameCamera.State.FollowingSpecificObject))
 		{
@@ -1154,7 +1155,7 @@ public class GameManager : SingletonScript<GameManager>
 			StartCoroutine("ResumeShootingHelper", false);
 			StopCoroutine("EndGameHelper");
 		}
-		else if (!gameActive)
+		else if (!gameActive || shotLastBall)
 		{
 			StartCoroutine(ExtendGameHelper());
 		}
@@ -1162,7 +1163,8 @@ public class GameManager : SingletonScript<GameManager>
 	
 	private void addMissesEvent(int misses)
 	{
-		if (gameActive &&
+		missesLeft += misses;
+		if (gameActive && !shotLastBall &&
 			(SingletonScript<GameCamera>.i.CameraState == GameCamera.State.FollowingBall ||
 			 SingletonScript<GameCamera>.i.CameraState == GameCamera.State.FollowingSpecificObject))
 		{
@@ -1170,7 +1172,7 @@ public class GameManager : SingletonScript<GameManager>
 			StartCoroutine("ResumeShootingHelper", false);
 			StopCoroutine("EndGameHelper");
 		}
-		else if (!gameActive)
+		else if (!gameActive || shotLastBall)
 		{
 			StartCoroutine(ExtendGameHelper());
 		}

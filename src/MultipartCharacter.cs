@@ -347,8 +347,8 @@ public class MultipartCharacter : MonoBehaviour {
 			
 			shortsSkinny.gameObject.SetActive(isShorts && !isStrong);
 			shortsStrong.gameObject.SetActive(isShorts && isStrong);
-			// Only the strong sweatpants mesh is switched, on either body type.
-			sweatpantsStrong.gameObject.SetActive(isSweatpants);
+			sweatpantsSkinny.gameObject.SetActive(isSweatpants && !isStrong);
+			sweatpantsStrong.gameObject.SetActive(isSweatpants && isStrong);
 			
 			currentShorts = index;
 		}

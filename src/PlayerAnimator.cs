@@ -177,8 +177,9 @@ public class PlayerAnimator : MonoBehaviour
 			animator.SetBool("Is Stunned", false);
 		}
 		
-		// Taunting reads true from Taunt until the arms layer leaves all three taunt states.
-		if(taunting && armsLayerStateInfo.nameHash != Animator.StringToHash("Score Taunts.1") && 
+		// Taunting reads true from Taunt until the arms layer has entered a taunt state (which
+		// clears the Taunt parameter above) and left all three taunt states.
+		if(taunting && animator.GetInteger("Taunt") == 0 && armsLayerStateInfo.nameHash != Animator.StringToHash("Score Taunts.1") && 
 			armsLayerStateInfo.nameHash != Animator.StringToHash("Score Taunts.2") && 
 			armsLayerStateInfo.nameHash != Animator.StringToHash("Score Taunts.3")) {
 			taunting = false;
@@ -305,6 +306,8 @@ public class PlayerAnimator : MonoBehaviour
 				animator.SetBool("Is Shooting", true);
 				animator.SetBool("Is Dunking", true);
 				DropBall();
+				// Stops a running catch or grab fade, so it cannot bring layer 1 back in.
+				StopAllCoroutines();
 				animator.SetLayerWeight(1, 0f);
 				break;
 			

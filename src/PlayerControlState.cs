@@ -56,6 +56,7 @@ public class PlayerControlState : MonoBehaviour
 	public void SetTarget(GameObject obj, Vector3 point, Action<PlayerControlState> callback) 
 	{
 		arrivedAtTargetCallback = callback;
+		targetBall = null;
 		if(obj != null) 
 		{
 			targetPos = Vector3x.Infinity;

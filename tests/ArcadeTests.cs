@@ -44,6 +44,22 @@ public class ArcadeTests : GameTest {
 		Assert.Equal(3, GameManager.i.MissesLeft);
 	}
 
+	// A tap during the camera's intro pan skips it, and the camera no longer counts as panning.
+	[Fact]
+	public void ATapSkipsTheIntroPan() {
+		BuildRound();
+		PlayerPrefs.SetInt("GameType", (int)GameType.Arcade);
+		GameManager.i.Launch();
+		Assert.True(RunUntil(() => GameCamera.i.panningForNewGame, 5f));
+		Engine.Run(1f);
+		Input.SetMouseButton(0, true);
+		Engine.Frame();
+		Input.SetMouseButton(0, false);
+
+		Assert.True(RunUntil(() => CourtManager.i.GameOn, 5f));
+		Assert.False(GameCamera.i.panningForNewGame || GameCamera.panning);
+	}
+
 	// Swipes a shot (dx pixels sideways) and follows the ball: its closest pass to the basket's target and its height when the
 	// shot is decided.
 	static (float closest, float decidedAt) Fly(float dx) {

@@ -2,7 +2,8 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Issue 15: defender mode and the replay, on the arcade round's scene.
+// Issue 15: defender mode and the replay, on the arcade round's scene; and what the computer's players use: their places on the court,
+// their steering and their taunt.
 public class DefenderTests : GameTest {
 	// The title's Defender button (on the game types menu) opens the store on its way to the game; the store's Play hands a
 	// Defender game to the game manager. The round itself is the arcade scene's, below.
@@ -90,5 +91,51 @@ public class DefenderTests : GameTest {
 		Assert.All(animators, a => Assert.Equal(stop - 1f, a.playbackTime, 1));
 		Assert.True(RunUntil(() => !replay.PlayingBack, 3.5f));
 		Assert.InRange(Time.time - began, 13.3f, 13.5f);
+	}
+
+	// With the same draws, team 1's random place is team 0's mirrored across the centre line.
+	[Fact]
+	public void RandomCourtPlacesOfTheTwoTeamsMirrorAcrossTheCentreLine() {
+		Make<Court>("Court");
+		for (int seed = 0; seed < 20; seed++) {
+			Random.seed = seed;
+			Vector3 ours = Court.RandomPosition(0);
+			Random.seed = seed;
+			Assert.Equal(new Vector3(-ours.x, 0f, ours.z), Court.RandomPosition(1));
+		}
+	}
+
+	// A point set after a ball as the steering's target is walked to (at the speed the dunk's run-up sets, as a fresh player has none),
+	// and its callback runs there.
+	[Fact]
+	public void APlayerSteeredToAPointAfterABallArrivesThereAndIsCalledBack() {
+		StartDefenderGame();
+		Player guard = Object.FindObjectOfType<Defender>().player;
+		guard.CurrentSpeed = 12f;
+		PlayerControlState control = guard.gameObject.AddComponent<PlayerControlState>();
+		Engine.Frame();
+		control.SetTarget(BallManager.i.CreateBall(new Vector3(-20f, 0f, 10f), 1500));
+		Vector3 point = guard.transform.position + new Vector3(0f, 0f, 3f);
+		bool called = false;
+		control.SetTarget(null, point, c => called = true);
+
+		Assert.True(RunUntil(() => { control.MoveToTargets(); return called; }, 5f));
+		Assert.Equal(0f, Vector3.Distance(point.NoY(), guard.transform.position.NoY()), 0);
+	}
+
+	// A taunt reads as one until the arms layer has played it: the test plays the taunt state and then another, as the controller would.
+	[Fact]
+	public void ATauntLastsUntilTheArmsLayerHasPlayedIt() {
+		StartDefenderGame();
+		Player guard = Object.FindObjectOfType<Defender>().player;
+		guard.Taunt(2);
+		Engine.Frame();
+		Assert.True(guard.playerAnimator.Taunting);
+		guard.animator.Play("Score Taunts.2", 2, 0f);
+		Engine.Frame();
+		Assert.True(guard.playerAnimator.Taunting);
+		guard.animator.Play("Arms Layer.Idle", 2, 0f);
+		Engine.Frame();
+		Assert.False(guard.playerAnimator.Taunting);
 	}
 }

@@ -173,4 +173,26 @@ public class LevelsTests : GameTest {
 		Assert.Equal(500, CurrencyManager.i.Amount);
 		Assert.False(FloatingTrophy.i.Visible);
 	}
+
+	// A bonus of shots or misses (CourtManager.AddShots, AddMisses) that lands after the level's end has begun (the last ball
+	// released, or the last miss made) gives the player another ball after a countdown; the level ends when that ball is out too.
+	[Theory]
+	[InlineData(false)]
+	[InlineData(true)]
+	public void ABonusAfterTheLastShotExtendsTheLevel(bool misses) {
+		Dunk.StartChallenge("-1,2,1");
+		Player player = PlayerManager.i.MainPlayer;
+		Shoot(0f);
+		Assert.True(RunUntil(() => player.CanShoot(), 10f));
+		Swipe(misses ? 300f : 0f, PowerUI.i.TargetPos / 1.9f * Screen.height);
+		Assert.True(RunUntil(() => misses ? GameManager.i.MissesLeft == 0 : GameCamera.i.CameraState == GameCamera.State.FollowingBall, 10f));
+		Assert.False(CourtManager.i.GameOn);
+		if (misses) CourtManager.i.AddMisses(1); else CourtManager.i.AddShots(1);
+		Assert.Equal(1, misses ? GameManager.i.MissesLeft : GameManager.i.BallsLeft);
+
+		Assert.True(RunUntil(() => CourtManager.i.GameOn, 10f));
+		Shoot(0f);
+		Assert.True(RunUntil(() => LevelScreen.i.Visible, 30f));
+		Assert.Contains("Game Over OutOfBalls", Engine.Log);
+	}
 }

@@ -305,7 +305,7 @@ public abstract class GameTest : IDisposable {
 		Obj<GameUI>("Game UI", g => g.objectiveUIs = new[] { 1, 2 }.Select(n => Obj<ObjectiveUI>("Objective UI " + n, Challenge.Objective)).ToArray());
 		if (titleBuildsGame) return;
 		// During a round the title manager is switched off; the end screen's Back and Store switch it on.
-		GameManager game = Obj<GameManager>("Game Manager");
+		GameManager game = Obj<GameManager>("Game Manager", g => g.lastShotClips = new[] { new AudioClip(), new AudioClip() });
 		game.titleManager = new GameObject("Title Manager");
 		game.titleManager.SetActive(false);
 		game.titleManager.AddComponent<TitleManager>().gameManager = game.gameObject;
@@ -478,11 +478,11 @@ public abstract class GameTest : IDisposable {
 			});
 		}
 
-		// A challenge round (as the challenge screen starts one) on a level of the Brooklyn court with three misses and
-		// no goals, on the equipped ball 1501 (250 points): the HUD shows the dunk meter.
-		public static void StartChallenge() {
+		// A challenge round (as the challenge screen starts one) on a level of the Brooklyn court with three misses (or the limits
+		// given: seconds, shots, misses) and no goals, on the equipped ball 1501 (250 points): the HUD shows the dunk meter.
+		public static void StartChallenge(string limits = "-1,-1,3") {
 			Directory.CreateDirectory(Application.persistentDataPath);
-			File.WriteAllText(Path.Combine(Application.persistentDataPath, "Levels.csv"), "1,Brooklyn,-1,-1,3,Base Spots,-1,-1,-1,-1,0,100,200,300,regular:1,10,25,50,100,Dunk\n");
+			File.WriteAllText(Path.Combine(Application.persistentDataPath, "Levels.csv"), "1,Brooklyn," + limits + ",Base Spots,-1,-1,-1,-1,0,100,200,300,regular:1,10,25,50,100,Dunk\n");
 			PlayerPrefs.SetInt("SelectedBallID", 1501);
 			BuildRound();
 			Assert.True(RunUntil(() => LevelManager.i.Levels != null, 1f));

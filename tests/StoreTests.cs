@@ -110,7 +110,7 @@ public class StoreTests : GameTest {
 	[Fact]
 	public void PickingAnOwnedItemEquipsItAndTheCharacterIsDressedInIt() {
 		PlayerPrefsx.SetIntArray("Inventory", new[] { 1250 });
-		Store.Managers(500, 5, Store.Item(1000), Store.Item(1100), Store.Item(1200), Store.Item(1210, 100), Store.Item(1250, 100), Store.Item(1500));
+		Store.Managers(500, 5, Store.Item(1000), Store.Item(1100), Store.Item(1200), Store.Item(1210, 100), Store.Item(1250, 100), Store.Item(1300), Store.Item(1330), Store.Item(1500));
 		Player player = Store.TitleCharacter();
 		StoreScreen screen = Store.StoreUI();
 		Engine.Run(0.1f);
@@ -136,6 +136,12 @@ public class StoreTests : GameTest {
 		Assert.True(Shown(player, "torso hands skinny"));
 		Assert.False(Shown(player, "jersey skinny"));
 		Assert.False(Shown(player, "torso skinny"));
+
+		// The shorts: sweatpants on the skinny body.
+		screen.storeInventory.ItemList[1].GetComponent<UIButton>().ForceClick();
+		Assert.True(Shown(player, "sweatpants skinny"));
+		Assert.False(Shown(player, "sweatpants strong"));
+		Assert.False(Shown(player, "shorts skinny"));
 	}
 
 	// The coins category: the rewarded video first, then the coin pack.
