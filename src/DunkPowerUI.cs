@@ -130,12 +130,13 @@ public class DunkPowerUI : SingletonScript<DunkPowerUI>
 			yield return null;
 		}
 		
+		animating = false;
+		
 		// When a hide is running, the ending is skipped, so the meter cannot turn full while
 		// fading.
 		if (hiding)
 			yield break;
 		
-		animating = false;
 		SetVisibileBarSize(outOffset);
 		
 		// Only a rising animation that ends at or above .99 marks the meter full. Drain never
@@ -167,6 +168,9 @@ public class DunkPowerUI : SingletonScript<DunkPowerUI>
 
 	public void Reset()
 	{
+		if (animationCoroutine != null)
+			StopCoroutine(animationCoroutine);
+		animating = false;
 		currentSize = 0;
 		SetVisibileBarSize(0);
 		isFull = false;
@@ -238,6 +242,10 @@ public class DunkPowerUI : SingletonScript<DunkPowerUI>
 		
 		if (animationCoroutine != null)
 			StopCoroutine(animationCoroutine);
+		// A rise cut short here runs again from empty on the next Show.
+		if (animating)
+			currentSize = 0;
+		animating = false;
 	}
 	
 	private IEnumerator HideHelper()

@@ -32,6 +32,32 @@ public class DunkTests : GameTest {
 		Assert.True(meter.particles.isPlaying);
 	}
 
+	// The meter faded, a new game begun or the HUD hidden while the bar rises leaves a meter that still follows the power.
+	[Fact]
+	public void AFadeANewGameOrAHideWhileTheBarRisesLeavesTheMeterFollowingThePower() {
+		Dunk.StartChallenge();
+		Shoot(0f);
+		DunkPowerUI.i.FadeAndHide();
+		Engine.Run(1f);
+		GameUI.i.Show();
+		Shoot(0f);
+		Engine.Run(0.6f);
+		Assert.Equal(0.38f - 0.78f * PlayerManager.i.MainPlayer.DunkPower, Bar(), 4);
+
+		Shoot(0f);
+		GameManager.i.NewGame(false, 0);
+		Assert.True(RunUntil(() => CourtManager.i.GameOn && DunkPowerUI.i.Visible, 15f));
+		Assert.Equal(0.38f, Bar(), 4);
+
+		Dunk.SpotUnderPlayer();
+		Assert.True(RunUntil(() => PlayerManager.i.MainPlayer.DunkPower == 1f, 0.1f));
+		Engine.Frame();
+		GameUI.i.HideAll();
+		GameUI.i.Show();
+		Assert.True(RunUntil(() => DunkPowerUI.i.IsFull, 1f));
+		Assert.Equal(-0.4f, Bar(), 4);
+	}
+
 	// Fills the meter from a dunk spot and presses the dunk button; returns the basket.
 	static Basket PressDunk() {
 		Dunk.SpotUnderPlayer();
