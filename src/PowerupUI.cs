@@ -405,7 +405,7 @@ public class PowerupUI : SingletonScript<PowerupUI> {
     List<PowerUpType> powerups = new List<PowerUpType>();
     List<PowerUp> powerUps = new List<PowerUp>();
     
-    if (SingletonScript<GameManager>.i.GameType == GameType.Arcade) {
+    if (SingletonScript<GameManager>.i.GameType == GameType.Arcade || SingletonScript<GameManager>.i.GameType == GameType.ArcadeMultiplayer) {
       powerUps = SingletonScript<PowerupManager>.i.arcadePowerups;
     }
     else if (SingletonScript<GameManager>.i.GameType == GameType.Challenges) {
@@ -437,7 +437,7 @@ public class PowerupUI : SingletonScript<PowerupUI> {
     List<PowerUpType> powerups = new List<PowerUpType>();
     List<PowerUp> powerUps = new List<PowerUp>();
     
-    if (SingletonScript<GameManager>.i.GameType == GameType.Arcade) {
+    if (SingletonScript<GameManager>.i.GameType == GameType.Arcade || SingletonScript<GameManager>.i.GameType == GameType.ArcadeMultiplayer) {
       powerUps = SingletonScript<PowerupManager>.i.arcadePowerups;
     }
     else if (SingletonScript<GameManager>.i.GameType == GameType.Challenges) {

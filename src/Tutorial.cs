@@ -310,7 +310,7 @@ public class Tutorial : SingletonScript<Tutorial>
 
 	private IEnumerator AnimateOut(Transform t, float offset)
 	{	
-		SlideOut.SlideOutTransform(transform, .3f, Vector3.up * offset);
+		SlideOut.SlideOutTransform(t, .3f, Vector3.up * offset);
 
 		float timer = 0;
 		float length = .21f;

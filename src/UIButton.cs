@@ -7,7 +7,7 @@ using System.Collections.Generic;
 public class UIButton:MonoBehaviour
 {
 	/// <summary>
-	/// Index 0 is the normal look and 1 the pressed look; colors index 2 is the disabled look.
+	/// Index 0 is the normal look, 1 the pressed look and 2 the disabled look.
 	/// </summary>
 	public Texture2D[] textures;
 	public Color[] colors;
@@ -181,7 +181,7 @@ public class UIButton:MonoBehaviour
 		
 	public virtual void InputDown()
 	{
-		if (saveColors)
+		if (saveColors && !clicking)
 		{
 			
 			// Colors are stored in child renderer order; InputUp restores them only if the
@@ -267,11 +267,11 @@ public class UIButton:MonoBehaviour
 		{
 			if (!accept)
 			{
-				Utilityx.SetColor(transform, colors[2]);
+				GetComponent<Renderer>().material.mainTexture = textures[2];
 			}
 			else
 			{
-				Utilityx.SetColor(transform, colors[0]);
+				GetComponent<Renderer>().material.mainTexture = textures[0];
 			}
 		}
 		if (colors.Length >= 3)

@@ -169,13 +169,13 @@ public class UIScroller : MonoBehaviour
 			{
 				if(scrollXRange.min != 0.0f || scrollXRange.max != 0.0f)
 				{
-					if (mainObject.transform.localPosition.x < (scrollXRange.min + 0.01f) && velocity.x < 0f) 
+					if (mainObject.transform.localPosition.x < (startPos.x + scrollXRange.min + 0.01f) && velocity.x < 0f) 
 					{
 						SetVelocity(springBackVelocity, 0f);
 						SingletonScript<AudioManager>.i.PlayClip(SingletonScript<UIManager>.i.scrollerBounceBackClip, pitch);	
 					}
 					
-					if (mainObject.transform.localPosition.x > (scrollXRange.max - 0.01f) && velocity.x > 0f) 
+					if (mainObject.transform.localPosition.x > (startPos.x + scrollXRange.max - 0.01f) && velocity.x > 0f) 
 					{
 						SetVelocity(-springBackVelocity, 0f);
 						SingletonScript<AudioManager>.i.PlayClip(SingletonScript<UIManager>.i.scrollerBounceBackClip, pitch);
@@ -187,12 +187,12 @@ public class UIScroller : MonoBehaviour
 			{
 				if(scrollYRange.min != 0.0f || scrollYRange.max != 0.0f)
 				{
-					if (mainObject.transform.localPosition.y < (scrollYRange.min + 0.01f) && velocity.y < 0f) 
+					if (mainObject.transform.localPosition.y < (startPos.y + scrollYRange.min + 0.01f) && velocity.y < 0f) 
 					{
 						SetVelocity(0f, springBackVelocity);
 						SingletonScript<AudioManager>.i.PlayClip(SingletonScript<UIManager>.i.scrollerBounceBackClip, pitch);
 					}
-					else if (mainObject.transform.localPosition.y > (scrollYRange.max - 0.01f) && velocity.y > 0f) 
+					else if (mainObject.transform.localPosition.y > (startPos.y + scrollYRange.max - 0.01f) && velocity.y > 0f) 
 					{
 						SetVelocity(0f, -springBackVelocity);
 						SingletonScript<AudioManager>.i.PlayClip(SingletonScript<UIManager>.i.scrollerBounceBackClip, pitch);

@@ -8,17 +8,23 @@ public class ArcadeTests : GameTest {
 	public void PickACourtAndDifficultyThenStartTheRound() {
 		PlayerPrefs.SetInt("CurrentLevel", 10);
 		Challenge.Scene();
-		Press("Arcade Screen/1 Arcade");
 		ArcadePlayScreen screen = ArcadePlayScreen.i;
+		// The play button's normal, pressed and locked looks.
+		Texture2D[] looks = { new Texture2D(1, 1), new Texture2D(1, 1), new Texture2D(1, 1) };
+		screen.playLevelButton.textures = looks;
+		Renderer play = screen.playLevelButton.gameObject.AddComponent<MeshRenderer>();
+		Press("Arcade Screen/1 Arcade");
 
 		Press(screen, "PreviousLevelPressed");
 		Assert.Same(LevelManager.i.levelImages[3], screen.levelIconRenderer.material.mainTexture);
 		Assert.True(screen.lockIconRenderer.enabled);
 		Assert.False(screen.playLevelButton.AcceptsInput);
+		Assert.Same(looks[2], play.material.mainTexture);
 		Press(screen, "NextLevelPressed");
 		Press(screen, "NextLevelPressed");
 		Assert.False(screen.lockIconRenderer.enabled);
 		Assert.True(screen.playLevelButton.AcceptsInput);
+		Assert.Same(looks[0], play.material.mainTexture);
 		Press(screen, "NextDifficultyPressed");
 		Press(screen, "NextDifficultyPressed");
 		Assert.Equal("EASY", screen.levelDifficultyText.Text);

@@ -106,6 +106,23 @@ public class LevelsTests : GameTest {
 		Assert.Equal(start + new Vector3(0f, LevelSelectScreen.i.uiScroller.scrollYRange.min, 0f), list.localPosition);
 	}
 
+	// A panel that rests off its scroller's origin, flung against the end of its range, bounces back off it.
+	[Fact]
+	public void AFlungPanelRestingOffTheOriginBouncesOffTheEndOfItsRange() {
+		BuildRound();
+		UIScroller scroller = Make<UIScroller>("Scroller", s => {
+			s.mainObject = Child(s.transform, "Panel", typeof(BoxCollider));
+			s.mainObject.transform.localPosition = Vector3.up;
+			s.scrollYRange = new Rangef(-1f, 0f);
+			s.springBackVelocity = 2f;
+		});
+		scroller.Show();
+		scroller.SetVelocity(0f, -15f);
+		Engine.Run(1f);
+		Assert.True(scroller.Velocity.y > 0f);
+		Assert.InRange(scroller.mainObject.transform.localPosition.y, 0.1f, 0.3f);
+	}
+
 	[Fact]
 	public void ALevelPlayedFromItsScreenCountsDownItsShotsAndMeetingItsTargetCompletesItWithStarsCoinsAndTheNextLevelAndCourt() {
 		PlayerPrefs.SetInt("CurrentLevel", 9);

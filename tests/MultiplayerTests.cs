@@ -167,6 +167,20 @@ public class MultiplayerTests : GameTest {
 		Assert.Equal(EndGameType.Quit, ended);
 	}
 
+	// Our scores offer power-ups from the arcade table: one, then a pair (seeded so that the one-in-three draw offers two).
+	[Fact]
+	public void OurScoresOfferAPowerupFromTheArcadeTableThenAPairOfThem() {
+		Online.Match(true);
+		PowerupManager.i.arcadePowerups = new[] { new PowerUp(PowerUpType.Multiplier4X, 100) }.ToList();
+		PowerupUI offer = PowerupUI.i;
+		Shoot(0f);
+		Assert.True(RunUntil(() => offer.mainTransform.GetComponent<Renderer>().enabled, 2f));
+		Random.seed = 5;
+		Shoot(0f);
+		Assert.True(RunUntil(() => offer.leftCloseTransform.GetComponent<Renderer>().enabled, 2f));
+		Assert.Equal(new[] { PowerUpType.Multiplier4X, PowerUpType.Multiplier4X }, offer.CurrentPowerups);
+	}
+
 	[Fact]
 	public void OurPlacingGivingShootingScoringAndMissingAreSent() {
 		Online.Match(true);

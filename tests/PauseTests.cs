@@ -29,8 +29,14 @@ public class PauseTests : GameTest {
 		Ball ball = PlayerManager.i.MainPlayer.HoldingBall;
 		Swipe(0f, PowerUI.i.TargetPos / 1.9f * Screen.height);
 		Assert.True(RunUntil(() => ball.IsShooting(), 2f));
+		// A button that keeps its own colours: held down over a few frames, it gets them back on release.
+		PauseButton.i.saveColors = true;
+		PauseButton.i.colors = new[] { Color.white, Color.gray };
+		Renderer icon = Art("Icon", PauseButton.i.transform).GetComponent<Renderer>();
+		icon.material.color = Color.red;
 		Tap(PauseButton.i);
 		PauseManager.pauseEvent -= listen;
+		Assert.Equal(Color.red, icon.material.color);
 
 		Assert.True(PauseManager.i.Paused);
 		Assert.Equal(0f, Time.timeScale);

@@ -8,13 +8,16 @@ public class TutorialTests : GameTest {
 	}
 
 	// A player reads a screen's dialog, then makes the shots it asks for, each after longer than a change of screen takes (1.2 s):
-	// the screen stays up until the last of them.
+	// the screen stays up until the last of them, whose dialog then slides out downwards while the tutorial itself stays put.
 	static void ScoreShotsUntil(TutorialScreen screen, int shots, TutorialScreen next) {
 		for (int i = 1; i <= shots; i++) {
 			Engine.Run(1.5f);
 			Assert.True(Shows(screen));
 			Shoot(0f);
 		}
+		Transform dialog = Tutorial.i.dialogTransforms[(int)screen];
+		Assert.True(RunUntil(() => dialog.localPosition.y < -0.5f, 0.3f));
+		Assert.Equal(Vector3.zero, Tutorial.i.transform.localPosition);
 		Assert.True(RunUntil(() => Shows(next), 1.5f));
 	}
 
