@@ -62,7 +62,7 @@ public class ArcadeScreen : SingletonScript<ArcadeScreen>
 		
 		backgroundBottomTransform.GetComponent<Renderer>().enabled = true;
 		
-		StartCoroutine(ShowTitleButtonsHelper());
+		StartCoroutine("ShowTitleButtonsHelper");
 		
 		// With access given, the login button (index 3) is hidden and buttons 0, 1 and 2 move into
 		// slots 1 to 3 so there is no gap. This needs at least five main buttons.
@@ -179,9 +179,10 @@ public class ArcadeScreen : SingletonScript<ArcadeScreen>
 		
 		visible = false;
 		
-		// Stopped by name because it was started by name; it only stops the coroutine when both
+		// Stopped by name because they were started by name; it only stops a coroutine when both
 		// use the string form.
 		StopCoroutine("ShowLogoText");
+		StopCoroutine("ShowTitleButtonsHelper");
 	}	
 
 }

@@ -110,6 +110,8 @@ public class FlyingTextManager : SingletonScript<FlyingTextManager>
 		ft.transform.position = basket.scoreCollider.transform.position + Vector3.up * -3.0f;
 		ft.transform.rotation = flyingTextPrefab.transform.rotation;
 		ft.gameObject.SetActive(true);
+		// A message still animating has its animation stopped, so it cannot despawn the new one.
+		ft.StopAllCoroutines();
 		
 		ft.Spawn();
 		

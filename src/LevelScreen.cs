@@ -76,6 +76,8 @@ public class LevelScreen : UIScreen
 
 	ViewType viewType;
 
+	Vector3 limitsHeaderPosition;
+
 	/// <summary>
 	/// The cached instance is cleared on disable so the getter searches the scene again rather than
 	/// returning a disabled screen.
@@ -98,6 +100,7 @@ public class LevelScreen : UIScreen
 	public override void Awake()
 	{
 		base.Awake();
+		limitsHeaderPosition = limitsHeaderText.transform.localPosition;
 		Hide ();
 	}
 	
@@ -140,6 +143,7 @@ public class LevelScreen : UIScreen
 		objectiveStyles.SetPoints(level.TargetDisplay() + "pts");
 
 		limitsHeaderText.Text = "LIMITS";
+		limitsHeaderText.transform.localPosition = limitsHeaderPosition;
 
 		// Time takes precedence over shots; when both are set, only the time limit is shown.
 		if(level.time > 0)
@@ -205,12 +209,13 @@ public class LevelScreen : UIScreen
 	}
 
 	/// <summary>
-	/// Post-game view. The level comes from GameManager's current level, not from currentLevel,
-	/// which may still hold the last level shown pre-game.
+	/// Post-game view. The level comes from GameManager's current level, and currentLevel, which
+	/// may still hold the last level shown pre-game, takes it over.
 	/// </summary>
 	public void EndGame(bool completed, int coinsEarned)
 	{
 		int levelNum = SingletonScript<GameManager>.i.CurrentLevel;
+		currentLevel = levelNum;
 
 		Level level = SingletonScript<LevelManager>.i.LevelForNum(SingletonScript<GameManager>.i.CurrentLevel);
 
@@ -260,6 +265,7 @@ public class LevelScreen : UIScreen
 		else
 		{
 			limitsHeaderText.Text = "LIMITS";
+			limitsHeaderText.transform.localPosition = limitsHeaderPosition;
 			if(level.time > 0)
 			{
 				limitStyles.SetLimit(level.time + "s", timeMaterial);

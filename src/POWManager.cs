@@ -31,7 +31,7 @@ public class POWManager : SingletonScript<POWManager> {
 	}
 	
 	public void Show(){
-		Utilityx.SetVisibility(transform, false);
+		Utilityx.SetVisibility(transform, true);
 		visible = true;
 	}
 	

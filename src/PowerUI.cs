@@ -105,6 +105,7 @@ public class PowerUI : SingletonScript<PowerUI> {
       timer += Time.deltaTime;
       yield return null;
     }
+    targetTransform.localPosition = new Vector3(targetTransform.localPosition.x, targetArrowYRange.Lerp(targetPos), targetTransform.localPosition.z);
   }
 
   void shootEvent(Player player, Ball ball, ShotType shotType) {

@@ -46,6 +46,7 @@ public class TalkingHead : SingletonScript<TalkingHead> {
             yield return new WaitForSeconds(0.05f);
         }
         StopCoroutine("ShakeHeadHelper");
+        headTransform.localRotation = headStartRot;
         yield return new WaitForSeconds(1.3f);
         text.Text = string.Empty;
         FadeOut.FadeOutChildren(headTransform, 0.3f, 0);

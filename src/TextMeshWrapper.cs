@@ -32,8 +32,9 @@ public class TextMeshWrapper:MonoBehaviour
 		while (start < textMesh.Text.Length)
 		{
 			int index = textMesh.Text.LastIndexOf(" ", start);
-			// With no space before the cut point, it just moves on by lineLength.
-			if (index >= 0)
+			// With no space before the cut point, or only the space kept after the last break, it
+			// just moves on by lineLength.
+			if (index >= 0 && !textMesh.Text.Substring(0, index).EndsWith("\n"))
 			{
 				textMesh.Text = textMesh.Text.Substring(0, index) + "\n" + textMesh.Text.Substring(index, textMesh.Text.Length-index);
 				start = index;

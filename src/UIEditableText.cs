@@ -32,6 +32,7 @@ public class UIEditableText:MonoBehaviour
 			{
 				// Stops every coroutine on this component, including any keyboard polling.
 				StopAllCoroutines();
+				inputtingText = false;
 				GetComponent<Collider>().enabled = false;
 			}
 		}

@@ -43,7 +43,7 @@ public class WindArrow : MonoBehaviour {
     }
 
 	private void Update () {
-        if (!visible)
+        if (!visible || SingletonScript<PlayerManager>.i.MainPlayer == null)
             return;
         Vector3 dirToTarget = (transform.position - SingletonScript<PlayerManager>.i.MainPlayer.transform.position);
         dirToTarget.y = 0;
