@@ -107,7 +107,7 @@ public class MultiplayerGameManager : SingletonScript<MultiplayerGameManager> {
 		}
 		yield return new WaitForSeconds(0.5f);
 		
-		if(roundNumber >= roundCount)
+		if(roundNumber >= roundCount - 1)
 			SingletonScript<GameManager>.i.EndGame(EndGameType.MultiplayerOver);
 		else
 			NewRound();

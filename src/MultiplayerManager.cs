@@ -665,9 +665,7 @@ public class MultiplayerManager : SingletonScript<MultiplayerManager> {
         }
 
         Debug.Log(">>>>>>>>>>> Player Wants Rematch");
-        // Calls Reset(false), which also clears the handshake flags and draws a new seed, even
-        // though the peer is not re-handshaked.
-        Reset(false);
+        Reset(true);
         StartCoroutine("WaitForRematch");
     }
 

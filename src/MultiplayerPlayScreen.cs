@@ -74,6 +74,7 @@ public class MultiplayerPlayScreen : UIScreen {
 		
 		lookingForOpponentRenderer.enabled = true;
 		opponentStatusRenderer.enabled = false;
+		opponentStatusRenderer.material.mainTexture = waitingTex;
 	}
 	
 	public override void Hide()

@@ -71,8 +71,13 @@ public class MultiplayerScoreUI : SingletonScript<MultiplayerScoreUI> {
   void Update() {
     if (!visible) return;
 
+    countingPoints = false;
     UpdateText(CourtManager.i.OurScore(), ref visiblePoints1, textMesh1);
     UpdateText(CourtManager.i.OpponentScore(), ref visiblePoints2, textMesh2);
+    // The count sound runs while either side is still counting up.
+    if (!countingPoints && GetComponent<AudioSource>().isPlaying) {
+      GetComponent<AudioSource>().Stop();
+    }
   }
   
   /// <summary>
@@ -103,12 +108,6 @@ public class MultiplayerScoreUI : SingletonScript<MultiplayerScoreUI> {
       }
       
       countingPoints = true;
-    } else {
-      if (GetComponent<AudioSource>().isPlaying) {
-        GetComponent<AudioSource>().Stop();
-      }
-      
-      countingPoints = false;
     }
   }
 
@@ -124,6 +123,8 @@ public class MultiplayerScoreUI : SingletonScript<MultiplayerScoreUI> {
     
     visiblePoints1 = CourtManager.i.OurScore();
     visiblePoints2 = CourtManager.i.OpponentScore();
+    textMesh1.Text = visiblePoints1.ToString("n0");
+    textMesh2.Text = visiblePoints2.ToString("n0");
     GetComponent<AudioSource>().Stop();
   }
 }

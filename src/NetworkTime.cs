@@ -117,10 +117,9 @@ public class NetworkTime : SingletonScript<NetworkTime> {
             float diff = (timeRequestResults[i].z - median);
             if ( diff < 0 )
                 diff = -diff;
-            // Keeps only samples whose ping lies within one standard deviation of the median ping.
-            // If every ping is identical the deviation is 0 and nothing is kept, which leaves
-            // Count at 0 for the division below.
-            if ( diff < stdDev ) {
+            // Keeps only samples whose ping lies within one standard deviation of the median ping;
+            // the median itself always stays, so the division below never divides by 0.
+            if ( diff <= stdDev ) {
                 acceptedResults.Add( timeRequestResults[i] );
                 continue;
             }

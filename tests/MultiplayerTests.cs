@@ -57,19 +57,30 @@ public class MultiplayerTests : GameTest {
 		Assert.False(NetworkTime.clockSyncIsComplete);
 		Online.Receive(PacketType.CLOCK_SYNC);
 		Assert.True(NetworkTime.clockSyncIsComplete);
+
+		// The opponent is ready, but we go back and look again: the next opponent shows as waiting.
+		Online.Receive(PacketType.OPPONENT_READY);
+		Assert.Same(play.readyTex, play.opponentStatusRenderer.material.mainTexture);
+		Press(play, "BackPressed");
+		Online.Join(-1f);
+		Assert.Same(play.waitingTex, play.opponentStatusRenderer.material.mainTexture);
 	}
 
-	[Fact]
-	public void TheClientSyncsItsClockOverTimeRequestsAndReadyOnBothSidesHandsTheTitleToTheMultiplayerGame() {
+	// The server's clock is 5 s ahead; it answers request i after delays[i % count] frames. With one delay every ping is the same
+	// (the title waits 3 s first, so the requests fall after 8 s, where the loop's float clock gives every frame one length).
+	[Theory]
+	[InlineData(new[] { 0, 1, 2 })]
+	[InlineData(new[] { 1 })]
+	public void TheClientSyncsItsClockOverTimeRequestsAndReadyOnBothSidesHandsTheTitleToTheMultiplayerGame(int[] delays) {
 		TitleManager title = Online.Title();
+		Engine.Run(3f);
 		Online.Join(1f);
 		Assert.False(MultiplayerManager.i.isServer);
 
-		// The server's clock is 5 s ahead; it answers each request after 0, 1 or 2 frames.
 		for (int i = 0; i < 9; i++) {
 			Assert.True(RunUntil(() => Online.Sent(PacketType.TIME_REQUEST).Length == i + 1, 1f));
 			Assert.Equal(i, Online.Read<int>(Online.Sent(PacketType.TIME_REQUEST)[i]));
-			for (int f = 0; f < i % 3; f++) Engine.Frame();
+			for (int f = 0; f < delays[i % delays.Length]; f++) Engine.Frame();
 			Online.Receive(PacketType.TIME_REQUEST, i, Time.realtimeSinceStartup + 5f);
 		}
 		Assert.True(RunUntil(() => NetworkTime.clockSyncIsComplete, 1f));
@@ -101,7 +112,7 @@ public class MultiplayerTests : GameTest {
 		Assert.True(MultiplayerManager.i.MatchActive);
 
 		Player us = PlayerManager.i.MainPlayer, rival = PlayerManager.i.OpponentPlayer;
-		foreach (Player turn in new[] { us, rival, us }) {
+		foreach (Player turn in new[] { us, rival }) {
 			Assert.Same(turn, MultiplayerGameManager.i.ActivePlayer());
 			Assert.Equal(turn == us, PowerUI.i.Visible);
 			float began = Time.time;
@@ -141,6 +152,11 @@ public class MultiplayerTests : GameTest {
 		Assert.True(RunUntil(() => MultiplayerScoreUI.i.textMesh2.Text == "300", 3f));
 		Assert.Equal("0", MultiplayerScoreUI.i.textMesh1.Text);
 
+		// Our turn: our score counts up with its sound while the opponent's stands.
+		Assert.True(RunUntil(() => MultiplayerGameManager.i.ActivePlayer() == PlayerManager.i.MainPlayer, 21f));
+		Shoot(0f);
+		Assert.True(MultiplayerScoreUI.i.CountingPoints);
+		Assert.True(MultiplayerScoreUI.i.GetComponent<AudioSource>().isPlaying);
 		Online.Receive(PacketType.GAME_END, (int)EndGameType.Quit);
 		Assert.True(RunUntil(() => ended != null, 3f));
 		GameManager.endGameEvent -= Ended;
@@ -155,7 +171,9 @@ public class MultiplayerTests : GameTest {
 		System.Action<DisconnectReason> left = r => reason = r;
 		MultiplayerManager.opponentDisconnectedEvent += left;
 		Online.Match(true);
+		Shoot(0f);
 
+		// The opponent leaves while our score still counts up: the game ends on it in full.
 		Online.Receive(PacketType.DISCONNECT);
 		MultiplayerManager.opponentDisconnectedEvent -= left;
 		Assert.Equal(DisconnectReason.OpponentLeft, reason);
@@ -165,6 +183,7 @@ public class MultiplayerTests : GameTest {
 		Assert.True(RunUntil(() => ended != null, 3f));
 		GameManager.endGameEvent -= Ended;
 		Assert.Equal(EndGameType.Quit, ended);
+		Assert.Equal("150", MultiplayerScoreUI.i.textMesh1.Text);
 	}
 
 	[Fact]

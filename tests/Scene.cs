@@ -298,7 +298,7 @@ public abstract class GameTest : IDisposable {
 		Obj<LimitsUI>("Limits UI", l => l.mats = new[] { new Material((Shader)null) { name = "Time" }, new Material((Shader)null) { name = "Shots" } });
 		Obj<MissesUI>("Misses UI");
 		Obj<ThreeBallsUI>("Three Balls UI", t => t.missTransforms = new[] { 1, 2, 3 }.Select(n => Part(t.transform, "Miss " + n, typeof(Renderer)).transform).ToArray());
-		Obj<MultiplayerScoreUI>("Multiplayer Score UI", s => s.gameObject.AddComponent<AudioSource>());
+		Obj<MultiplayerScoreUI>("Multiplayer Score UI", s => s.gameObject.AddComponent<AudioSource>().clip = new AudioClip());
 		Obj<FloatingTrophy>("Floating Trophy", f => f.trophyTextures = new[] { new Texture2D(1, 1), new Texture2D(1, 1), new Texture2D(1, 1) });
 		Obj<LevelScreen>("Level Screen", Challenge.Screen);
 		Obj<ArcadeEndScreen>("Arcade End Screen");
@@ -854,6 +854,7 @@ public abstract class GameTest : IDisposable {
 				m.startLevelContinueButtonText = Part<CCText>(m.readyButton.transform, "Text");
 				m.lookingForOpponentRenderer = Part<MeshRenderer>(m.transform, "Looking For Opponent");
 				m.opponentStatusRenderer = Part<MeshRenderer>(m.transform, "Opponent Status");
+				m.waitingTex = new Texture2D(1, 1);
 				m.readyTex = new Texture2D(1, 1);
 			});
 			Store();
