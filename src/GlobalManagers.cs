@@ -59,7 +59,7 @@ public class GlobalManagers : MonoBehaviour
             return;
         }
 
-        int value = DateTime.Today.Year + DateTime.Today.Month + DateTime.Today.Day;
+        int value = DateTime.Today.Year * 10000 + DateTime.Today.Month * 100 + DateTime.Today.Day;
         bool tutorialComplete = (PlayerPrefsx.GetInt("CompletedTutorial", 0) == 1);
 
         PlayerPrefs.SetInt("LastLaunchDate", value);

@@ -125,8 +125,8 @@ public class LevelHighScoreUI : MonoBehaviour {
 		if(playerScores.Count <= 1) {
 			scroller.scrollXRange = new Rangef(0, 0);
 		} else {
-			// The scroll range is set from a 0.46 step, e.g. 3 scores give -1.02 to 0.1.
-			scroller.scrollXRange = new Rangef((playerScores.Count - 1) * -0.46f - 0.1f, 0.1f);
+			// The scroll range follows the slots' 0.52 step, e.g. 3 scores give -1.14 to 0.1.
+			scroller.scrollXRange = new Rangef((playerScores.Count - 1) * -0.52f - 0.1f, 0.1f);
 		}
 	}
 	

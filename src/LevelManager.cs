@@ -199,7 +199,7 @@ public class LevelManager : SingletonScript<LevelManager>{
 			ParseLevel(www.text);
 
 			//Save to local cache so we can use it again with our new urls
-			File.WriteAllBytes(filePath, System.Text.Encoding.ASCII.GetBytes(www.text));
+			File.WriteAllBytes(filePath, System.Text.Encoding.UTF8.GetBytes(www.text));
 			if(loadedLevelsEvent != null) loadedLevelsEvent();
 		} else {
 

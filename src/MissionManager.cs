@@ -216,7 +216,7 @@ public class MissionManager : SingletonScript<MissionManager>
 	// The missions come from the CSV file parsed by this method
 	public void SetDatabase(string data)
 	{
-		char[] enter = {'\n'};
+		char[] enter = {'\r', '\n'};
 		char[] comma = {','};
 		
 		ArrayList missionsTemp = new ArrayList();

@@ -42,6 +42,7 @@ public class NewVersionUI : SingletonScript<NewVersionUI> {
 				Show ();
 			}
 		}
+		www.Dispose ();
 	}
 
 	IEnumerator CheckForNewVersionInfo (string address) {	
@@ -58,6 +59,7 @@ public class NewVersionUI : SingletonScript<NewVersionUI> {
 		if (string.IsNullOrEmpty (www.error) && timer < submitTimeout) {
 			tipText.Text = www.text;
 		}
+		www.Dispose ();
 	}
 	
 	public void Show () {

@@ -78,15 +78,11 @@ public class PlayServicesHighScoreManager : SingletonScript<PlayServicesHighScor
 	}
 		
 	/// <summary>
-	/// Scores are only ever appended to the friends list, so calling UpdateScores again adds a
-	/// second copy of the same entries. ScortedScores later drops those duplicates by player id.
+	/// A friend's new score replaces the one an earlier UpdateScores loaded. An empty reply still
+	/// counts as answered.
 	/// </summary>
 	private void loadScoresSucceededEvent(List<GPGScore> scores)
 	{
-		// An empty reply returns before the pending count is decremented, so scoresUpdated never
-		// fires for that round.
-		if(scores.Count == 0) return;
-		
 		var playerId = PlayerId();
 
 		foreach(var score in scores)
@@ -98,7 +94,11 @@ public class PlayServicesHighScoreManager : SingletonScript<PlayServicesHighScor
 			// The local player's score is kept apart so that it is added exactly once when the
 			// list is ranked.
 			if(score.playerId == playerId) playerScoreDict[leaderboardName] = score;
-			else friendlyLeaderboardsDict[leaderboardName].Add(score);
+			else
+			{
+				friendlyLeaderboardsDict[leaderboardName].RemoveAll(a => a.playerId == score.playerId);
+				friendlyLeaderboardsDict[leaderboardName].Add(score);
+			}
 		}
 		
 		retrievingScoreboards--;
@@ -114,6 +114,8 @@ public class PlayServicesHighScoreManager : SingletonScript<PlayServicesHighScor
 	void loadScoresFailed(string error, string details)
 	{
 		Debug.Log("loadScoresFailed: " + error+" "+details);
+		// A failed request is answered too, so the others' scores still reach the listeners.
+		loadScoresSucceededEvent(new List<GPGScore>());
 	}
 	
 	public List<GPGScore> AllScorers(string leaderboardName, int maxCount)
@@ -169,7 +171,7 @@ public class PlayServicesHighScoreManager : SingletonScript<PlayServicesHighScor
 			if(allScores.Count > maxCount) allScores.RemoveRange(maxCount, allScores.Count-maxCount);
 			
 			// if our player's score is beyond the rest of the visible scores we have to swap it in
-			if(playerScore != null && includePlayer && !allScores.Contains(playerScore)) allScores[2] = playerScore;
+			if(playerScore != null && includePlayer && maxCount > 0 && !allScores.Contains(playerScore)) allScores[maxCount - 1] = playerScore;
 		}
 		return allScores;
 	}

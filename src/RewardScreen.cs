@@ -169,7 +169,7 @@ public class RewardScreen : SingletonScript<RewardScreen> {
         // choosenItem is set in Finished, and the continue button is shown only there.
         choosenItem.HidePlane();
         continueButton.Hide();
-        int today = System.DateTime.Today.Year + System.DateTime.Today.Month + System.DateTime.Today.Day;
+        int today = System.DateTime.Today.Year * 10000 + System.DateTime.Today.Month * 100 + System.DateTime.Today.Day;
         PlayerPrefs.SetInt("LastLaunchDate", today);
     }
 }

@@ -121,18 +121,18 @@ public class TimestampManager : SingletonScript<TimestampManager>
 		}
 		
 		/// <summary>
-		/// Each field reads DateTime.Now separately, so a stamp taken across a second or midnight
-		/// boundary can mix two moments.
+		/// Every field comes from one reading of DateTime.Now, so a stamp is a single moment.
 		/// </summary>
 		public Timestamp(string na)
 		{
 			name = na;
-			second = System.DateTime.Now.Second;
-			minute = System.DateTime.Now.Minute;
-			hour = System.DateTime.Now.Hour;
-			day = System.DateTime.Now.Day;
-			month = System.DateTime.Now.Month;
-			year = System.DateTime.Now.Year;
+			System.DateTime now = System.DateTime.Now;
+			second = now.Second;
+			minute = now.Minute;
+			hour = now.Hour;
+			day = now.Day;
+			month = now.Month;
+			year = now.Year;
 		}
 		
 		public DateTime DateTime()

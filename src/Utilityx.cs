@@ -6,9 +6,9 @@ public class Utilityx : MonoBehaviour
 {
 	public static bool FirstLaunchOfTheDay()
 	{
-		// Year, month and day are summed. With nothing stored the default equals today's value, so
-		// the first call ever returns false.
-		int compareDate = System.DateTime.Today.Year + System.DateTime.Today.Month + System.DateTime.Today.Day;
+		// The date is kept as yyyymmdd, so each day has its own value. With nothing stored the
+		// default equals today's value, so the first call ever returns false.
+		int compareDate = System.DateTime.Today.Year * 10000 + System.DateTime.Today.Month * 100 + System.DateTime.Today.Day;
 		int lastLaunch = PlayerPrefs.GetInt("LastLaunchDate", compareDate);
 		
 		return (!(compareDate == lastLaunch));

@@ -30,7 +30,7 @@ public class BootTests : GameTest {
 		DateTime today = DateTime.Today;
 
 		managers.SendMessage("OnApplicationPause", true);
-		Assert.Equal(today.Year + today.Month + today.Day, PlayerPrefs.GetInt("LastLaunchDate"));
+		Assert.Equal(int.Parse(today.ToString("yyyyMMdd")), PlayerPrefs.GetInt("LastLaunchDate"));
 		Application.Quit();
 		Assert.False(PlayerPrefs.HasKey("FirstLaunch"));
 

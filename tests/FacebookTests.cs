@@ -128,5 +128,7 @@ public class FacebookTests : GameTest {
 		Assert.False(slots[3].gameObject.activeSelf);
 		Assert.Same(ann, slots[0].Find("Icon").GetComponent<Renderer>().material.mainTexture);
 		Assert.Equal(new[] { strip.facebookBackground, strip.normalBackground, strip.facebookBackground }, slots.Take(3).Select(s => s.Find("background").GetComponent<Renderer>().material.mainTexture));
+		// The strip scrolls the last score to where the first one stands.
+		Assert.Equal(slots[0].localPosition.x - slots[2].localPosition.x - 0.1f, strip.scroller.scrollXRange.min, 4);
 	}
 }

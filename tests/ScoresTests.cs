@@ -103,4 +103,36 @@ public class ScoresTests : GameTest {
 		Assert.True(AchievementManager.i.GetAchievement("UNLOCK_BROOKLYN_COURT").completed);
 		Assert.Equal(1, PlayerPrefs.GetInt("UNLOCK_BROOKLYN_COURT"));
 	}
+
+	static GPGScore Friend(string playerId, long value) {
+		return new GPGScore { leaderboardId = "id-" + Easy, playerId = playerId, displayName = playerId, value = value };
+	}
+
+	// Each round of loads is told once every board has answered, with scores, with none, or with an error.
+	[Fact]
+	public void PlayGamesFriendScoresArriveOnceEachBoardAnswersAndThePlayerKeepsTheLastRow() {
+		Scores.PlayGames();
+		PlayGameServices.signedInPlayer = new GPGPlayerInfo { name = "Pat", playerId = "p1" };
+		PlayServicesHighScoreManager scores = PlayServicesHighScoreManager.i;
+		int updates = 0;
+		Action updated = () => updates++;
+		PlayServicesHighScoreManager.scoresUpdated += updated;
+		string[] boards = { "id-" + Easy, "id-" + Medium };
+
+		scores.UpdateScores(boards);
+		Engine.Frame();
+		GPGManager.loadScoresSucceededEvent(new List<GPGScore> { Friend("Ann", 500), Friend("Bob", 400), Friend("p1", 100) });
+		GPGManager.loadScoresSucceededEvent(new List<GPGScore>());
+		Assert.Equal(1, updates);
+		Assert.Equal(new[] { "Ann 500", "p1 100" }, scores.AllScorers2("id-" + Easy, 2).Select(s => s.alias + " " + s.score));
+
+		// Bob has since beaten Ann; the other board fails to load.
+		scores.UpdateScores(boards);
+		Engine.Frame();
+		GPGManager.loadScoresSucceededEvent(new List<GPGScore> { Friend("Ann", 500), Friend("Bob", 900), Friend("p1", 100) });
+		GPGManager.loadScoresFailedEvent("timeout", "");
+		PlayServicesHighScoreManager.scoresUpdated -= updated;
+		Assert.Equal(2, updates);
+		Assert.Equal(new[] { "Bob 900", "Ann 500", "p1 100" }, scores.AllScorers2("id-" + Easy, 3).Select(s => s.alias + " " + s.score));
+	}
 }

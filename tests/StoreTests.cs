@@ -263,6 +263,8 @@ public class StoreTests : GameTest {
 		Round(2001);
 		Assert.Equal(new[] { 0, 1, 2 }, new[] { 2002, 1210, 2001 }.Select(Card));
 		Assert.Equal(5, PlayerPrefs.GetInt("Currency"));
+		// Continue keeps the day as the launch date, one value a day.
+		Assert.Equal(int.Parse(DateTime.Today.ToString("yyyyMMdd")), PlayerPrefs.GetInt("LastLaunchDate"));
 		Round(2002);
 		Assert.Equal(30, PlayerPrefs.GetInt("Currency"));
 		// A card scratched on an earlier showing greys out the others again, and only it pays.
