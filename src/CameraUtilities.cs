@@ -46,9 +46,9 @@ public class CameraUtilities : MonoBehaviour
 
 		while (timer < length)
 		{
-			// The timer is advanced before use, so the first frame already moves; dividing by
-			// timeScale keeps pans at real-time speed.
-			timer += Time.deltaTime / Time.timeScale;
+			// The timer is advanced before use, so the first frame already moves; unscaled time
+			// keeps pans at real-time speed.
+			timer += Time.unscaledDeltaTime;
 
 			if (!panning)
 			{
@@ -115,7 +115,7 @@ public class CameraUtilities : MonoBehaviour
 
 		while (timer < length)
 		{
-			timer += Time.deltaTime / Time.timeScale;
+			timer += Time.unscaledDeltaTime;
 			if (!zooming)
 			{
 				yield break;

@@ -30,7 +30,7 @@ public class GlowOut : MonoBehaviour {
 			copyGO.transform.localScale = new Vector3(scaleX ? scaleVec.x : startScaleVec.x, scaleY ? scaleVec.y : startScaleVec.y, scaleZ ? scaleVec.z : startScaleVec.z);
 			copyGO.transform.GetComponent<Renderer>().material.color = Color.Lerp(startColor, endColor, timer / length);
 			
-			timer += Mathf.Clamp(Time.deltaTime / Time.timeScale, 0.001f, 0.1f);
+			timer += Mathf.Clamp(Time.unscaledDeltaTime, 0.001f, 0.1f);
 			yield return null;
 		}
 		

@@ -30,7 +30,7 @@ public class Pulse : MonoBehaviour {
 				float scale = Mathf.Lerp(1, maxScale, timer / (length * 0.5f));		
 				transform.localScale = scale * startScale;
 				
-				timer += Time.deltaTime / Time.timeScale;
+				timer += Time.unscaledDeltaTime;
 				yield return null;
 			}
 			
@@ -39,7 +39,7 @@ public class Pulse : MonoBehaviour {
 				float scale = Mathf.Lerp(maxScale, 1, timer / (length * 0.5f));		
 				transform.localScale = scale * startScale;
 				
-				timer += Time.deltaTime / Time.timeScale;
+				timer += Time.unscaledDeltaTime;
 				yield return null;
 			}
 		}

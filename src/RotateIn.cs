@@ -31,7 +31,7 @@ public class RotateIn : MonoBehaviour {
 			Quaternion newRotation = Quaternion.Slerp(targetRotation, startRotation, timer / length);
 			transform.localRotation = newRotation;
 			
-			timer += Time.deltaTime / Time.timeScale;
+			timer += Time.unscaledDeltaTime;
 			yield return null;
 		}
 		

@@ -25,7 +25,7 @@ public class SlideIn : MonoBehaviour {
 			Vector3 newPos = Vector3x.Hermite(targetPos, startPosition, timer / length);
 			transform.localPosition = newPos;
 			
-			timer += Time.deltaTime / Time.timeScale;
+			timer += Time.unscaledDeltaTime;
 			yield return null;
 		}
 		

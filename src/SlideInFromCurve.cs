@@ -28,7 +28,7 @@ public class SlideInFromCurve : MonoBehaviour {
 			Vector3 newPos = Vector3.Lerp(targetPos, startPosition, slideInCurve.Evaluate(timer / length));
 			transform.localPosition = newPos;
 			
-			timer += Time.deltaTime / Time.timeScale;
+			timer += Time.unscaledDeltaTime;
 			yield return null;
 		}
 		

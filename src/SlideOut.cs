@@ -24,7 +24,7 @@ public class SlideOut : MonoBehaviour {
 			Vector3 newPos = Vector3x.Hermite(startPosition, targetPos, timer / length);
 			transform.localPosition = newPos;
 			
-			timer += Time.deltaTime / Time.timeScale;
+			timer += Time.unscaledDeltaTime;
 			yield return null;
 		}
 		

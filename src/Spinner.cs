@@ -15,7 +15,7 @@ public class Spinner : MonoBehaviour {
     	while(true){
     		float delta = Time.deltaTime;
 			if(scalesWithTime)
-    			delta = Time.deltaTime / Time.timeScale;
+    			delta = Time.unscaledDeltaTime;
 			// Rotates about the object's own pivot around spinAxis in local space; speed is in
 			// degrees per second.
 			transform.RotateAround(transform.position, transform.TransformDirection(spinAxis), speed * delta);

@@ -81,9 +81,9 @@ public class SweepTransform : SingletonScript<SweepTransform>
                 }
                 transform.position = Vector3.Lerp(lastPosition, transformList[0].position, timer / length);
                 transform.rotation = Quaternion.Slerp(lastRotation, transformList[0].rotation, timer / length);
-                // Dividing by timeScale makes segment lengths count real seconds. At timeScale
-                // 0.5, a 2 s segment still takes about 2 s.
-                timer += Time.deltaTime / Time.timeScale;
+                // Unscaled time makes segment lengths count real seconds. At timeScale 0.5, or
+                // paused at 0, a 2 s segment still takes about 2 s.
+                timer += Time.unscaledDeltaTime;
                 yield return null;
             }
 

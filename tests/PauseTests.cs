@@ -45,6 +45,22 @@ public class PauseTests : GameTest {
 		Assert.Equal(new[] { "KEEP PLAYING", "RESTART", "END GAME" }, dialog.buttonText.Select(t => t.Text));
 	}
 
+	// Effects that run when the pause is tapped go on in real time, as they do in slow motion: the misses counter's glow after a miss,
+	// and a spinner of the HUD (as the clock's).
+	[Fact]
+	public void TheMissGlowAndAHudSpinnerGoOnInRealTimeWhileThePauseHolds() {
+		Dunk.StartChallenge();
+		Spinner spinner = Make<Spinner>("Clock Hand", s => s.speed = 90f);
+		Shoot(300f);
+		Tap(PauseButton.i);
+		Assert.Equal(0f, Time.timeScale);
+		Assert.NotNull(MissesUI.i.missTransform.GetComponent<GlowOut>());
+		Vector3 facing = spinner.transform.forward;
+		Engine.Run(2f);
+		Assert.Equal(-1f, Vector3.Dot(facing, spinner.transform.forward), 2);
+		Assert.Null(MissesUI.i.missTransform.GetComponent<GlowOut>());
+	}
+
 	[Fact]
 	public void KeepPlayingClosesTheDialogAndTheChallengeClockThatThePauseStoppedRunsAgain() {
 		Directory.CreateDirectory(dataPath);
