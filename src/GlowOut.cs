@@ -46,6 +46,9 @@ public class GlowOut : MonoBehaviour {
 			return null;
 		}
 		
+		// A glow still running is replaced below before it can remove its copy, so the copy goes here.
+		GlowOut running = trans.GetComponent<GlowOut>();
+		if(running) Destroy(running.copyGO);
 		GlowOut so = Utilityx.ReplaceComponent<GlowOut>(trans.gameObject);
 		so.length = l;
 		so.endScale = s;

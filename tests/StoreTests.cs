@@ -203,6 +203,12 @@ public class StoreTests : GameTest {
 		Engine.Run(0.1f);
 		Assert.Equal("20", CoinUI.i.currencyMesh.Text);
 		Assert.Equal(20, PlayerPrefs.GetInt("Currency"));
+
+		// A change while the coin still glows starts the glow over and leaves no copy of the first behind.
+		coins.Give(5);
+		coins.Spend(5);
+		Engine.Run(1f);
+		Assert.Null(GameObject.Find("Coin(Clone)"));
 	}
 
 	[Fact]
