@@ -5,6 +5,7 @@ public class Decals : SingletonScript<Decals>
 {
 	public MeshFilter meshFilter;
 	List<Decal> decals;
+	Mesh mesh;
 	
 	void Awake()
 	{
@@ -28,7 +29,7 @@ public class Decals : SingletonScript<Decals>
 	}
 	void UpdateMesh()
 	{
-		Mesh mesh=new Mesh();
+		if(mesh==null) mesh=new Mesh();
 		// Six unshared vertices per decal, two triangles of corners 0,1,2 and 2,3,0.
 		Vector3[] vertices=new Vector3[6*decals.Count];
 		Vector2[] uvs=new Vector2[6*decals.Count];
@@ -53,7 +54,7 @@ public class Decals : SingletonScript<Decals>
 			uvs[i+1]=new Vector3(0,1);
 			uvs[i+2]=new Vector3(0,0);
 			uvs[i+3]=new Vector3(0,0);
-			uvs[i+4]=new Vector3(0,1);
+			uvs[i+4]=new Vector3(1,0);
 			uvs[i+5]=new Vector3(1,1);
 			i+=6;
 		}
