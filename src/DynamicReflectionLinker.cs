@@ -62,8 +62,8 @@ public class DynamicReflectionLinker : MonoBehaviour
 	
 		if(closestNode != m_LinkedNode)
 		{
-			//will attempt to fade from one reflection to the next
-			if(m_SupportFade)
+			//will attempt to fade from one reflection to the next; with no node left there is none to fade to
+			if(m_SupportFade && closestNode)
 			{
 				// The first link is applied at once. A change between nodes starts the new one at
 				// weight 0 and fades it in through UpdateFade.

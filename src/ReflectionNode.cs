@@ -126,22 +126,23 @@ public class ReflectionNode : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// The size is rotated and then made positive per axis. The scale is applied per world axis
-	/// after rotating. Example: size (2,1,1) rotated 90 degrees about Y gives (1,1,2).
+	/// The size is scaled on the node's own axes, as GetMinBounds does, then rotated and made
+	/// positive per axis. Example: size (2,1,1) rotated 90 degrees about Y gives (1,1,2).
 	/// </summary>
 	private Vector3 TransformedLinkSize() {
-		Vector3 localBounds = transform.rotation * (m_LinkBounds.max - m_LinkBounds.min);
+		Vector3 localBounds = m_LinkBounds.max - m_LinkBounds.min;
+		localBounds.Scale(transform.localScale);
+		localBounds = transform.rotation * localBounds;
 		localBounds.x = Mathf.Abs(localBounds.x);
 		localBounds.y = Mathf.Abs(localBounds.y);
 		localBounds.z = Mathf.Abs(localBounds.z);
-		localBounds.Scale(transform.localScale);
 		return localBounds;
 	}
 
 	public bool ContainsPoint(Vector3 position) {
-		// The box is centred at the position plus the local centre offset. The offset is used
-		// unrotated and unscaled.
-		Bounds linkBox = new Bounds(m_LinkBounds.center + transform.position, TransformedLinkSize());
+		// The box is centred at the local centre offset, scaled and rotated as GetMinBounds does,
+		// from the position.
+		Bounds linkBox = new Bounds(transform.rotation * Vector3.Scale(m_LinkBounds.center, transform.localScale) + transform.position, TransformedLinkSize());
 
 		return linkBox.Contains(position);
 	}
@@ -153,7 +154,7 @@ public class ReflectionNode : MonoBehaviour {
 		if ( m_LinkBounds.size.sqrMagnitude > 0.0f ) {
 			// Scans every renderer in the scene on each call.
 			Renderer [] renderers = GameObject.FindObjectsOfType( typeof(Renderer) ) as Renderer[];
-			Bounds linkBox = new Bounds(m_LinkBounds.center + transform.position, TransformedLinkSize());
+			Bounds linkBox = new Bounds(transform.rotation * Vector3.Scale(m_LinkBounds.center, transform.localScale) + transform.position, TransformedLinkSize());
 			
 			foreach ( Renderer renderer in renderers ) {
 				// The node's own renderer is excluded, so it never receives its own cubemap.
@@ -182,8 +183,8 @@ public class ReflectionNode : MonoBehaviour {
 							continue;
 
 						// With overriding off, a material that already has a _Cubemap is left
-						// alone.
-						if(!m_Settings.m_OverrideExistingCubemaps && materials[i].GetTexture( "_Cubemap" ) != null)
+						// alone, unless this node linked it (a dynamic node relinks its new target).
+						if(!m_Settings.m_OverrideExistingCubemaps && existing_reflection != this && materials[i].GetTexture( "_Cubemap" ) != null)
 							continue;
 
 						materials[i].SetTexture("_Cubemap", target_cube);
