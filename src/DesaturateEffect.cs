@@ -33,8 +33,7 @@ public class DesaturateEffect : MonoBehaviour
 
         if (!s)
         {
-            // m2Create may be null here, in which case ToString throws.
-            Debug.LogWarning("PostEffects: missing shader for " + m2Create.ToString());
+            Debug.LogWarning("PostEffects: missing shader for " + ToString());
             return null;
         }
         if (!s.isSupported)
@@ -72,7 +71,7 @@ public class DesaturateEffect : MonoBehaviour
     {		
 		// Creates the material on first render and again after OnDisable cleared it.
 		desaturateMaterial=CheckShaderAndCreateMaterial(desaturateShader,desaturateMaterial);
-        return true;
+        return desaturateMaterial;
     }
 
     void OnRenderImage (RenderTexture source, RenderTexture destination)
