@@ -26,8 +26,8 @@ public class BackboardScoreEffect : MonoBehaviour
 	
 	void scoreEvent(Player player, Ball ball, int points, ShotType shotType)
 	{
-		// Started by name; a second score while the effect runs starts a second copy alongside the
-		// first.
+		// Started by name; a second score while the effect runs starts it over.
+		StopCoroutine("EffectHelper");
 		StartCoroutine("EffectHelper");
 	}
 

@@ -17,9 +17,9 @@ public class DunkEmitters : SingletonScript<DunkEmitters>
 		{
 			system.Play();
 		}
-		// A second Show within two seconds starts another timer, and the earlier one can stop the
-		// new burst early.
-		StartCoroutine(HideHelper());
+		// A second Show within two seconds starts the hide timer over.
+		StopCoroutine("HideHelper");
+		StartCoroutine("HideHelper");
 	}
 	IEnumerator HideHelper(){
 		yield return new WaitForSeconds(2);

@@ -141,11 +141,10 @@ public class MusicManager : SingletonScript<MusicManager>
 		float timer = 0.0f;
 		while(timer < length)
 		{
-			// The loop exits before timer reaches length, so the volume may stop just short of
-			// end.
 			musicSource.volume = Mathf.Lerp(start, end, timer/length);
 			timer += Time.deltaTime;
 			yield return null;
 		}
+		musicSource.volume = end;
 	}
 }

@@ -22,8 +22,8 @@ public class SurfaceParticleEmitter : MonoBehaviour {
 			}
 			
 			Mesh mesh = meshFilter.mesh;
-			// The int Range upper bound is exclusive, so the last vertex is never picked.
-			Vector3 pos = mesh.vertices[Random.Range(0, mesh.vertices.Length-1)];
+			// The int Range upper bound is exclusive, so any vertex can be picked.
+			Vector3 pos = mesh.vertices[Random.Range(0, mesh.vertices.Length)];
 
 			emitter.Emit(meshRenderer.transform.position + pos, Vector3.zero, 1, 1, Color.white, Random.Range(0f, 359f), 0);
 			

@@ -71,11 +71,14 @@ public class SweepTransform : SingletonScript<SweepTransform>
 
             while (timer < length)
             {
-                // A destroyed target ends the sweep but leaves the remaining queue in place. Only
-                // Stop clears it.
+                // A destroyed target ends the sweep and clears the remaining queue, so the next
+                // Play does not start from a dead transform.
                 if (transformList.Count == 0 || transformList[0] == null)
                 {
                     Debug.Log("transforms are dead, bailing");
+                    transformList.Clear();
+                    timeList.Clear();
+                    jumpList.Clear();
                     running = false;
                     yield break;
                 }

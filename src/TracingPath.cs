@@ -62,6 +62,8 @@ public class TracingPath : MonoBehaviour
         }
 
         playing = true;
+        // A trace still running is stopped, so only the new one moves the tracer.
+        StopAllCoroutines();
         StartCoroutine(AnimateHelper());
     }
 
