@@ -71,19 +71,22 @@ public class SweepTransform : SingletonScript<SweepTransform>
 
             while (timer < length)
             {
-                // A destroyed target ends the sweep but leaves the remaining queue in place. Only
-                // Stop clears it.
+                // A destroyed target ends the sweep and clears the remaining queue, so the next
+                // Play does not start from a dead transform.
                 if (transformList.Count == 0 || transformList[0] == null)
                 {
                     Debug.Log("transforms are dead, bailing");
+                    transformList.Clear();
+                    timeList.Clear();
+                    jumpList.Clear();
                     running = false;
                     yield break;
                 }
                 transform.position = Vector3.Lerp(lastPosition, transformList[0].position, timer / length);
                 transform.rotation = Quaternion.Slerp(lastRotation, transformList[0].rotation, timer / length);
-                // Dividing by timeScale makes segment lengths count real seconds. At timeScale
-                // 0.5, a 2 s segment still takes about 2 s.
-                timer += Time.deltaTime / Time.timeScale;
+                // Unscaled time makes segment lengths count real seconds. At timeScale 0.5, or
+                // paused at 0, a 2 s segment still takes about 2 s.
+                timer += Time.unscaledDeltaTime;
                 yield return null;
             }
 
