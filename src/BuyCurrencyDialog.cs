@@ -56,9 +56,8 @@ public class BuyCurrencyDialog : SingletonScript<BuyCurrencyDialog>
 		{
 			Vector3 newPos = Vector3.Lerp(targetPos, startPosition, slideInCurve.Evaluate(timer/length));
 			t.localPosition = newPos;
-			// Dividing by timeScale keeps the slide at real-time speed when the game is slowed; a
-			// timeScale of 0 gives a non-finite step.
-			timer += Time.deltaTime / Time.timeScale;
+			// Unscaled time keeps the slide at real-time speed when the game is slowed or paused.
+			timer += Time.unscaledDeltaTime;
 			yield return null;
 		}
 	}

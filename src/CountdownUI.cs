@@ -118,7 +118,7 @@ public class CountdownUI : UIScreen
 			
 			t.localPosition = newPos;
 			
-			timer += Time.deltaTime / Time.timeScale;
+			timer += Time.unscaledDeltaTime;
 			
 			yield return null;
 		}

@@ -67,9 +67,9 @@ public class Dialog : MonoBehaviour {
             Vector3 newPos = Vector3.Lerp(targetPos, startPosition, slideInCurve.Evaluate(timer / length));
             t.localPosition = newPos;
 
-            // Divided by timeScale so the slide runs at real-time speed when the game is slowed or
-            // sped up.
-            timer += Time.deltaTime / Time.timeScale;
+            // Unscaled time makes the slide run at real-time speed when the game is slowed, sped up
+            // or paused.
+            timer += Time.unscaledDeltaTime;
             yield return null;
         }
     }

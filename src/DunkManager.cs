@@ -212,9 +212,9 @@ public class DunkManager : SingletonScript<DunkManager> {
 		while (timer < length) {
 			Vector3 newPos = Vector3.Lerp(targetPos, startPosition, slideInCurve.Evaluate(timer / length));
 			t.localPosition = newPos;
-			// Time is divided by timeScale so the UI moves at real-time speed while the dunk runs
-			// in slow motion. This breaks if timeScale is zero.
-			timer += Time.deltaTime / Time.timeScale;
+			// Unscaled time makes the UI move at real-time speed while the dunk runs in slow
+			// motion.
+			timer += Time.unscaledDeltaTime;
 			yield return null;
 		}
 		t.localPosition = startPosition;
@@ -228,7 +228,7 @@ public class DunkManager : SingletonScript<DunkManager> {
 		while (timer < length) {
 			Vector3 newPos = Vector3.Lerp(startPosition, targetPos, slideInCurve.Evaluate(timer / length));
 			t.localPosition = newPos;
-			timer += Time.deltaTime / Time.timeScale;
+			timer += Time.unscaledDeltaTime;
 			yield return null;
 		}
 		// Returns to the original position after sliding out, so the transform is ready for the
@@ -244,7 +244,7 @@ public class DunkManager : SingletonScript<DunkManager> {
 			float speed = 250;
 			// The counter climbs at 250 points per real second, so 300 points take about 1.2 s to
 			// display.
-			dunkDisplayPoints = Mathf.MoveTowards(dunkDisplayPoints, dunkPoints, Time.deltaTime / Time.timeScale * speed);
+			dunkDisplayPoints = Mathf.MoveTowards(dunkDisplayPoints, dunkPoints, Time.unscaledDeltaTime * speed);
 		}
 		pointsText.Text = (int)dunkDisplayPoints + " POINTS";
 	}
@@ -273,7 +273,7 @@ public class DunkManager : SingletonScript<DunkManager> {
 			shootingPlayer.Move(shootingPlayer.transform.forward);
 			gameCamera.transform.position = dunkPos;
 			gameCamera.transform.LookAt(shootingPlayer.CenterPosition());
-			timer += Time.deltaTime / Time.timeScale;
+			timer += Time.unscaledDeltaTime;
 			yield return null;
 		}
 		// The ball can be lost during the run-up; in that case the jump is skipped.
@@ -426,13 +426,13 @@ public class DunkManager : SingletonScript<DunkManager> {
 		float timer2 = 0;
 		float length2 = 0.34f;
 		while (timer2 < length2) {
-			timer2 += Time.deltaTime / Time.timeScale;
+			timer2 += Time.unscaledDeltaTime;
 			yield return null;
 		}
 		
 		while (timer < length) {
 			text.GetComponent<Renderer>().material.color = Color.Lerp(Color.white, new Color(1, 1, 1, 0), timer / length);
-			timer += Time.deltaTime / Time.timeScale;
+			timer += Time.unscaledDeltaTime;
 			yield return null;
 		}
 		text.GetComponent<Renderer>().enabled = false;
@@ -458,7 +458,7 @@ public class DunkManager : SingletonScript<DunkManager> {
 			}
 			circles[i].movingCircle.localScale = Mathfx.Hermite(0.01f, 1.4f, timer / length) * Vector3.one;
 			currentDotTime = timer / length;
-			timer += Time.deltaTime / Time.timeScale;
+			timer += Time.unscaledDeltaTime;
 			yield return null;
 		}
 		runningCircle = false;

@@ -125,7 +125,7 @@ public class DunkPowerUI : SingletonScript<DunkPowerUI>
 			float size = Mathfx.Hermite(inOffset, outOffset, timer / length);
 			SetVisibileBarSize(size);			
 			
-			timer += Time.deltaTime / Time.timeScale;
+			timer += Time.unscaledDeltaTime;
 			
 			yield return null;
 		}
@@ -213,7 +213,7 @@ public class DunkPowerUI : SingletonScript<DunkPowerUI>
 		while (timer < length)
 		{
 			Utilityx.SetColor(transform, Color.Lerp(Color.white, Colorx.transparentWhite, timer/length));
-			timer += Time.deltaTime / Time.timeScale;
+			timer += Time.unscaledDeltaTime;
 			yield return null;
 		}
 			

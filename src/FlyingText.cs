@@ -100,9 +100,8 @@ public class FlyingText : MonoBehaviour {
 			pos.y = Mathfx.Berp(startPos.y, startPos.y + 1.3f, alpha);
 			transform.localPosition = pos;
 			textRenderer.material.color = Color.Lerp(Colorx.transparentWhite, Color.white, alpha);
-			// Dividing by timeScale keeps the float-up at real-time speed when the game is slowed;
-			// a timeScale of 0 makes the step infinite or undefined.
-			timer += Time.deltaTime/Time.timeScale;
+			// Unscaled time keeps the float-up at real-time speed when the game is slowed or paused.
+			timer += Time.unscaledDeltaTime;
 			yield return null;
 		}
 	}
@@ -125,7 +124,7 @@ public class FlyingText : MonoBehaviour {
 			// moves.
 			targetPosition = mainCamera.ScreenToWorldPoint(new Vector3(flyTarget.x, flyTarget.y, dist));
 			transform.position = Vector3.Lerp(startPos, targetPosition, timer/length);
-			timer += Time.deltaTime/Time.timeScale;
+			timer += Time.unscaledDeltaTime;
 			yield return null;
 		}
 	}

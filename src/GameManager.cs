@@ -842,9 +842,9 @@ public class GameManager : SingletonScript<GameManager>
 			// slow motion.
 			Time.fixedDeltaTime = 0.02f * Mathf.Lerp(1f, spinAroundPlayerTime, timer / length);
 			SingletonScript<Vignette>.i.SetOpacity(Mathf.Lerp(0f, 0.8f, (timer / length) * 2f));
-			// Dividing by timeScale turns scaled delta back into real time, so the 0.2 s ease runs
-			// in wall-clock time even as timeScale drops toward 0.1.
-			timer += Time.deltaTime / Time.timeScale;
+			// Unscaled time makes the 0.2 s ease run in wall-clock time even as timeScale drops
+			// toward 0.1.
+			timer += Time.unscaledDeltaTime;
 			yield return null;
 		}
 		
@@ -937,7 +937,7 @@ public class GameManager : SingletonScript<GameManager>
 		length = 0.5f;
 		while (timer < length)
 		{
-			timer += Time.deltaTime / Time.timeScale;
+			timer += Time.unscaledDeltaTime;
 			yield return null;
 		}
 		
@@ -948,7 +948,7 @@ public class GameManager : SingletonScript<GameManager>
 		CameraUtilities.ZoomCamera(SingletonScript<GameCamera>.i.MainCamera.fieldOfView, SingletonScript<GameCamera>.i.MainCamera.fieldOfView - 5f, 2f);
 		while (timer < length)
 		{
-			timer += Time.deltaTime / Time.timeScale;
+			timer += Time.unscaledDeltaTime;
 			yield return null;
 		}
 		
@@ -961,7 +961,7 @@ public class GameManager : SingletonScript<GameManager>
 		length = 0.2f;
 		while (timer < length)
 		{
-			timer += Time.deltaTime / Time.timeScale;
+			timer += Time.unscaledDeltaTime;
 			yield return null;
 		}
 		
@@ -974,7 +974,7 @@ public class GameManager : SingletonScript<GameManager>
 			Time.timeScale = Mathf.Lerp(slowToTime, 1f, (timer / length));
 			Time.fixedDeltaTime = 0.02f * Mathf.Lerp(slowToTime, 1f, (timer / length));
 			SingletonScript<Vignette>.i.SetOpacity(Mathf.Lerp(0.8f, 0f, (timer / length)));
-			timer += Time.deltaTime / Time.timeScale;
+			timer += Time.unscaledDeltaTime;
 			yield return null;
 		}
 		

@@ -173,11 +173,11 @@ public class GameUI : SingletonScript<GameUI>
 		float timer = 0;
 		float length = 0.45f;
 		
-		// Waits 0.45 seconds for the slide-outs; dividing by timeScale keeps the wait in real time
-		// when the game is slowed.
+		// Waits 0.45 seconds for the slide-outs; unscaled time keeps the wait in real time when
+		// the game is slowed.
 		while(timer < length)
 		{
-			timer += Time.deltaTime / Time.timeScale;
+			timer += Time.unscaledDeltaTime;
 			yield return null;
 		}
 		

@@ -44,7 +44,7 @@ public class IntroManager : MonoBehaviour {
 			Vector3 newPos = Vector3x.Berp(targetPos, startPosition, timer / length);
 			batteryTransform.localPosition = newPos;
 			
-			timer += Time.deltaTime / Time.timeScale;
+			timer += Time.unscaledDeltaTime;
 			yield return null;
 		}
 		

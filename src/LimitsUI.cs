@@ -68,7 +68,7 @@ public class LimitsUI : SingletonScript<LimitsUI> {
 	}
 	
 	void addShotsEvent(int shots) {
-		shotsLeft = shots;
+		shotsLeft += shots;
 		if (!visible) {
 			return;
 		}
@@ -76,7 +76,7 @@ public class LimitsUI : SingletonScript<LimitsUI> {
 	}
 	
 	void addMissesEvent(int misses) {
-		missesLeft = misses;
+		missesLeft += misses;
 		if (!visible) {
 			return;
 		}

@@ -37,7 +37,7 @@ public class ObjectiveUIOld : SingletonScript<ObjectiveUIOld> {
 	}
 
 	/// <summary>
-	/// Dividing by timeScale makes the slide run at real speed when the game is slowed.
+	/// Unscaled time makes the slide run at real speed when the game is slowed.
 	/// </summary>
 	IEnumerator SlideInTransform (Transform t, float length, Vector3 startOffset) {
 		float timer = 0;
@@ -49,7 +49,7 @@ public class ObjectiveUIOld : SingletonScript<ObjectiveUIOld> {
 			// Curve output 0 puts the panel at the offset, 1 at its resting place.
 			Vector3 newPos = Vector3.Lerp (targetPos, startPosition, slideInCurve.Evaluate(timer / length));
 			t.localPosition = newPos;
-			timer += Time.deltaTime / Time.timeScale;
+			timer += Time.unscaledDeltaTime;
 			yield return null;
 		}
 		
@@ -66,7 +66,7 @@ public class ObjectiveUIOld : SingletonScript<ObjectiveUIOld> {
 		while (timer < length) {
 			Vector3 newPos = Vector3.Lerp (startPosition, targetPos, slideInCurve.Evaluate(timer / length));
 			t.localPosition = newPos;
-			timer += Time.deltaTime / Time.timeScale;
+			timer += Time.unscaledDeltaTime;
 			yield return null;
 		}
 		

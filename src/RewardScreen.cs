@@ -92,9 +92,9 @@ public class RewardScreen : SingletonScript<RewardScreen> {
         while (timer < length) {
             Vector3 newPos = Vector3.Lerp(targetPos, startPosition, slideInCurve.Evaluate(timer / length));
             t.localPosition = newPos;
-            // Dividing by timeScale makes the slide advance at real-time speed even when the game
-            // is slowed.
-            timer += Time.deltaTime / Time.timeScale;
+            // Unscaled time makes the slide advance at real-time speed even when the game is
+            // slowed.
+            timer += Time.unscaledDeltaTime;
             yield return null;
         }
     }

@@ -200,16 +200,15 @@ public class ScoreUI : SingletonScript<ScoreUI> {
     newPointsText.GetComponent<Renderer>().material.color = Color.Lerp(Colorx.transparentWhite, Color.white, timer/length);
     newPointsBackground.GetComponent<Renderer>().material.color = Color.Lerp(Colorx.transparentWhite, Color.white, timer/length);
     
-      // Divides by timeScale to cancel slow motion. A timeScale of zero makes this step infinite,
-      // ending the loop after one frame.
-      timer += Time.deltaTime / Time.timeScale;
+      // Unscaled time cancels slow motion and goes on while the game is paused.
+      timer += Time.unscaledDeltaTime;
       yield return null;
     }
     
     float timer2 = 0;
     float length2 = 0.5f;
     while (timer2 < length2) {
-      timer2 += Time.deltaTime / Time.timeScale;
+      timer2 += Time.unscaledDeltaTime;
       yield return null;
     }
     
@@ -220,7 +219,7 @@ public class ScoreUI : SingletonScript<ScoreUI> {
     newPointsText.GetComponent<Renderer>().material.color = Color.Lerp(Color.white, Colorx.transparentWhite, timer/length);
     newPointsBackground.GetComponent<Renderer>().material.color = Color.Lerp(Color.white, Colorx.transparentWhite, timer/length);
     
-      timer += Time.deltaTime / Time.timeScale;
+      timer += Time.unscaledDeltaTime;
       yield return null;
     }
     

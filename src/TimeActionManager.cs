@@ -27,9 +27,8 @@ public class TimeActionManager : SingletonScript<TimeActionManager>
     pressRenderer.enabled = true;
     while (!Inputx.InputDown() && !Input.GetKeyDown(KeyCode.Space))
     {
-      // Dividing by timeScale measures the delay in real time, even when game time is slowed. A
-      // timeScale of 0 would divide by zero.
-      totalTimeOff += Time.deltaTime / Time.timeScale;
+      // Unscaled time measures the delay in real time, even when game time is slowed or paused.
+      totalTimeOff += Time.unscaledDeltaTime;
       yield return true;
     }
     pressRenderer.enabled = false;

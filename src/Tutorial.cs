@@ -545,9 +545,8 @@ public class Tutorial : SingletonScript<Tutorial>
 			
 			t.localPosition = newPos;
 			
-			// Dividing by timeScale keeps the slide at real-time speed when time is slowed. A
-			// timeScale of 0 would divide by zero.
-			timer += Time.deltaTime / Time.timeScale;
+			// Unscaled time keeps the slide at real-time speed when time is slowed or paused.
+			timer += Time.unscaledDeltaTime;
 			
 			yield return null;
 		}
@@ -574,7 +573,7 @@ public class Tutorial : SingletonScript<Tutorial>
 			
 			t.localPosition = newPos;
 			
-			timer += Time.deltaTime / Time.timeScale;
+			timer += Time.unscaledDeltaTime;
 			
 			yield return null;
 		}

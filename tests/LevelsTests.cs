@@ -191,6 +191,14 @@ public class LevelsTests : GameTest {
 		Assert.False(FloatingTrophy.i.Visible);
 	}
 
+	// A bonus of shots picked up while shots are left adds to them, in the game and on the limits display.
+	[Fact]
+	public void ABonusMidLevelAddsToTheShotsLeft() {
+		Dunk.StartChallenge("-1,2,1");
+		CourtManager.i.AddShots(2);
+		Assert.Equal((4, "4"), (GameManager.i.BallsLeft, LimitsUI.i.amountTextMesh.Text));
+	}
+
 	// A bonus of shots or misses (CourtManager.AddShots, AddMisses) that lands after the level's end has begun (the last ball
 	// released, or the last miss made) gives the player another ball after a countdown; the level ends when that ball is out too.
 	[Theory]
