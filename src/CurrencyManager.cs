@@ -91,38 +91,38 @@ public class CurrencyManager : SingletonScript<CurrencyManager> {
         return secondsSinceLastUpdate < 0.2f;
     }
 
-    public void Give(int a)
+    public void Give(int coins)
     {
         // Only spending and SetCurrency set the "CurrencyChange" timestamp, so LastAmountStamp
         // does not reflect gifts.
-        amount += a;
+        amount += coins;
         PlayerPrefsx.SetInt("Currency", amount);
 
         if (giveCoinsEvent != null)
         {
-            giveCoinsEvent(a);
+            giveCoinsEvent(coins);
         }
 
         SingletonScript<UIManager>.i.storeBuyCoins.Play();
     }
 
-    public void Spend(int a)
+    public void Spend(int coins)
     {
         // No floor is applied, so the balance can go negative.
-        amount -= a;
+        amount -= coins;
         PlayerPrefsx.SetInt("Currency", amount);
         SingletonScript<TimestampManager>.i.StampTime("CurrencyChange");
 
         if (spendCoinsEvent != null)
         {
-            spendCoinsEvent(a);
+            spendCoinsEvent(coins);
         }
     }
 
-    public void SetCurrency(int c)
+    public void SetCurrency(int coins)
     {
-        amount = c;
-        PlayerPrefsx.SetInt("Currency", c);
+        amount = coins;
+        PlayerPrefsx.SetInt("Currency", coins);
         SingletonScript<TimestampManager>.i.StampTime("CurrencyChange");
         // Jumps the display straight to the new value with no count animation.
         visibleAmount = amount;
