@@ -52,17 +52,17 @@ public class GlobalManagers : MonoBehaviour
         }
     }
 
-    void OnApplicationPause(bool p)
+    void OnApplicationPause(bool pause)
     {
-        if (!p)
+        if (!pause)
         {
             return;
         }
 
-        int value = DateTime.Today.Year * 10000 + DateTime.Today.Month * 100 + DateTime.Today.Day;
+        int launchDate = DateTime.Today.Year * 10000 + DateTime.Today.Month * 100 + DateTime.Today.Day;
         bool tutorialComplete = (PlayerPrefsx.GetInt("CompletedTutorial", 0) == 1);
 
-        PlayerPrefs.SetInt("LastLaunchDate", value);
+        PlayerPrefs.SetInt("LastLaunchDate", launchDate);
         if (tutorialComplete)
         {
             PlayerPrefs.SetInt("FirstLaunch", 1);
