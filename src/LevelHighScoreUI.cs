@@ -114,9 +114,8 @@ public class LevelHighScoreUI : MonoBehaviour {
 					Utilityx.SetVisibility(icon.transform, false);
 				}
 				
-				var score = scoreList[i].Find("Score Text").GetComponent< CCText >();
-				var metadata = playerScores[i];
-				score.Text = metadata.score.ToString("n0");
+				var scoreText = scoreList[i].Find("Score Text").GetComponent< CCText >();
+				scoreText.Text = playerScores[i].score.ToString("n0");
 			}
 		}
 		
