@@ -204,7 +204,7 @@ public class LeaderboardUI : MonoBehaviour {
 		foreach(var leaderboardName in leaderboardNames) {
 			var leaderboard = LeaderboardManager.i.GetLeaderboard(leaderboardName);
 			// Global scores are cached here but drawn by neither branch of UpdateType.
-			topScorersDict[leaderboardName] = PlayServicesHighScoreManager.i.AllScorers2(leaderboard.androidID, 3);
+			topScorersDict[leaderboardName] = PlayServicesHighScoreManager.i.AllScorersAsGlobalScores(leaderboard.androidID, 3);
 		}
 
 		// A hidden board only updates its cache; it is redrawn on the next Show.

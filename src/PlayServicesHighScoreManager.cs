@@ -128,7 +128,7 @@ public class PlayServicesHighScoreManager : SingletonScript<PlayServicesHighScor
 		return allScores;
 	}
 	
-	public List<GlobalScore> AllScorers2(string leaderboardName, int maxCount)
+	public List<GlobalScore> AllScorersAsGlobalScores(string leaderboardName, int maxCount)
 	{
 		var scores = new List<GPGScore>();
 		GPGScore playerScore = null;

@@ -124,7 +124,7 @@ public class ScoresTests : GameTest {
 		GPGManager.loadScoresSucceededEvent(new List<GPGScore> { Friend("Ann", 500), Friend("Bob", 400), Friend("p1", 100) });
 		GPGManager.loadScoresSucceededEvent(new List<GPGScore>());
 		Assert.Equal(1, updates);
-		Assert.Equal(new[] { "Ann 500", "p1 100" }, scores.AllScorers2("id-" + Easy, 2).Select(s => s.alias + " " + s.score));
+		Assert.Equal(new[] { "Ann 500", "p1 100" }, scores.AllScorersAsGlobalScores("id-" + Easy, 2).Select(s => s.alias + " " + s.score));
 
 		// Bob has since beaten Ann; the other board fails to load.
 		scores.UpdateScores(boards);
@@ -133,6 +133,6 @@ public class ScoresTests : GameTest {
 		GPGManager.loadScoresFailedEvent("timeout", "");
 		PlayServicesHighScoreManager.scoresUpdated -= updated;
 		Assert.Equal(2, updates);
-		Assert.Equal(new[] { "Bob 900", "Ann 500", "p1 100" }, scores.AllScorers2("id-" + Easy, 3).Select(s => s.alias + " " + s.score));
+		Assert.Equal(new[] { "Bob 900", "Ann 500", "p1 100" }, scores.AllScorersAsGlobalScores("id-" + Easy, 3).Select(s => s.alias + " " + s.score));
 	}
 }
