@@ -374,8 +374,7 @@ public class LevelManager : SingletonScript<LevelManager>{
 		//Save High score and stars earned for this level
 		int levelNum = GameManager.i.CurrentLevel;
 
-		int hsToSave = GameManager.i.CurrentLevel;
-		string levelNumStr = hsToSave.ToString();
+		string levelNumStr = GameManager.i.CurrentLevel.ToString();
 		int score = CourtManager.i.OurScore();
 		int starsForScore = levels[levelNum].StarsForScore(score);
 
@@ -441,24 +440,24 @@ public class LevelManager : SingletonScript<LevelManager>{
 	/// Returns -1 when no levels are loaded, so callers can tell that apart from zero stars.
 	/// </summary>
 	public int StarsEarned(){
-		int num = 0;
+		int totalStars = 0;
 		if(levels == null || levels.Length == 0) return -1;
 		
 		for(int i = 0; i < levels.Length; i++){
-			num += levels[i].starsEarned;
+			totalStars += levels[i].starsEarned;
 		}
 		
-		return num;
+		return totalStars;
 	}
 
 	/// <summary>
 	/// Returns only the extra coins for improving. With coins of 10/25/50, going from 1 to 3 stars
 	/// pays 50 - 10 = 40. Both star counts must be 0 to 3.
 	/// </summary>
-	public int CoinsForStars(int levelNum, int previousStars1, int stars){
+	public int CoinsForStars(int levelNum, int oldStars, int stars){
 		Level levelForNum = LevelForNum(levelNum);
 		int[] coins = new int[]{0, levelForNum.oneStarCoins, levelForNum.twoStarCoins, levelForNum.threeStarCoins};
-		return coins[stars] - coins[previousStars1];
+		return coins[stars] - coins[oldStars];
 	}
 
 	/// <summary>
@@ -488,7 +487,7 @@ public class LevelManager : SingletonScript<LevelManager>{
 
 		char[] rowSplitter = new char[] { '\n' };
 		char[] fieldSplitter = new char[] { ',' };
-		char[] scoreSplitter = new char[] { '-' };
+		char[] powerUpListSplitter = new char[] { '-' };
 		char[] powerupSplitter = new char[] {':'};
 		
 		List<Level> parsedLevels = new List<Level>();
@@ -530,7 +529,7 @@ public class LevelManager : SingletonScript<LevelManager>{
 
 				// Column 14 holds "name:amount" pairs joined by '-'. An entry with no ':' makes
 				// nameAndAmount[1] throw.
-				string[] powerUpsStr = fields[14].Split(scoreSplitter);
+				string[] powerUpsStr = fields[14].Split(powerUpListSplitter);
 				foreach(var puStr in powerUpsStr){
 					string[] nameAndAmount = puStr.Split(powerupSplitter, 2);
 					l.powerUps.Add(new PowerUp(PowerUpForStr(nameAndAmount[0]), Utilityx.ParseInt(nameAndAmount[1])));
