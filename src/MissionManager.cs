@@ -29,7 +29,7 @@ public class MissionManager : SingletonScript<MissionManager>
 	private int currentVisibleSublevel;
 	
 	// The current level of processing on the mission
-	private int currentMetadata;
+	private int currentProgress;
 	
 	// Flag for determining if should award points and post to bar
 	private bool completedMission;
@@ -88,7 +88,7 @@ public class MissionManager : SingletonScript<MissionManager>
 	}
 	
 	// Meta is a string thats only used in 1 instance right now: If you helped your teammates make a shot
-	public void LogEvent(MissionEvent ach, string meta, int score)
+	public void LogEvent(MissionEvent missionEvent, string meta, int score)
 	{
 		// Events are ignored while no mission is set or while a completed mission waits for
 		// UpdateUI.
@@ -105,14 +105,14 @@ public class MissionManager : SingletonScript<MissionManager>
 		}
 		
 		// This is how we associate score events with the current mission
-		if(currentMission.targetEvent != ach)
+		if(currentMission.targetEvent != missionEvent)
 			return;
 	
-		UpdateMission(ach, meta, score);
+		UpdateMission(missionEvent, meta, score);
 	}
 	
 	// This method is only called on a score to update visible elements in the progress bar
-	void UpdateMission(MissionEvent ach, string meta, int score)
+	void UpdateMission(MissionEvent missionEvent, string meta, int score)
 	{
 		if(currentMission == null)
 		{
@@ -120,7 +120,7 @@ public class MissionManager : SingletonScript<MissionManager>
 		}
 		
     	// Progress accumulates until CompleteMission resets it to 0.
-    	currentMetadata += score;
+    	currentProgress += score;
 	}
 	
 	public int GetPointsLeftForCurrentMission()
@@ -133,7 +133,7 @@ public class MissionManager : SingletonScript<MissionManager>
 		}
 		// Clamped so the bar never shows a negative count or more than 1000, e.g. target 50 with
 		// 60 counted gives 0.
-		return Mathf.Clamp(currentMission.targetScore - currentMetadata, 0, 1000);
+		return Mathf.Clamp(currentMission.targetScore - currentProgress, 0, 1000);
 	}
 	
 	void CompleteMission()
@@ -151,7 +151,7 @@ public class MissionManager : SingletonScript<MissionManager>
 		Debug.Log("Completed mission: " + currentMission.id);
 		currentSublevel++;
 		
-		currentMetadata = 0;
+		currentProgress = 0;
 		
 		// Three sublevels per level: after the third completion the level goes up and the sublevel
 		// wraps back to 1.
