@@ -101,9 +101,9 @@ public class MultiplayerStartScreen : UIScreen
     {
         // Short delay so the play button pops in after the screen appears.
         yield return new WaitForSeconds(0.15f);
-        var b2 = BerpIn.BerpInTransform(playLevelButton.transform, 0.4f, 0.4f);
+        var buttonBerp = BerpIn.BerpInTransform(playLevelButton.transform, 0.4f, 0.4f);
         // Keeps depth scale unchanged so only width and height bounce.
-        b2.scaleZ = false;
+        buttonBerp.scaleZ = false;
         playLevelButton.Show();
     }
 
