@@ -111,10 +111,8 @@ public class MultiplayerPlayScreen : UIScreen {
 			}
 			else
 			{
-				GameObject titleManager = GameManager.i.titleManager;
-				GameManager gameManager = GameManager.i;
-				titleManager.SetActive(true);
-				gameManager.gameObject.SetActive(false);
+				GameManager.i.titleManager.SetActive(true);
+				GameManager.i.gameObject.SetActive(false);
 				Hide();
 				TitleManager.i.Launch(false);
 			}
@@ -132,10 +130,8 @@ public class MultiplayerPlayScreen : UIScreen {
 		
 		if(FindObjectOfType(typeof(TitleManager)) == null)
 		{
-			GameObject titleManager = GameManager.i.titleManager;
-			GameManager gameManager = GameManager.i;
-			titleManager.SetActive(true);
-			gameManager.gameObject.SetActive(false);
+			GameManager.i.titleManager.SetActive(true);
+			GameManager.i.gameObject.SetActive(false);
 		}
 		
 		StartCoroutine(FadeToBlack());
@@ -161,10 +157,8 @@ public class MultiplayerPlayScreen : UIScreen {
 		
 		Fader.i.Show();
 		
-		GameObject titleManager = GameManager.i.titleManager;
-		GameManager gameManager = GameManager.i;
-		titleManager.SetActive(true);
-		gameManager.gameObject.SetActive(false);
+		GameManager.i.titleManager.SetActive(true);
+		GameManager.i.gameObject.SetActive(false);
 		
 		Hide();
 		TitleManager.i.Launch(false);
