@@ -392,7 +392,6 @@ public class MultiplayerManager : SingletonScript<MultiplayerManager> {
     // wait for opponet to reply that they got our connect message
     public void OpponentInfoAckMessage(ByteStream packet) {
         // The ack carries no seed, unlike OPPONENT_INFO, so the fields start at the alias.
-        float opponentSeed = 0f;
         packet.Deserialize(ref opponentName);
         packet.Deserialize(ref SingletonScript<MultiplayerGameManager>.i.opponentProfileID);
         packet.Deserialize(ref SingletonScript<MultiplayerGameManager>.i.opponentBodyID);
@@ -522,10 +521,10 @@ public class MultiplayerManager : SingletonScript<MultiplayerManager> {
 
     public void GetBall(ByteStream packet) {
         int playerNum = 0;
-        int ball = 0;
+        int ballID = 0;
         float targetSlider = 0f;
         packet.Deserialize(ref playerNum);
-        packet.Deserialize(ref ball);
+        packet.Deserialize(ref ballID);
         packet.Deserialize(ref targetSlider);
 
         Player player = SingletonScript<PlayerManager>.i.PlayerForNum(playerNum);
@@ -536,7 +535,7 @@ public class MultiplayerManager : SingletonScript<MultiplayerManager> {
         }
         // give player ball naturally
         if (player != null && player.HoldingBall == null) {
-            Ball newBall = SingletonScript<BallManager>.i.CreateBall(player.transform.position, ball);
+            Ball newBall = SingletonScript<BallManager>.i.CreateBall(player.transform.position, ballID);
             newBall.Follow(player);
         }
 
@@ -628,8 +627,8 @@ public class MultiplayerManager : SingletonScript<MultiplayerManager> {
         packet.Deserialize(ref endGameReason);
 
         // lie vs. the bot = you get a win
-        if (endGameReason == 3) {
-            endGameReason = 5;
+        if (endGameReason == (int)EndGameType.Quit) {
+            endGameReason = (int)EndGameType.OpponentQuit;
         }
         SingletonScript<GameManager>.i.EndGame((EndGameType)endGameReason);
         SingletonScript<MultiplayerManager>.i.EndMatch((EndGameType)endGameReason, SingletonScript<PlayerManager>.i.OpponentPlayer);
