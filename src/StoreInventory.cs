@@ -20,7 +20,7 @@ public class StoreInventory : MonoBehaviour
     private Vector3 firstItemStartPos;
     private float lastXPos;
     private float timeSinceLastClick;
-    private float timeSinceSprongBack;
+    private float timeSinceSprungBack;
 
     public List<Transform> ItemList
     {
@@ -107,7 +107,7 @@ public class StoreInventory : MonoBehaviour
         {
 			while(!uiScroller.Visible)
             {
-				timeSinceSprongBack += Time.deltaTime;
+				timeSinceSprungBack += Time.deltaTime;
 				yield return null;
 			}
 			
@@ -115,7 +115,7 @@ public class StoreInventory : MonoBehaviour
 
 			// Snapping is only considered while coasting, not dragging, and 0.8 s after the last
 			// snap to avoid repeated snaps.
-			if(Mathf.Abs(uiScroller.Velocity.x) > .01f && !uiScroller.Dragging && timeSinceSprongBack > .8f)
+			if(Mathf.Abs(uiScroller.Velocity.x) > .01f && !uiScroller.Dragging && timeSinceSprungBack > .8f)
             {
 				Vector3 closestItemPos = itemList[0].position;
 				int closestItemNum = 0;
@@ -141,7 +141,7 @@ public class StoreInventory : MonoBehaviour
                         {
 							SingletonScript<StoreScreen>.i.SelectItemNum(itemNum, itemList[closestItemNum].position.x, true);
 						}	
-						timeSinceSprongBack = 0f;
+						timeSinceSprungBack = 0f;
 					}
 				}
 			}
@@ -158,7 +158,7 @@ public class StoreInventory : MonoBehaviour
 			}
 			
 			// Added alongside the 0.02 s wait to approximate elapsed time.
-			timeSinceSprongBack += .02f;
+			timeSinceSprungBack += .02f;
             yield return new WaitForSeconds(.02f);
 		}
 	}
