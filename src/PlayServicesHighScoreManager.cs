@@ -124,8 +124,7 @@ public class PlayServicesHighScoreManager : SingletonScript<PlayServicesHighScor
 		GPGScore playerScore = null;
 		if(friendlyLeaderboardsDict.ContainsKey(leaderboardName)) scores = friendlyLeaderboardsDict[leaderboardName];
 		if(playerScoreDict.ContainsKey(leaderboardName)) playerScore = playerScoreDict[leaderboardName];
-		var allScores = ScortedScores(scores, playerScore, true, maxCount);
-		return allScores;
+		return SortedScores(scores, playerScore, true, maxCount);
 	}
 	
 	public List<GlobalScore> AllScorersAsGlobalScores(string leaderboardName, int maxCount)
@@ -134,7 +133,7 @@ public class PlayServicesHighScoreManager : SingletonScript<PlayServicesHighScor
 		GPGScore playerScore = null;
 		if(friendlyLeaderboardsDict.ContainsKey(leaderboardName)) scores = friendlyLeaderboardsDict[leaderboardName];
 		if(playerScoreDict.ContainsKey(leaderboardName)) playerScore = playerScoreDict[leaderboardName];
-		var allScores = ScortedScores(scores, playerScore, true, maxCount);
+		var allScores = SortedScores(scores, playerScore, true, maxCount);
 		var newAllScores = new List<GlobalScore>();
 		foreach(var score in allScores)
 		{
@@ -147,7 +146,7 @@ public class PlayServicesHighScoreManager : SingletonScript<PlayServicesHighScor
 	/// Merges friends with the player, keeping only the first entry for each player id, then sorts
 	/// by value from highest to lowest. A maxCount of -1 means no limit.
 	/// </summary>
-	public List<GPGScore> ScortedScores(List<GPGScore> friendScores, GPGScore playerScore, bool includePlayer, int maxCount)
+	public List<GPGScore> SortedScores(List<GPGScore> friendScores, GPGScore playerScore, bool includePlayer, int maxCount)
 	{
 		var playerId = PlayerId();
 		var allScores = new List<GPGScore>();
