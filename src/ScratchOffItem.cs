@@ -171,7 +171,7 @@ public class ScratchOffItem : UIButton
 
     public override void InputUp(bool finished)
     {
-        float numCleared = 0f;
+        float fractionCleared = 0f;
         int total = vertices.Length;
         int numErased = 0;
         for(int i = 0; i < vertices.Length; i++) {
@@ -180,7 +180,7 @@ public class ScratchOffItem : UIButton
         }
 
         // Fraction cleared, e.g. 80 of 100 vertices is 0.8, which passes the 0.75 threshold.
-        numCleared = (float)numErased / (float)total;
+        fractionCleared = (float)numErased / (float)total;
 
         clicking = false;
         GetComponent<AudioSource>().Stop();
@@ -188,7 +188,7 @@ public class ScratchOffItem : UIButton
 
         // Checked on every release, so Finished can be called more than once if the player
         // scratches again.
-        if(numCleared > .75f) {
+        if(fractionCleared > .75f) {
             SingletonScript<RewardScreen>.i.Finished(this);
         }
     }
