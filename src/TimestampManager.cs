@@ -33,13 +33,12 @@ public class TimestampManager : SingletonScript<TimestampManager>
 	{
 		if(stampDict.ContainsKey(name))
 		{
-			DateTime ts1 = System.DateTime.Now;
-			DateTime ts2 = stampDict[name].DateTime();
-			TimeSpan ts = ts1.Subtract(ts2);
+			DateTime now = System.DateTime.Now;
+			DateTime stampTime = stampDict[name].DateTime();
+			TimeSpan ts = now.Subtract(stampTime);
 			// Convert.ToInt32 rounds, so 2.5 seconds gives 2 and 3.5 gives 4; a clock set back
 			// before the stamp gives a negative count.
-			int seconds = Convert.ToInt32(ts.TotalSeconds);
-			return seconds;
+			return Convert.ToInt32(ts.TotalSeconds);
 		} else if(PlayerPrefs.HasKey("LastYear" + name))
 		{
 			//we don't have one in memory, load it from disk
@@ -60,8 +59,7 @@ public class TimestampManager : SingletonScript<TimestampManager>
 			
 			DateTime tsDT = ts.DateTime();
 			
-			int seconds = Convert.ToInt32((now-tsDT).TotalSeconds);
-			return seconds;
+			return Convert.ToInt32((now-tsDT).TotalSeconds);
 		}
 		
 		return -1;
