@@ -159,8 +159,7 @@ public class StoreManager : SingletonScript<StoreManager>
   
   public int BaseBallID()
   {
-    int ret = CharacterManager.i.SelectedBallID;
-    return ret;
+    return CharacterManager.i.SelectedBallID;
   }
   
   public int BaseBallPoints()
@@ -212,13 +211,13 @@ public class StoreManager : SingletonScript<StoreManager>
     item.isNew = false;
     // The whole seen list is rebuilt from every item that is not new, so owned items are saved as
     // seen as well.
-    List<int> buffer = new List<int>();
-    foreach (StoreItem i in inventory)
+    List<int> seenItems = new List<int>();
+    foreach (StoreItem storeItem in inventory)
     {
-      if (!i.isNew)
-        buffer.Add(i.id);
+      if (!storeItem.isNew)
+        seenItems.Add(storeItem.id);
     }
-    PlayerPrefsx.SetIntArray("Inventory-SeenItems", buffer.ToArray());
+    PlayerPrefsx.SetIntArray("Inventory-SeenItems", seenItems.ToArray());
     return true;
   }
   
@@ -335,7 +334,7 @@ public class StoreManager : SingletonScript<StoreManager>
   /// The result is the item's position among items of the same category, or -1 if it is absent.
   /// Purchasables always give 0.
   /// </summary>
-  public int ItemNumInCategory(StoreItemType t, int itemNum)
+  public int ItemNumInCategory(StoreItemType t, int itemID)
   {
     if (t == StoreItemType.Purchasables)
       return 0;
@@ -348,7 +347,7 @@ public class StoreManager : SingletonScript<StoreManager>
         continue;
       }
       
-      if (item.id == itemNum)
+      if (item.id == itemID)
         return i;
         
       i++;
