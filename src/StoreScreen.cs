@@ -94,10 +94,10 @@ public class StoreScreen : SingletonScript<StoreScreen> {
 	bool goingToGame;
 	
 	/// <summary>
-	/// gtg chooses PLAY versus DONE and whether the last category is kept; toLevel is -1 when the
+	/// toGame chooses PLAY versus DONE and whether the last category is kept; toLevel is -1 when the
 	/// store was opened from the main menu, which BackPressed relies on.
 	/// </summary>
-	public void Show(bool gtg, GameType gt, int toLevel) {
+	public void Show(bool toGame, GameType gt, int toLevel) {
 		backButton.gameObject.SetActive(true);
 		foreach (UIButton b in buttons) {
 			if (b.gameObject.activeSelf) {
@@ -119,7 +119,7 @@ public class StoreScreen : SingletonScript<StoreScreen> {
 		goingToLevel = toLevel;
 		goingToGameType = gt;
 		
-		goingToGame = gtg;
+		goingToGame = toGame;
 		// Centres the continue button horizontally; UpdateItem moves it back to its start position
 		// when the buy button is shown.
 		continueButton.transform.localPosition = new Vector3(0, continueButtonStartPos.y, continueButtonStartPos.z);
@@ -186,7 +186,7 @@ public class StoreScreen : SingletonScript<StoreScreen> {
 		CoinUI.i.Show();
 	}
 	
-	IEnumerator FadeStoreCamera(float start, float end, float s2, float e2) {
+	IEnumerator FadeStoreCamera(float start, float end, float desaturationStart, float desaturationEnd) {
 		
 		float length = 0.4f;
 		float timer = 0;
@@ -197,7 +197,7 @@ public class StoreScreen : SingletonScript<StoreScreen> {
 		
 		while (timer < length) {
 			SingletonScript<GameCamera>.i.SetStoreTransparency(Mathf.Lerp(start, end, timer / length));
-			SingletonScript<CameraEffects>.i.SetDesaturation(Mathf.Lerp(s2, e2, timer / length));
+			SingletonScript<CameraEffects>.i.SetDesaturation(Mathf.Lerp(desaturationStart, desaturationEnd, timer / length));
 			timer += Time.deltaTime;
 			
 			yield return null;
@@ -389,9 +389,7 @@ public class StoreScreen : SingletonScript<StoreScreen> {
 			equippedID = 2000;
 		}
 		
-		StoreItem item2 = storeManagerInstance.ItemForID(equippedID);
-		
-		ShowItem(item2);
+		ShowItem(storeManagerInstance.ItemForID(equippedID));
 		
 		if (currentCat == StoreItemType.Purchasables) {
 			headerText.Text = "COINS";
@@ -487,13 +485,13 @@ public class StoreScreen : SingletonScript<StoreScreen> {
 	#region BUTTON HELPERS
 	
 	void ItemPressed(UIButton button) {
-		string s = button.gameObject.name;
+		string buttonName = button.gameObject.name;
 		
 		// Button names carry a 1-based slot number after a 5-character prefix, e.g. a name ending
 		// in "3" selects slot 3.
-		int num = int.Parse(s.Substring(5, s.Length-5));
+		int itemNum = int.Parse(buttonName.Substring(5, buttonName.Length-5));
 		
-		SelectItemNum(num, button.transform.position.x);
+		SelectItemNum(itemNum, button.transform.position.x);
 	}
 	
 	/// <summary>
