@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Issue 13: an online 1v1 match over the Play Games stand-in; the test plays the other device with packets written as its senders write them.
+// An online 1v1 match over the Play Games stand-in; the test plays the other device with packets written as its senders write them.
 public class MultiplayerTests : GameTest {
 	// How the game ended, as GameManager's end-of-game event tells it.
 	EndGameType? ended;
