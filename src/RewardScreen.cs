@@ -90,7 +90,8 @@ public class RewardScreen : SingletonScript<RewardScreen> {
         Vector3 targetPos = startPosition + startOffset;
 
         while (timer < length) {
-            t.localPosition = Vector3.Lerp(targetPos, startPosition, slideInCurve.Evaluate(timer / length));
+            Vector3 newPos = Vector3.Lerp(targetPos, startPosition, slideInCurve.Evaluate(timer / length));
+            t.localPosition = newPos;
             // Unscaled time makes the slide advance at real-time speed even when the game is
             // slowed.
             timer += Time.unscaledDeltaTime;
