@@ -18,7 +18,7 @@ public class AudioCrumb
 	/// <summary>
 	/// Pitched by Time.timeScale, so the sound slows down with the game.
 	/// </summary>
-	public void PlayAtTimePatch()
+	public void PlayAtTimePitch()
 	{
 		SingletonScript<AudioManager>.i.PlayClip(clip, volume, Time.timeScale);
 	}

@@ -194,7 +194,7 @@ public class CourtManager : SingletonScript<CourtManager> {
             // If we run out of time, end the game
             if (gameClock <= 0)
             {
-                buzzerCrumb.PlayAtTimePatch();
+                buzzerCrumb.PlayAtTimePitch();
                 // Clamp so the display never shows negative time. The expired event fires only
                 // once because the clock is then deactivated.
                 gameClock = 0;
