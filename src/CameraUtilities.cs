@@ -138,10 +138,10 @@ public class CameraUtilities : MonoBehaviour
 		zooming = false;
 	}
 
-	public static bool AtTransform(Transform a)
+	public static bool AtTransform(Transform target)
 	{
 		// Counts as at the transform within about 0.32 units, since the squared distance must be
 		// under 0.1.
-		return (Camera.main.transform.position - a.position).sqrMagnitude < 0.1f;
+		return (Camera.main.transform.position - target.position).sqrMagnitude < 0.1f;
 	}
 }
