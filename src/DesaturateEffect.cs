@@ -86,6 +86,6 @@ public class DesaturateEffect : MonoBehaviour
 		desaturateMaterial.SetFloat("_Saturation",saturationAmount);
 		
 		// Pass 0 of the material's shader.
-		Graphics.Blit(source,destination,desaturateMaterial,(int)0);
+		Graphics.Blit(source,destination,desaturateMaterial,0);
 	}
 }
