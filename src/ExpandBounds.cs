@@ -6,11 +6,11 @@ public class ExpandBounds : MonoBehaviour {
 	
 	// Use this for initialization
 	void Start () {
-		MeshFilter mr= GetComponent<MeshFilter>();
+		MeshFilter meshFilter= GetComponent<MeshFilter>();
 		
 		// Reading .mesh makes a per-object copy, so the bounds change does not touch the shared
 		// asset.
-		Mesh mesh=mr.mesh;
+		Mesh mesh=meshFilter.mesh;
 		
 		Bounds bounds = mesh.bounds;
 		
@@ -20,6 +20,6 @@ public class ExpandBounds : MonoBehaviour {
 		
 		mesh.bounds = bounds;
 		
-		mr.mesh=mesh;
+		meshFilter.mesh=mesh;
 	}
 }
