@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections;
 
-public class Finger2
+public class TrackedFinger
 {
 	public int fingerId;
 	public Vector3 startPos;
@@ -12,7 +12,7 @@ public class Finger2
 public class FingerManager : MonoBehaviour {
 	
 	/// <summary>
-	/// Holds one Finger2 per active touch, in no fixed order.
+	/// Holds one TrackedFinger per active touch, in no fixed order.
 	/// </summary>
 	public ArrayList fingers=new ArrayList();
 	
@@ -22,7 +22,7 @@ public class FingerManager : MonoBehaviour {
 		{	
 			if( touch.phase==TouchPhase.Began )
 			{
-				Finger2 f=new Finger2();
+				TrackedFinger f=new TrackedFinger();
 				f.fingerId=touch.fingerId;
 				f.startPos=(Vector3)touch.position;
 				f.position=(Vector3)touch.position;
@@ -32,7 +32,7 @@ public class FingerManager : MonoBehaviour {
 			}
 			if( touch.phase==TouchPhase.Moved )
 			{
-				foreach( Finger2 f in fingers )
+				foreach( TrackedFinger f in fingers )
 				{
 					if( f.fingerId==touch.fingerId )
 					{
@@ -50,7 +50,7 @@ public class FingerManager : MonoBehaviour {
 				// entry is checked too.
 				for( int i=0; i<fingers.Count; )
 				{
-					Finger2 f=(Finger2)fingers[i];
+					TrackedFinger f=(TrackedFinger)fingers[i];
 					if( f.fingerId==touch.fingerId )
 					{
 						fingers[i]=fingers[fingers.Count-1];
