@@ -514,9 +514,9 @@ public class GameCamera : SingletonScript<GameCamera>
 		
 	}
 	
-	public void FollowPlayerAfterDunk( Player p, float s )
+	public void FollowPlayerAfterDunk( Player p, float seconds )
 	{
-		StartCoroutine(FollowPlayerAfterSecondsHelper(p, s));
+		StartCoroutine(FollowPlayerAfterSecondsHelper(p, seconds));
 	}
 	
 	IEnumerator FollowPlayerAfterSecondsHelper(Player p, float seconds)
@@ -629,14 +629,14 @@ public class GameCamera : SingletonScript<GameCamera>
 		storeCamera.enabled = show;
 	}
 	
-	public void SetStoreTransparency( float a )
+	public void SetStoreTransparency( float opacity )
 	{
-		Vignette.i.SetOpacity( a );
+		Vignette.i.SetOpacity( opacity );
 	}
 	
-	public void SetFarClippingPlane( float p )
+	public void SetFarClippingPlane( float distance )
 	{
-		mainCamera.farClipPlane = p;
+		mainCamera.farClipPlane = distance;
 	}
 	
 	public void SetSkybox(Material mat)
