@@ -40,7 +40,7 @@ public class GlowOut : MonoBehaviour {
 		Destroy(this);
 	}
 	
-	public static GlowOut GlowOutTransform(Transform trans, float l, float s){
+	public static GlowOut GlowOutTransform(Transform trans, float l, float endScale){
 		// Inactive objects cannot run coroutines, so no effect is started and callers get null.
 		if(!trans.gameObject.activeInHierarchy){
 			return null;
@@ -49,21 +49,21 @@ public class GlowOut : MonoBehaviour {
 		// A glow still running is replaced below before it can remove its copy, so the copy goes here.
 		GlowOut running = trans.GetComponent<GlowOut>();
 		if(running) Destroy(running.copyGO);
-		GlowOut so = Utilityx.ReplaceComponent<GlowOut>(trans.gameObject);
-		so.length = l;
-		so.endScale = s;
+		GlowOut glow = Utilityx.ReplaceComponent<GlowOut>(trans.gameObject);
+		glow.length = l;
+		glow.endScale = endScale;
 		
-		so.copyGO = (GameObject)Instantiate(trans.gameObject);
-		so.copyGO.transform.rotation = trans.rotation;
+		glow.copyGO = (GameObject)Instantiate(trans.gameObject);
+		glow.copyGO.transform.rotation = trans.rotation;
 		// The copy sits 0.01 in front on z so it draws over the original instead of fighting it
 		// for depth.
-		so.copyGO.transform.position = new Vector3(trans.position.x, trans.position.y, trans.position.z - 0.01f);
+		glow.copyGO.transform.position = new Vector3(trans.position.x, trans.position.y, trans.position.z - 0.01f);
 		// lossyScale is used because the copy has no parent, so its local scale must match the
 		// original's world scale.
-		so.copyGO.transform.localScale = trans.lossyScale;
-		so.copyGO.GetComponent<Renderer>().material.shader = Shader.Find("BAG/Particles/Additive");
+		glow.copyGO.transform.localScale = trans.lossyScale;
+		glow.copyGO.GetComponent<Renderer>().material.shader = Shader.Find("BAG/Particles/Additive");
 		
-		so.Glow();
-		return so;
+		glow.Glow();
+		return glow;
 	}
 }
