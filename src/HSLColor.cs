@@ -77,9 +77,9 @@ public struct HSLColor
 	    float r,g,b;
 		float a = this.a;
 		
-	    float h = (float)this.h;
-	    float s = (float)this.s;
-	    float l = (float)this.l;
+	    float h = this.h;
+	    float s = this.s;
+	    float l = this.l;
 	
 	    float m1, m2;
 
@@ -121,7 +121,7 @@ public struct HSLColor
 	
 	public static implicit operator Color(HSLColor src)
 	{
-	    return (Color)src.ToRGBA();
+	    return src.ToRGBA();
 	
 	}
 	
