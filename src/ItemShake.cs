@@ -18,9 +18,9 @@ public class ItemShake : MonoBehaviour {
 		// so a kick fades within a few steps.
 		currentCamShake = Vector3.Lerp(currentCamShake, targetCamShake, 0.5f);
 		// Jitter is redrawn each step in x and y only, within plus or minus jitterAmount.
-		var jit = Random.Range(-jitterAmount, jitterAmount);
-		var jit2 = Random.Range(-jitterAmount, jitterAmount);
-		transform.localPosition = startPos + currentCamShake + new Vector3(jit, jit2, 0);
+		var jitterX = Random.Range(-jitterAmount, jitterAmount);
+		var jitterY = Random.Range(-jitterAmount, jitterAmount);
+		transform.localPosition = startPos + currentCamShake + new Vector3(jitterX, jitterY, 0);
 		targetCamShake = targetCamShake * decay;
 	}
 	
