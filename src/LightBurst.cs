@@ -19,8 +19,7 @@ public class LightBurst : MonoBehaviour
 	{
 		float dot = Vector3.Dot(-transform.forward, mainCamera.transform.forward);
 		float additiveFade = Mathf.InverseLerp(0.5f, 0f, dot) * 1.15f;
-		float mult = additiveFade;
 
-		transform.localScale = startScale * mult;
+		transform.localScale = startScale * additiveFade;
 	}
 }
