@@ -19,8 +19,7 @@ public class Matrix4x4x {
 	}
 	
 	public static Matrix4x4 Rotate( Quaternion rotation ) {
-		Matrix4x4 rot = Quaternionx.QuaternionToMatrix4x4(rotation);
-		return rot;
+		return Quaternionx.QuaternionToMatrix4x4(rotation);
 	}
 	
 	public static Matrix4x4 Scale( Vector3 scale ) {
@@ -51,7 +50,7 @@ public class Matrix4x4x {
 		//2. Scale
 		mat *= Matrix4x4.Scale (scale);
 		//3. Transpose coordinate system back to original position.
-		return mat = mat * Translate (origin * -1.0f);
+		return mat * Translate (origin * -1.0f);
 	}
 	
 	public static Matrix4x4 RotateAtOrigin(Vector3 origin, Quaternion rotation) {
@@ -61,7 +60,7 @@ public class Matrix4x4x {
 		//2. Rotate
 		mat *= Rotate (rotation);
 		//3. Transpose coordinate system back to original position.
-		return mat = mat * Translate (origin * -1.0f);
+		return mat * Translate (origin * -1.0f);
 	}
 	
 	public static Matrix4x4 CropMatrix(Rect r, Rect cameraPixelRect) {
@@ -119,6 +118,6 @@ public class Matrix4x4x {
 	public static Matrix4x4 AdjustToIPhone() {
 		Matrix4x4 mat = Matrix4x4.identity;
 		// Same as passing a zero adjust.
-		return mat = mat * Matrix4x4x.AdjustToIPhone( new Vector2(0,0) );
+		return mat * Matrix4x4x.AdjustToIPhone( new Vector2(0,0) );
 	}
 }
