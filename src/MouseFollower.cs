@@ -13,8 +13,8 @@ public class MouseFollower : SingletonScript<MouseFollower> {
 	Color redStartColor;
 	Color redEndColor;
 	
-	GradientColorKey[] gck;
-	GradientAlphaKey[] gak;
+	GradientColorKey[] colorKeys;
+	GradientAlphaKey[] alphaKeys;
 	
 	private void Awake()
 	{
@@ -35,8 +35,8 @@ public class MouseFollower : SingletonScript<MouseFollower> {
 		redEndColor = Colorx.Hex("FF0000");
 		redEndColor.a = 0f;
 		
-		gck = new GradientColorKey[2];
-		gak = new GradientAlphaKey[2];
+		colorKeys = new GradientColorKey[2];
+		alphaKeys = new GradientAlphaKey[2];
 	}
 	
 	private void Update()
@@ -46,12 +46,12 @@ public class MouseFollower : SingletonScript<MouseFollower> {
 		
 		if(Input.GetMouseButton(0))
 		{
-			trails.ForEach(delegate (PigeonCoopToolkit.Effects.Trails.TrailRenderer_Base a){ a.Emit = true; });
+			trails.ForEach(delegate (PigeonCoopToolkit.Effects.Trails.TrailRenderer_Base trail){ trail.Emit = true; });
 			// Depth 1 puts the follower one unit in front of the UI camera at the cursor position.
 			transform.position = uiCamera.ScreenToWorldPoint(new Vector3(Input.mousePosition.x, Input.mousePosition.y, 1));
 		}
 		else
-			trails.ForEach(delegate (PigeonCoopToolkit.Effects.Trails.TrailRenderer_Base a){ a.Emit = false; });
+			trails.ForEach(delegate (PigeonCoopToolkit.Effects.Trails.TrailRenderer_Base trail){ trail.Emit = false; });
 	}
 	
 	public void Show()
@@ -75,19 +75,19 @@ public class MouseFollower : SingletonScript<MouseFollower> {
 		// The key arrays are reused, but each call builds a new Gradient that all trails share.
 		Gradient gradient = new Gradient();
 		
-		gck[0].color = Color.Lerp(orangeStartColor, redStartColor, f);
-		gck[0].time = 0.0f;
+		colorKeys[0].color = Color.Lerp(orangeStartColor, redStartColor, f);
+		colorKeys[0].time = 0.0f;
 		
-		gck[1].color = Color.Lerp(orangeEndColor, redEndColor, f);
-		gck[1].time = 1.0f;
+		colorKeys[1].color = Color.Lerp(orangeEndColor, redEndColor, f);
+		colorKeys[1].time = 1.0f;
 		
-		gak[0].alpha = 1.0f;
-		gak[0].time = 0.0f;
+		alphaKeys[0].alpha = 1.0f;
+		alphaKeys[0].time = 0.0f;
 		
-		gak[1].alpha = 0.0f;
-		gak[1].time = 1.0f;
+		alphaKeys[1].alpha = 0.0f;
+		alphaKeys[1].time = 1.0f;
 		
-		gradient.SetKeys(gck, gak);
+		gradient.SetKeys(colorKeys, alphaKeys);
 		
 		foreach(PigeonCoopToolkit.Effects.Trails.TrailRenderer_Base trail in trails)
 		{
