@@ -35,8 +35,7 @@ public class ReflectionManager
 		switch (algorithm) {
 			case ReflectionSettings.eSmoothingType.FRAME_BUNKER: {
 				float off_by_factor = 0.5f;
-				float fov = 90.0f + (90.0f / size) * off_by_factor;
-				return fov;
+				return 90.0f + (90.0f / size) * off_by_factor;
 			}
 			default: {
 				return 90.0f;
@@ -98,8 +97,7 @@ public class ReflectionManager
 
 	public static bool GenerateCubemap(ReflectionNode reflection_node)
 	{
-		bool asset_generated = reflection_node.Render();
-		return asset_generated;
+		return reflection_node.Render();
 		
 	}
 
