@@ -16,18 +16,18 @@ public class Screenx {
 	/// Toggles visibility of all renderers attached to transform.
 	/// </summary>
 	/// <param name="trans">Trans.</param>
-	/// <param name="nenabled">Visibility.</param>
-	public static void SetVisibility( Transform trans, bool nenabled) {
+	/// <param name="visible">Visibility.</param>
+	public static void SetVisibility( Transform trans, bool visible) {
 		if (trans.GetComponent<Renderer>()) {
-			trans.GetComponent<Renderer>().enabled = nenabled;
+			trans.GetComponent<Renderer>().enabled = visible;
 		}
 		// Recurses through every descendant, so the whole hierarchy under trans takes the same
 		// state.
 		foreach( Transform child in trans) {
-			if (child.GetComponent<Renderer>() && child.GetComponent<Renderer>().enabled != nenabled) {
-				child.GetComponent<Renderer>().enabled = nenabled;
+			if (child.GetComponent<Renderer>() && child.GetComponent<Renderer>().enabled != visible) {
+				child.GetComponent<Renderer>().enabled = visible;
 			}
-			SetVisibility(child, nenabled);
+			SetVisibility(child, visible);
 		}
 	}
 }

@@ -20,15 +20,15 @@ public class Utilityx : MonoBehaviour
 		return (firstLaunch == 0);
 	}
 
-	public static void SetVisibility(Transform trans, bool nenabled)
+	public static void SetVisibility(Transform trans, bool visible)
 	{
 		Renderer tRend = trans.GetComponent<Renderer>();
 		// Writes only on change. The recursion reaches inactive children too.
-		if (tRend && tRend.enabled != nenabled) tRend.enabled = nenabled;
+		if (tRend && tRend.enabled != visible) tRend.enabled = visible;
 
 		foreach (Transform t in trans)
 		{
-			SetVisibility(t, nenabled);
+			SetVisibility(t, visible);
 		}
 	}
 
