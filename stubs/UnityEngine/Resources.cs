@@ -9,11 +9,11 @@ namespace UnityEngine {
 	public static class Resources {
 		// The art that the game loads without naming a type is textures.
 		public static Object Load(string path) { return Load(path, typeof(Texture2D)); }
-		public static Object Load(string path, Type systemTypeInstance) {
+		public static Object Load(string path, Type type) {
 			string name = path.Substring(path.LastIndexOf('/') + 1);
-			if (systemTypeInstance == typeof(GameObject)) return Engine.Prefab(name);
-			if (typeof(Component).IsAssignableFrom(systemTypeInstance)) return Engine.Prefab(name).AddComponent(systemTypeInstance);
-			Object placeholder = (Object)Activator.CreateInstance(systemTypeInstance, true);
+			if (type == typeof(GameObject)) return Engine.Prefab(name);
+			if (typeof(Component).IsAssignableFrom(type)) return Engine.Prefab(name).AddComponent(type);
+			Object placeholder = (Object)Activator.CreateInstance(type, true);
 			placeholder.name = name;
 			return placeholder;
 		}
