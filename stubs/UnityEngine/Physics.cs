@@ -88,7 +88,7 @@ namespace UnityEngine {
 	public struct LayerMask {
 		public int value;
 		public static implicit operator int(LayerMask mask) { return mask.value; }
-		public static implicit operator LayerMask(int intVal) { return new LayerMask { value = intVal }; }
+		public static implicit operator LayerMask(int bits) { return new LayerMask { value = bits }; }
 	}
 
 	public struct RaycastHit {
