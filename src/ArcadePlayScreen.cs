@@ -184,14 +184,14 @@ public class ArcadePlayScreen : UIScreen
 	
 	IEnumerator AnimateIntroHelper()
 	{
-		BerpIn b = BerpIn.BerpInTransform(playLevelBackgroundTransform, 0.4f, 1.2f);
-			b.scaleZ = false;
+		BerpIn backgroundBerp = BerpIn.BerpInTransform(playLevelBackgroundTransform, 0.4f, 1.2f);
+			backgroundBerp.scaleZ = false;
 		
 		// Staggers the play button's intro 0.15 s behind the background's.
 		yield return new WaitForSeconds(0.15f);
 		
-		BerpIn b2 = BerpIn.BerpInTransform(playLevelButton.transform, 0.4f, 0.4f);
-			b2.scaleZ = false;
+		BerpIn buttonBerp = BerpIn.BerpInTransform(playLevelButton.transform, 0.4f, 0.4f);
+			buttonBerp.scaleZ = false;
 	
 		playLevelButton.Show();
 	}
