@@ -136,8 +136,7 @@ public class LevelScreen : UIScreen
 		// starTransforms must hold at least three entries.
 		for(int i = 0; i < 3; i++)
 		{
-			bool extraStar = level.starsEarned >= i + 1;
-			starTransforms[i].GetComponent<Renderer>().material.mainTexture = extraStar ? starDoneTex : starNotDoneTex;
+			starTransforms[i].GetComponent<Renderer>().material.mainTexture = level.starsEarned >= i + 1 ? starDoneTex : starNotDoneTex;
 		}
 
 		objectiveStyles.SetPoints(level.TargetDisplay() + "pts");
@@ -327,8 +326,7 @@ public class LevelScreen : UIScreen
 		{
 			for(int i = 0; i < 3; i++)
 			{
-				bool extraStar = level.starsEarned >= i + 1;
-				starTransforms[i].GetComponent<Renderer>().material.mainTexture = extraStar ? starDoneTex : starNotDoneTex;
+				starTransforms[i].GetComponent<Renderer>().material.mainTexture = level.starsEarned >= i + 1 ? starDoneTex : starNotDoneTex;
 			}
 		}
 
