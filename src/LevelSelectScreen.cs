@@ -288,8 +288,7 @@ public class LevelSelectScreen : UIScreen
 
 					for(int j = 0; j < 3; j++)
 					{
-						bool extraStar = level.starsEarned >= j + 1;
-						starTransforms[j].GetComponent<Renderer>().material.mainTexture = extraStar ? starDoneTex : starNotDoneTex;
+						starTransforms[j].GetComponent<Renderer>().material.mainTexture = level.starsEarned >= j + 1 ? starDoneTex : starNotDoneTex;
 					}
 
 					activeLevelNum++;
@@ -325,15 +324,15 @@ public class LevelSelectScreen : UIScreen
 
 	void LevelPressed(UIButton button)
 	{
-		string buttonText = button.name.ToString();
+		string buttonText = button.name;
 		// Parses the number after the "Level " prefix (6 characters). Only level buttons accept
 		// input, so header names never reach this parse.
-		int num = int.Parse(buttonText.Substring(6, buttonText.Length - 6));
+		int levelNum = int.Parse(buttonText.Substring(6, buttonText.Length - 6));
 
 		SingletonScript<UIManager>.i.selectButton.Play();
 
 		Hide ();
-		LevelScreen.i.Show(num);
+		LevelScreen.i.Show(levelNum);
 	}
 	
 	void MakeLevelButtons(int buttonCount)
@@ -398,42 +397,42 @@ public class LevelSelectScreen : UIScreen
 	/// Finds a button by its "Level n" name. Numbers at or above the max level return the "Coming
 	/// Soon" button; anything else unmatched returns null.
 	/// </summary>
-	public LevelButton LevelButton(int num)
+	public LevelButton LevelButton(int levelNum)
 	{
 		for(int i = 0; i < levelButtons.Count; i++)
 		{
-			if(levelButtons[i].gameObject.name == "Level " + num)
+			if(levelButtons[i].gameObject.name == "Level " + levelNum)
 			{
 				return levelButtons[i];
 			}
 		}
 		
-		if(num >= SingletonScript<LevelManager>.i.MaxLevel())
+		if(levelNum >= SingletonScript<LevelManager>.i.MaxLevel())
 		{
 			return moreLevelsComingButton;
 		}
 		
-		Debug.Log(num + " is greater then levels");
+		Debug.Log(levelNum + " is greater then levels");
 		
 		return null;
 	}
 
-	public Vector3 LevelButtonPosition(int num)
+	public Vector3 LevelButtonPosition(int levelNum)
 	{
 		for(int i = 0; i < levelButtons.Count; i++)
 		{
-			if(levelButtons[i].gameObject.name == "Level " + num)
+			if(levelButtons[i].gameObject.name == "Level " + levelNum)
 			{
 				return levelButtons[i].transform.position;
 			}
 		}
 
-		if(num >= SingletonScript<LevelManager>.i.MaxLevel())
+		if(levelNum >= SingletonScript<LevelManager>.i.MaxLevel())
 		{
 			return moreLevelsComingButton.transform.position;
 		}
 
-		Debug.Log(num + " is greater then levels2");
+		Debug.Log(levelNum + " is greater then levels2");
 
 		return Vector3.zero;
 	}
