@@ -29,7 +29,7 @@ public class ObjectiveUI : MonoBehaviour {
 
 	private bool popupVisible = false;
 	private bool updating = false;
-	private int num = 0;
+	private int shownNum = 0;
 	private int targetNum = 0;
 	private AltObjectiveType type;
 	private UIButton uiButton;
@@ -68,28 +68,28 @@ public class ObjectiveUI : MonoBehaviour {
 	void Update () {
 		if (!visible) { return; }
 
-		int temp = 0;
+		int currentNum = 0;
 		if (type == AltObjectiveType.ShotsInARow) {
 			Level level = SingletonScript<LevelManager>.i.LevelForNum (SingletonScript<GameManager>.i.CurrentLevel);
-			int mostShorsInaRow = SingletonScript<PlayerManager>.i.MainPlayer.MostShotsInARow;
+			int mostShotsInaRow = SingletonScript<PlayerManager>.i.MainPlayer.MostShotsInARow;
 			int shotsInaRow = SingletonScript<PlayerManager>.i.MainPlayer.ShotsInARow;
 			// Once the best streak has reached the level's target it is shown, so the counter
 			// stops falling when a run breaks; before that the current run is shown.
-			temp = mostShorsInaRow >= level.shotsInARow ? mostShorsInaRow : shotsInaRow;
+			currentNum = mostShotsInaRow >= level.shotsInARow ? mostShotsInaRow : shotsInaRow;
 		}
 		else if (type == AltObjectiveType.PerfectShots) {
-			temp = SingletonScript<PlayerManager>.i.MainPlayer.PerfectShots;
+			currentNum = SingletonScript<PlayerManager>.i.MainPlayer.PerfectShots;
 		}
 		else if (type == AltObjectiveType.Dunks) {
-			temp = SingletonScript<PlayerManager>.i.MainPlayer.Dunks;
+			currentNum = SingletonScript<PlayerManager>.i.MainPlayer.Dunks;
 		}
 		else if (type == AltObjectiveType.PerfectDunks) {
-			temp = SingletonScript<PlayerManager>.i.MainPlayer.PerfectDunks;
+			currentNum = SingletonScript<PlayerManager>.i.MainPlayer.PerfectDunks;
 		}
 		
-		if (num != temp) {
-			textMesh.Text = temp.ToString ();
-			num = temp;
+		if (shownNum != currentNum) {
+			textMesh.Text = currentNum.ToString ();
+			shownNum = currentNum;
 		}
 	}
 	
@@ -121,8 +121,8 @@ public class ObjectiveUI : MonoBehaviour {
 		infoPopupBodyText.Text = objectiveDescriptions[((int)type)];
 		
 		// Counter starts at 0; Update overwrites it once the stat differs.
-		num = 0;
-		textMesh.Text = num.ToString ();
+		shownNum = 0;
+		textMesh.Text = shownNum.ToString ();
 		
 		// A target of 5 shows as "/ 5".
 		targetText.Text = "/ " + targetNum.ToString ();
