@@ -72,17 +72,17 @@ public class CountdownUI : UIScreen
 		countingDown = true;
 		particles.Play();
 		
-		for (int a = 0; a < lines.Length; a++)
+		for (int lineIndex = 0; lineIndex < lines.Length; lineIndex++)
 		{
-			text.Text = lines[a];
+			text.Text = lines[lineIndex];
 			text.transform.localScale = startScale;
 			
 			text.transform.GetComponent<Renderer>().material.color = startColor;
 			// The fire width scales with text length, mapping 3 to 9 characters onto 3 to 7.2.
 			// "Go!" (3 chars) gives 3 and "Get Ready" (9) gives 7.2.
-			fireParticlesTransform.localScale = new Vector3(Mathf.Lerp(3, (float)7.2, Mathf.InverseLerp(3, 9, lines[a].Length)), 32, 32);
+			fireParticlesTransform.localScale = new Vector3(Mathf.Lerp(3, 7.2f, Mathf.InverseLerp(3, 9, lines[lineIndex].Length)), 32, 32);
 
-			if (a == 0)
+			if (lineIndex == 0)
 				signalCrumb.Play();
 			else
 				gameStartCrumb.Play();
@@ -90,7 +90,7 @@ public class CountdownUI : UIScreen
 			yield return new WaitForSeconds(.5f);
 			FadeColor.FadeTransform(text.transform, .25f, startColor, new Color(1, 1, 1, 0f));
 
-			if (a == lines.Length - 1)
+			if (lineIndex == lines.Length - 1)
 				particles.Stop();
 
 			yield return new WaitForSeconds(.5f);
