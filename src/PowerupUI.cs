@@ -226,7 +226,7 @@ public class PowerupUI : SingletonScript<PowerupUI> {
   /// use the close left/right pair, three use left, main and right.
   /// </summary>
   private void Show(int count) {
-    float ballPUIncrese = 0;
+    float ballPUIncrease = 0;
     
     List<PowerUp> powerUps = new List<PowerUp>();
     // Arcade modes use the shared arcade list. Challenges use the level's list, plus a bonus from
@@ -237,19 +237,19 @@ public class PowerupUI : SingletonScript<PowerupUI> {
     else if (SingletonScript<GameManager>.i.GameType == GameType.Challenges) {
       Level level = SingletonScript<LevelManager>.i.LevelForNum(SingletonScript<GameManager>.i.CurrentLevel);
       
-      ballPUIncrese = FrequencyIncreaseForBall(SingletonScript<BallManager>.i.BallForID(SingletonScript<StoreManager>.i.BaseBallID()).powerUps);
+      ballPUIncrease = FrequencyIncreaseForBall(SingletonScript<BallManager>.i.BallForID(SingletonScript<StoreManager>.i.BaseBallID()).powerUps);
       
       // Repeat plays of the level the player is currently on raise the bonus. 3 plays add 0.1, 6
       // add 0.25, and it caps at 0.5 from 11 plays.
       if (level.plays >= 3 && SingletonScript<LevelManager>.i.CurrentLevel == SingletonScript<GameManager>.i.CurrentLevel) {
         float adjust = Mathf.Clamp((level.plays - 1) * 0.05f, 0, 0.5f);
-        ballPUIncrese += adjust;
+        ballPUIncrease += adjust;
       }
       powerUps = level.powerUps;
     }
     
     if (count == 1) {
-      PowerUpType pu = SingletonScript<PowerupManager>.i.RandomPowerUp(powerUps, ballPUIncrese);
+      PowerUpType pu = SingletonScript<PowerupManager>.i.RandomPowerUp(powerUps, ballPUIncrease);
       
       // A single draw can become the mystery box, with a 1-in-50 chance. This applies from level 3
       // in challenges or in any arcade game, and at most once while HasShownMysteryBox stays set.
@@ -264,16 +264,16 @@ public class PowerupUI : SingletonScript<PowerupUI> {
     }
     else if (count == 2) {
       // Two and three icons replace the list object with a fresh draw.
-      currentPowerups = TwoRandomBalls(ballPUIncrese);
+      currentPowerups = TwoRandomPowerups(ballPUIncrease);
     }
     else if (count == 3) {
-      currentPowerups = ThreeRandomBalls(ballPUIncrese);
+      currentPowerups = ThreeRandomPowerups(ballPUIncrease);
     }
     
     // If any slot drew None, the whole offer is dropped. Returning right after Clear keeps the
     // foreach from stepping on over the changed list.
-    foreach (PowerUpType bt in currentPowerups) {
-      if (!IsPowerup(bt)) {
+    foreach (PowerUpType pu in currentPowerups) {
+      if (!IsPowerup(pu)) {
         currentPowerups.Clear();
         Hide(false);
         
@@ -389,9 +389,9 @@ public class PowerupUI : SingletonScript<PowerupUI> {
     }
   }
   
-  private bool IsPowerup(PowerUpType bt) {
+  private bool IsPowerup(PowerUpType pu) {
     // Only None counts as no power-up.
-    if (bt == PowerUpType.None) {
+    if (pu == PowerUpType.None) {
       return false;
     }
     return true;
@@ -401,7 +401,7 @@ public class PowerupUI : SingletonScript<PowerupUI> {
   /// Redraws the pair until at least one is a real power-up, trying at most 1000 times. The pair
   /// can still hold one None, and Show then drops the whole offer.
   /// </summary>
-  public List<PowerUpType> TwoRandomBalls(float ballPUIncrease) {
+  public List<PowerUpType> TwoRandomPowerups(float ballPUIncrease) {
     List<PowerUpType> powerups = new List<PowerUpType>();
     List<PowerUp> powerUps = new List<PowerUp>();
     
@@ -431,9 +431,9 @@ public class PowerupUI : SingletonScript<PowerupUI> {
   }
 
   /// <summary>
-  /// The same as TwoRandomBalls with three draws. The loop needs only one of the three to be real.
+  /// The same as TwoRandomPowerups with three draws. The loop needs only one of the three to be real.
   /// </summary>
-  public List<PowerUpType> ThreeRandomBalls(float ballPUIncrease) {
+  public List<PowerUpType> ThreeRandomPowerups(float ballPUIncrease) {
     List<PowerUpType> powerups = new List<PowerUpType>();
     List<PowerUp> powerUps = new List<PowerUp>();
     
