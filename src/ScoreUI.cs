@@ -205,10 +205,10 @@ public class ScoreUI : SingletonScript<ScoreUI> {
       yield return null;
     }
     
-    float timer2 = 0;
-    float length2 = 0.5f;
-    while (timer2 < length2) {
-      timer2 += Time.unscaledDeltaTime;
+    float holdTimer = 0;
+    float holdLength = 0.5f;
+    while (holdTimer < holdLength) {
+      holdTimer += Time.unscaledDeltaTime;
       yield return null;
     }
     
