@@ -21,19 +21,19 @@ public class TitleUIActionManager : MonoBehaviour
         // switched off and gameplay is running.
         if (FindObjectOfType(typeof(TitleManager)) == null)
         {
-            GameObject g = GameManager.i.titleManager;
+            GameObject titleManagerObject = GameManager.i.titleManager;
             GameManager game = GameManager.i;
             // The title object is activated before the game object is deactivated. If LevelSelect
             // is already visible, it is hidden and the main title launches instead.
-            g.SetActive(true);
+            titleManagerObject.SetActive(true);
             if (LevelSelectScreen.i.Visible == false)
             {
-                g.GetComponent<TitleManager>().LaunchToLevelSelect();
+                titleManagerObject.GetComponent<TitleManager>().LaunchToLevelSelect();
             }
             else
             {
                 LevelSelectScreen.i.Hide();
-                g.GetComponent<TitleManager>().Launch(false);
+                titleManagerObject.GetComponent<TitleManager>().Launch(false);
             }
             game.gameObject.SetActive(false);
         }
