@@ -320,10 +320,10 @@ public class UIButton:MonoBehaviour
 	{
 		// GameObject.Find returns only active objects, so an inactive button is reported as not
 		// found.
-		GameObject myObj = GameObject.Find(name);
-		if (myObj != null)
+		GameObject buttonObject = GameObject.Find(name);
+		if (buttonObject != null)
 		{
-			UIButton button = myObj.GetComponent<UIButton>();
+			UIButton button = buttonObject.GetComponent<UIButton>();
 			if (button)
 			{
 				button.Show();
@@ -344,10 +344,10 @@ public class UIButton:MonoBehaviour
 	
 	public static void Hide(string name)
 	{
-		GameObject myObj = GameObject.Find(name);
-		if (myObj != null)
+		GameObject buttonObject = GameObject.Find(name);
+		if (buttonObject != null)
 		{
-			UIButton button = myObj.GetComponent<UIButton>();
+			UIButton button = buttonObject.GetComponent<UIButton>();
 			if (button)
 			{
 				button.Hide();
@@ -365,10 +365,10 @@ public class UIButton:MonoBehaviour
 	
 	public static UIButton Find(string name)
 	{
-		GameObject myObj = GameObject.Find(name);
-		if (myObj != null)
+		GameObject buttonObject = GameObject.Find(name);
+		if (buttonObject != null)
 		{
-			return myObj.GetComponent<UIButton>();
+			return buttonObject.GetComponent<UIButton>();
 		}
 		return null;
 	}
