@@ -46,12 +46,12 @@ public class UIManager : SingletonScript<UIManager>
 	
 	void Awake()
 	{
-		//create coin camera source
-		GameObject coinCam = new GameObject("Coin Counter");
+		//create coin counter source
+		GameObject coinCounter = new GameObject("Coin Counter");
 		// The coin counter source outlives scene loads, so it is created once and kept.
-		DontDestroyOnLoad(coinCam);
+		DontDestroyOnLoad(coinCounter);
 		
-		countCoinsSource = coinCam.AddComponent<AudioSource>();
+		countCoinsSource = coinCounter.AddComponent<AudioSource>();
 		countCoinsSource.clip = countCoinsClip;
 		// Looping clip; it keeps playing until stopped by whoever drives the coin count.
 		countCoinsSource.loop = true;
