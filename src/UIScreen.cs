@@ -62,11 +62,11 @@ public class UIScreen : MonoBehaviour
 	/// </summary>
 	public static UIScreen Show(string name)
 	{
-		GameObject obj = GameObject.Find(name);
+		GameObject screenObject = GameObject.Find(name);
 
-		if (obj != null)
+		if (screenObject != null)
 		{
-			UIScreen screen = obj.GetComponent<UIScreen>();
+			UIScreen screen = screenObject.GetComponent<UIScreen>();
 			
 			if(screen)
 			{
@@ -86,11 +86,11 @@ public class UIScreen : MonoBehaviour
 
 	public static void Hide(string name)
 	{
-		GameObject obj = GameObject.Find(name);
+		GameObject screenObject = GameObject.Find(name);
 
-		if (obj != null)
+		if (screenObject != null)
 		{
-			UIScreen screen = obj.GetComponent<UIScreen>();
+			UIScreen screen = screenObject.GetComponent<UIScreen>();
 
 			if (screen)
 			{
@@ -112,12 +112,11 @@ public class UIScreen : MonoBehaviour
 	/// </summary>
 	public static UIScreen Find(string name)
 	{
-		GameObject obj = GameObject.Find(name);
+		GameObject screenObject = GameObject.Find(name);
 
-		if (obj != null)
+		if (screenObject != null)
 		{
-			UIScreen screen = obj.GetComponent<UIScreen>();
-			return screen;
+			return screenObject.GetComponent<UIScreen>();
 		}
 		
 		Debug.Log("Couldn't find screen named: " + name);
