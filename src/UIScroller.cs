@@ -78,12 +78,12 @@ public class UIScroller : MonoBehaviour
 			{
 				// Moves by the world distance between the finger's previous and current hits, so
 				// the panel follows the finger; the screen-space delta is kept for the fling.
-				Vector3 objPos1 = WorldPointFor2D(draggingFinger.PreviousPosition);
-				Vector3 objPos2 = WorldPointFor2D(draggingFinger.Position);
+				Vector3 previousPoint = WorldPointFor2D(draggingFinger.PreviousPosition);
+				Vector3 currentPoint = WorldPointFor2D(draggingFinger.Position);
 				
-				if (objPos2 != Vector3.zero && objPos1 != Vector3.zero)
+				if (currentPoint != Vector3.zero && previousPoint != Vector3.zero)
 				{
-					Move(objPos2 - objPos1);
+					Move(currentPoint - previousPoint);
 				}
 				lastMove = (Vector3)dragGesture.DeltaMove;
 			}
@@ -138,18 +138,18 @@ public class UIScroller : MonoBehaviour
 		// Hidden panels neither fling nor bounce.
 		if (!dragRecognizer.enabled) return;
 				
-		Vector2 velocity2 = Vector2.zero;
+		Vector2 targetVelocity = Vector2.zero;
 		acceleration = dragDeceleration;
 		
 		if(dragging)
 		{
-			velocity2 = sensitivity * (Vector2)lastMove;
+			targetVelocity = sensitivity * (Vector2)lastMove;
 			acceleration = dragAcceleration;
 		}
 		
 		// t clamps at 1. At 60 fps a deceleration of 10 closes about a sixth of the gap per frame,
 		// while an acceleration of 40 at 25 fps gives 1.6 and snaps to the target.
-		velocity = Vector2.Lerp(velocity, velocity2, Time.deltaTime * acceleration);
+		velocity = Vector2.Lerp(velocity, targetVelocity, Time.deltaTime * acceleration);
 		Vector2 dVelocity = Time.deltaTime * velocity;
 		
 		// While dragging, OnDrag moves the panel, so velocity only tracks the finger for the
