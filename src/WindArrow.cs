@@ -52,8 +52,7 @@ public class WindArrow : MonoBehaviour {
         float scale = 0.35f;
 
         // Keeps the arrow at its rest position every visible frame.
-        Vector3 newPos = startPos;
-        transform.localPosition = newPos;
+        transform.localPosition = startPos;
     }
 
 	private void LateUpdate () {
