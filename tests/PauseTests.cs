@@ -4,7 +4,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Issue 12: pausing a round, the pause dialog's keep playing, restart and end game, and the dialogs themselves. Buttons are
+// Pausing a round, the pause dialog's keep playing, restart and end game, and the dialogs themselves. Buttons are
 // tapped through the Input stand-in, as a finger would.
 public class PauseTests : GameTest {
 	// Waits for the pause button to have slid in, then taps it; returns the pause dialog.
