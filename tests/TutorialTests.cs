@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// Issue 10: the first-run tutorial, its replay from the settings, the wind tutorial and the objective tips, through the game's own classes.
+// The first-run tutorial, its replay from the settings, the wind tutorial and the objective tips, through the game's own classes.
 public class TutorialTests : GameTest {
 	static bool Shows(TutorialScreen screen) {
 		return Tutorial.i.Visible && Tutorial.i.TutorialScreen == screen && Tutorial.i.dialogTransforms[(int)screen].GetComponent<Renderer>().enabled;
