@@ -270,8 +270,8 @@ public class Ball : MonoBehaviour
 				// the pass more than other motion.
 				passTime += Time.deltaTime * Time.timeScale;
 				
-				float lerp1 = passTime / passTimeOfImpact;
-				float lerp2 = passHeightCurve.Evaluate(lerp1);
+				float passProgress = passTime / passTimeOfImpact;
+				float heightProgress = passHeightCurve.Evaluate(passProgress);
 				
 				
 				// The target follows the teammate every frame but keeps the height captured when
@@ -296,10 +296,10 @@ public class Ball : MonoBehaviour
 					recievedPass = true;
 				}
 				
-				Vector3 newPos = Vector3.Lerp(passStartPos, passTargetPos, lerp1);
+				Vector3 newPos = Vector3.Lerp(passStartPos, passTargetPos, passProgress);
 				// Horizontal motion is linear in time, while height follows passHeightCurve to
 				// give the pass its arc.
-				newPos.y = Mathf.Lerp(passStartPos.y, passTargetPos.y, lerp2);
+				newPos.y = Mathf.Lerp(passStartPos.y, passTargetPos.y, heightProgress);
 				transform.position = new Vector3(newPos.x, newPos.y, newPos.z);
 			}
 			else
@@ -355,7 +355,7 @@ public class Ball : MonoBehaviour
 				{
 					// Keeps only the fractional part of the looping animation time, e.g. 3.62
 					// becomes 0.62, so each dribble cycle runs from 0 to 1.
-					float nextAnimationTime = (float)(owner.playerAnimator.AnimationTime(1) - System.Math.Floor((double)owner.playerAnimator.AnimationTime(1)));
+					float nextAnimationTime = (float)(owner.playerAnimator.AnimationTime(1) - System.Math.Floor(owner.playerAnimator.AnimationTime(1)));
 					
 					bool playSound = false;
 
@@ -992,9 +992,9 @@ public class Ball : MonoBehaviour
 	/// <summary>
 	/// The argument is the upward speed.
 	/// </summary>
-	public void ThrowUp(float multiplayer = 20f)
+	public void ThrowUp(float speed = 20f)
 	{
-		GetComponent<Rigidbody>().velocity = Vector3.up * multiplayer;
+		GetComponent<Rigidbody>().velocity = Vector3.up * speed;
 	}
 	
 	public void Free()
@@ -1033,9 +1033,8 @@ public class Ball : MonoBehaviour
         if (speed > collisionSoundRamp.min)
         {
 			AudioClip clip = bounceClips[UnityEngine.Random.Range(0, bounceClips.Length)];
-			GameObject obj = collision.gameObject;
-			int newLayer = obj.layer;
-			if (newLayer == 12 && obj.name.Contains("Backboard"))
+			GameObject hitObject = collision.gameObject;
+			if (layer == 12 && hitObject.name.Contains("Backboard"))
 			{
 				clip = SingletonScript<BallManager>.i.backboardClips[UnityEngine.Random.Range(0, SingletonScript<BallManager>.i.backboardClips.Length)];
 				Basket b = Utilityx.GetComponentUpwardsFrom<Basket>(collision.collider.gameObject);
@@ -1044,7 +1043,7 @@ public class Ball : MonoBehaviour
 				// spawn or reset.
 				hitRimOrBackboard = true;
 			}
-			else if (newLayer == 12 && obj.name.Contains("Rim Colliders"))
+			else if (layer == 12 && hitObject.name.Contains("Rim Colliders"))
 			{
 				clip = SingletonScript<BallManager>.i.rimClips[UnityEngine.Random.Range(0, SingletonScript<BallManager>.i.rimClips.Length)];
 				Basket b = Utilityx.GetComponentUpwardsFrom<Basket>(collision.collider.gameObject);
