@@ -118,11 +118,11 @@ public class Basket : MonoBehaviour
 
 	void Start()
 	{
-		PowerupUI powerupUIPrefab = Instantiate(SingletonScript<BasketManager>.i.powerupUIPrefab) as PowerupUI;
-		powerupUIPrefab.transform.parent = powerupUI;
-		powerupUIPrefab.transform.localPosition = Vector3.zero;
-		powerupUIPrefab.transform.localRotation = Quaternion.identity;
-		powerupUIPrefab.GetComponent<PowerupUI>().Setup();
+		PowerupUI powerupUIInstance = Instantiate(SingletonScript<BasketManager>.i.powerupUIPrefab) as PowerupUI;
+		powerupUIInstance.transform.parent = powerupUI;
+		powerupUIInstance.transform.localPosition = Vector3.zero;
+		powerupUIInstance.transform.localRotation = Quaternion.identity;
+		powerupUIInstance.GetComponent<PowerupUI>().Setup();
 	}
 	
 	public void ScoreSway()
