@@ -179,10 +179,7 @@ public class CharacterManager : SingletonScript<CharacterManager>
 	
 	public Player InstantiatePlayer()
 	{
-		Player pf  = PlayerPrefab();			
-		Player player = Instantiate(pf) as Player;
-		
-		return player;
+		return Instantiate(PlayerPrefab()) as Player;
 	}
 	
 	public void GetCombinedTexture(MultipartCharacter player, Texture2D baseTex, Texture2D overlayTex)
@@ -210,8 +207,7 @@ public class CharacterManager : SingletonScript<CharacterManager>
 	{
 		for(int i=0; i<playerIDs.Count; i++)
 		{
-			int a = playerIDs[i];
-			if(a == id)
+			if(playerIDs[i] == id)
 			{
 				if(i != playerIDs.Count-1)
 				{
@@ -230,8 +226,7 @@ public class CharacterManager : SingletonScript<CharacterManager>
 	{
 		for(int i=0; i<playerIDs.Count; i++)
 		{
-			int a = playerIDs[i];
-			if(a == id)
+			if(playerIDs[i] == id)
 			{
 				if(i != 0)
 				{
