@@ -73,9 +73,7 @@ public class Court : MonoBehaviour {
 
 		// For team 0 this ranges from -0.4 to 0.1 of the width, so it reaches into the other half
 		// of the court.
-		Vector3 pos = new Vector3(Random.Range(current.width*-0.4f, current.width*0.1f)*side,0,Random.Range(-current.depth*0.5f, current.depth*0.5f));
-
-		return pos;
+		return new Vector3(Random.Range(current.width*-0.4f, current.width*0.1f)*side,0,Random.Range(-current.depth*0.5f, current.depth*0.5f));
 	}
 
 	public static int CalculateShotWorth (Player p) {
