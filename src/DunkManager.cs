@@ -423,10 +423,10 @@ public class DunkManager : SingletonScript<DunkManager> {
 		text.transform.localScale = Vector3.one * (0.18f + (index * 0.04f));
 		text.transform.localRotation = Quaternion.Euler(0, 0, UnityEngine.Random.Range(-3.0f, 3.0f));
 		
-		float timer2 = 0;
-		float length2 = 0.34f;
-		while (timer2 < length2) {
-			timer2 += Time.unscaledDeltaTime;
+		float holdTimer = 0;
+		float holdLength = 0.34f;
+		while (holdTimer < holdLength) {
+			holdTimer += Time.unscaledDeltaTime;
 			yield return null;
 		}
 		
@@ -491,24 +491,24 @@ public class DunkManager : SingletonScript<DunkManager> {
 		return 0;
 	}
 		
-	string StringForRating(ScoreRating dis, int index) {
+	string StringForRating(ScoreRating rating, int index) {
         string ratingString = string.Empty;
-		if (dis == ScoreRating.Early) {
+		if (rating == ScoreRating.Early) {
 			ratingString = "Too Early".ToUpper();
 		}
-		if (dis == ScoreRating.SlightlyEarly) {
+		if (rating == ScoreRating.SlightlyEarly) {
 			ratingString = "Slightly Early".ToUpper();
 		}
-		if (dis == ScoreRating.Perfect) {
+		if (rating == ScoreRating.Perfect) {
 			ratingString = "Perfect".ToUpper();
 		}
-		if (dis == ScoreRating.SlightlyLate) {
+		if (rating == ScoreRating.SlightlyLate) {
 			ratingString = "Slightly Late".ToUpper();
         }
-		if (dis == ScoreRating.Late) {
+		if (rating == ScoreRating.Late) {
 			ratingString = "Too Late".ToUpper();
 		}
-		if (dis == ScoreRating.Perfect) {
+		if (rating == ScoreRating.Perfect) {
 			int perfectRating = 1;
 			// scoreList already holds the current tap, so earlier perfect taps raise the
 			// multiplier: a third straight perfect shows "PERFECT X3".
@@ -525,8 +525,8 @@ public class DunkManager : SingletonScript<DunkManager> {
 		return ratingString;
 	}
 	
-	int PointsForDisplay(ScoreRating dis) {
-		if (dis == ScoreRating.Perfect) {
+	int PointsForDisplay(ScoreRating rating) {
+		if (rating == ScoreRating.Perfect) {
 			return 2;
 		}
 		return 0;
