@@ -52,8 +52,7 @@ public class DunkSpot : MonoBehaviour
 	{
 		mesh.material.color=outsideColor;
 		spinner.enabled=false;
-		AudioClip clip=appearClip;
-		SingletonScript<AudioManager>.i.PlayClipAtPosition(clip,transform.position,1,Random.Range(0.9f,1));
+		SingletonScript<AudioManager>.i.PlayClipAtPosition(appearClip,transform.position,1,Random.Range(0.9f,1));
 		alive=true;
 	}
 	void OnTriggerEnter( Collider collider )
