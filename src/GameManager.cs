@@ -1588,9 +1588,9 @@ public class GameManager : SingletonScript<GameManager>
 		{
 			SingletonScript<ScoreUI>.i.Hide();
 
-			foreach (ObjectiveUI obj in SingletonScript<GameUI>.i.objectiveUIs)
+			foreach (ObjectiveUI objectiveUI in SingletonScript<GameUI>.i.objectiveUIs)
 			{
-				obj.Hide();
+				objectiveUI.Hide();
 			}
 		}
 		
@@ -1813,15 +1813,15 @@ public class GameManager : SingletonScript<GameManager>
 			// The score maps linearly onto 0-50 coins and is capped at 50; for example, Easy with
 			// 30000 points gives 25 coins, Hard with 7500 gives 25, and Medium with 25000 or more
 			// gives 50.
-			return (int)Mathf.Lerp(0f, 50f, Mathf.InverseLerp((float)0, (float)60000, score));
+			return (int)Mathf.Lerp(0f, 50f, Mathf.InverseLerp(0f, 60000f, score));
 		}
 		else if (gameDifficulty == GameDifficulty.Hard)
 		{
-			return (int)Mathf.Lerp(0f, 50f, Mathf.InverseLerp((float)0, (float)15000, score));
+			return (int)Mathf.Lerp(0f, 50f, Mathf.InverseLerp(0f, 15000f, score));
 		}
 		else
 		{
-			return (int)Mathf.Lerp(0f, 50f, Mathf.InverseLerp((float)0, (float)25000, score));
+			return (int)Mathf.Lerp(0f, 50f, Mathf.InverseLerp(0f, 25000f, score));
 		}
 	}
 	
