@@ -430,9 +430,9 @@ public class Player : MonoBehaviour {
 				// step with the dunk animation when DunkManager changes its speed multiplier.
 				dunkTime += Time.deltaTime * playerAnimator.Speed;
 				
-				float dunkSpeed = Mathf.Clamp(dunkTime, 0, dunkTimeOfImpact) / dunkTimeOfImpact;
-				float dunkSpeedCurveValue = dunkSpeedCurve.Evaluate(dunkSpeed);
-				Vector3 pos =  Vector3.Lerp(dunkStartPos, dunkTargetPos, dunkSpeed);
+				float t = Mathf.Clamp(dunkTime, 0, dunkTimeOfImpact) / dunkTimeOfImpact;
+				float dunkSpeedCurveValue = dunkSpeedCurve.Evaluate(t);
+				Vector3 pos =  Vector3.Lerp(dunkStartPos, dunkTargetPos, t);
 				// The height comes from the curve scaled by the target height, not from the lerp.
 				// dunkTargetPos.y is the start height, so the curve alone shapes the vertical arc.
 				pos.y = dunkSpeedCurveValue * dunkTargetPos.y;
@@ -1007,8 +1007,7 @@ public class Player : MonoBehaviour {
 	}
 	
 	IEnumerator Blaze() {
-		float[] blazeWait = { 0.3f };
-		yield return new WaitForSeconds(blazeWait[0]);
+		yield return new WaitForSeconds(0.3f);
 		// No blaze is started on the game's last shot.
 		if (holdingBall && !(SingletonScript<GameManager>.i.ShotLastBall)) {
 			holdingBall.Blaze();
@@ -1368,9 +1367,8 @@ public class Player : MonoBehaviour {
 	}
 	
 	IEnumerator HangHelper() {
-		float[] dunkWait = { 0.2f };
 		// The wait is multiplied by timeScale, so slow motion makes the hang shorter in real time.
-		yield return new WaitForSeconds(dunkWait[0] * Time.timeScale);
+		yield return new WaitForSeconds(0.2f * Time.timeScale);
 		State = PlayerAnimator.State.Landing;
 	}
 	
@@ -1422,10 +1420,10 @@ public class Player : MonoBehaviour {
 	public void FlameUp() {
 		Transform leftFoot = animator.GetBoneTransform(HumanBodyBones.LeftFoot);
 		
-		GameObject obj = Instantiate(SingletonScript<GameManager>.i.onFirePrefab) as GameObject;
-		obj.transform.parent = leftFoot;
-		obj.transform.localPosition = Vector3.zero;
-		obj.transform.localRotation = Quaternion.Euler(90, 0, 0);
+		GameObject flame = Instantiate(SingletonScript<GameManager>.i.onFirePrefab) as GameObject;
+		flame.transform.parent = leftFoot;
+		flame.transform.localPosition = Vector3.zero;
+		flame.transform.localRotation = Quaternion.Euler(90, 0, 0);
 	}
 	
 	// Drains the dunk power when this player misses a jump shot before the bar is full
@@ -1540,8 +1538,8 @@ public class Player : MonoBehaviour {
 			yield break;
 		}
 		
-		var clip2 = SingletonScript<BallManager>.i.bounceClips[UnityEngine.Random.Range(0, SingletonScript<BallManager>.i.bounceClips.Length)];
-		SingletonScript<AudioManager>.i.PlayClipAtPosition(clip2, mainPlayer.transform.position, 1.0f, UnityEngine.Random.Range(0.9f, 1.0f));
+		var secondClip = SingletonScript<BallManager>.i.bounceClips[UnityEngine.Random.Range(0, SingletonScript<BallManager>.i.bounceClips.Length)];
+		SingletonScript<AudioManager>.i.PlayClipAtPosition(secondClip, mainPlayer.transform.position, 1.0f, UnityEngine.Random.Range(0.9f, 1.0f));
 	}
 	
 	public void PlayRandomIdleAnimation() {
