@@ -234,11 +234,11 @@ public class PlayerAnimator : MonoBehaviour
 			{
 				return;
 			}
-			float dist = animator.GetFloat("RHWeight");
+			float handWeight = animator.GetFloat("RHWeight");
 			Transform left = player.TargetBasket.LeftHandTarget();
 			Transform right = player.TargetBasket.RightHandTarget();
-			animator.SetIKPositionWeight(AvatarIKGoal.RightHand, dist);
-			animator.SetIKPositionWeight(AvatarIKGoal.LeftHand, dist);
+			animator.SetIKPositionWeight(AvatarIKGoal.RightHand, handWeight);
+			animator.SetIKPositionWeight(AvatarIKGoal.LeftHand, handWeight);
 			animator.SetIKPosition(AvatarIKGoal.RightHand, right.position);
 			animator.SetIKPosition(AvatarIKGoal.LeftHand, left.position);
 		}
