@@ -187,10 +187,10 @@ public class PlayerManager : SingletonScript<PlayerManager>
 	
 	public Player Teammate(Player player)
 	{
-		foreach(var player2 in players)
+		foreach(var other in players)
 		{
-			if(player.TeamNum == player2.TeamNum && player2 != player)
-				return player2;
+			if(player.TeamNum == other.TeamNum && other != player)
+				return other;
 		}
 		
 		return null;
@@ -200,7 +200,7 @@ public class PlayerManager : SingletonScript<PlayerManager>
 		string otherName = playerName;					
 		// Replaces every occurrence of the last character with the next character code, not only
 		// the final one. For example, "Bob" becomes "Bcc". An empty name throws.
-		otherName = otherName.Replace(otherName[otherName.Length-1] , (char)((int)otherName[otherName.Length-1] + 1));
+		otherName = otherName.Replace(otherName[otherName.Length-1] , (char)(otherName[otherName.Length-1] + 1));
 		
 		return otherName;
 	}
