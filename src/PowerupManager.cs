@@ -11,9 +11,9 @@ public class PowerUp{
 	/// <summary>
 	/// Percent is a relative weight out of roughly 100 that the random roll is compared against.
 	/// </summary>
-	public PowerUp(PowerUpType bt, int p){
-		powerUp = bt;
-		percent = p;
+	public PowerUp(PowerUpType type, int percentage){
+		powerUp = type;
+		percent = percentage;
 	}
 }
 
