@@ -21,13 +21,13 @@ public class ShootingSpotManager : SingletonScript<ShootingSpotManager> {
   
   private void loadedCourtEvent(string sceneName){
   	spotsDict.Clear();
-  	foreach(Transform child in Court.current.courtLocationsTransform){
+  	foreach(Transform spotGroup in Court.current.courtLocationsTransform){
   		List<Transform> currentTransformList = new List<Transform>();
-  		foreach(Transform child2 in child){
-  			currentTransformList.Add(child2);
+  		foreach(Transform spot in spotGroup){
+  			currentTransformList.Add(spot);
   		}
-  		spotsDict[child.name] = currentTransformList;
-  		spotsDict[child.name].Sort(delegate(Transform a, Transform b){ return a.position.z.CompareTo(b.position.z);});
+  		spotsDict[spotGroup.name] = currentTransformList;
+  		spotsDict[spotGroup.name].Sort(delegate(Transform a, Transform b){ return a.position.z.CompareTo(b.position.z);});
   	}
   }
   
