@@ -205,7 +205,7 @@ public class ShootManager : SingletonScript<ShootManager>
 			ByteStream bStream = new ByteStream();
 			// The message id 11 and the field order, player number, offset then size, must match
 			// the receiver.
-			bStream.Serialize(11);
+			bStream.Serialize((int)PacketType.SHOOT);
 			bStream.Serialize(player.PlayerNum);
 			bStream.Serialize(shootOffset);
 			bStream.Serialize(SingletonScript<PowerUI>.i.CurrentSize);
