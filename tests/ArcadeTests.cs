@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Issue 7: an arcade round, from picking the court to the end screen, through the game's own classes.
+// An arcade round, from picking the court to the end screen, through the game's own classes.
 public class ArcadeTests : GameTest {
 	[Fact]
 	public void PickACourtAndDifficultyThenStartTheRound() {

@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Issue 15: defender mode and the replay, on the arcade round's scene; and what the computer's players use: their places on the court,
+// Defender mode and the replay, on the arcade round's scene; and what the computer's players use: their places on the court,
 // their steering and their taunt.
 public class DefenderTests : GameTest {
 	// The title's Defender button (on the game types menu) opens the store on its way to the game; the store's Play hands a

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// Issue 8: the dunk meter and the dunk, through the game's own classes, in a challenge round (whose HUD shows the meter).
+// The dunk meter and the dunk, through the game's own classes, in a challenge round (whose HUD shows the meter).
 public class DunkTests : GameTest {
 	static float Bar() { return DunkPowerUI.i.headerBar.GetComponent<Renderer>().material.GetTextureOffset("_AlphaTex").y; }
 

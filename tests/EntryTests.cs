@@ -4,7 +4,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Issue 15: the game's other entry points: music, store links, the new version check, the return reward, the VS scene.
+// The game's other entry points: music, store links, the new version check, the return reward, the VS scene.
 public class EntryTests : GameTest {
 	[Fact]
 	public void MusicPlaysTheAskedTrackFadesStopsAndStaysOffOnceTurnedOff() {

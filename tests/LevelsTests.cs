@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Issue 9: challenge levels, from the level table to the end of a level, through the game's own classes.
+// Challenge levels, from the level table to the end of a level, through the game's own classes.
 public class LevelsTests : GameTest {
 	static string Shown(LevelButton b) {
 		return b.name + ": " + b.headerText.Text + " " + b.limitText.Text + " " + b.scoreText.Text;

@@ -1,4 +1,4 @@
-// Shared scene building for the tests: a clean engine per test, objects built as a scene holds them, and the loop run until a job is done.
+// Shared scene building for the tests: a clean engine per test, objects built as a scene holds them, and the loop run until a condition holds.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -442,7 +442,7 @@ public abstract class GameTest : IDisposable {
 		});
 	}
 
-	// ---- Dunks (issue 8): the dunk's UI, clips and curves, the basket's backboard glass (BuildRound uses these), a challenge round whose
+	// ---- Dunks: the dunk's UI, clips and curves, the basket's backboard glass (BuildRound uses these), a challenge round whose
 	// HUD shows the dunk meter, a dunk spot, and a finger on the timing circles ----
 	protected static class Dunk {
 		// Three timing circles, the rating and points texts, and a speed curve that slows time to 0.3 while the dunk is in the air.
@@ -521,7 +521,7 @@ public abstract class GameTest : IDisposable {
 		}
 	}
 
-	// ---- Scores (issue 14): local high scores, the leaderboard panel, Play Games boards and achievements, the Facebook login's screens ----
+	// ---- Scores: local high scores, the leaderboard panel, Play Games boards and achievements, the Facebook login's screens ----
 	protected static class Scores {
 		public static readonly string[] Boards = { "ARCADE_THREE_BALL_EASY", "ARCADE_THREE_BALL_MEDIUM", "ARCADE_THREE_BALL_HARD" };
 
@@ -919,7 +919,7 @@ public abstract class GameTest : IDisposable {
 		}
 	}
 
-	// ---- Store (issue 11): store items with the ids the code uses, the managers and cameras the store's jobs call, the title character that
+	// ---- Store: store items with the ids the code uses, the managers and cameras the store calls on, the title character that
 	// the store dresses, the store screen with its carousel and buttons, the dialogs, the popups and the scratch cards around the store ----
 	protected static class Store {
 		static readonly StoreItemType[] bands = { StoreItemType.Characters, StoreItemType.Bodies, StoreItemType.Jerseys, StoreItemType.Shorts, StoreItemType.Shoes, StoreItemType.Balls };
@@ -1145,7 +1145,7 @@ public abstract class GameTest : IDisposable {
 		}
 	}
 
-	// ---- Pause and dialogs (issue 12): the round's pause button and dialog manager ----
+	// ---- Pause and dialogs: the round's pause button and dialog manager ----
 	protected static class Pause {
 		// The pause button sends its own Pause; on the UI layer (31, which a swipe ignores), at the top left of the UI camera's view.
 		public static void Button(PauseButton p) {
@@ -1172,7 +1172,7 @@ public abstract class GameTest : IDisposable {
 		}
 	}
 
-	// ---- Online 1v1 (issue 13): the persistent multiplayer managers, packets as the game's ByteStream writes them, the other device's
+	// ---- Online 1v1: the persistent multiplayer managers, packets as the game's ByteStream writes them, the other device's
 	// part played through the Play Games stand-in's events, the title with the online screens, and a multiplayer round ----
 	protected static class Online {
 		// What GlobalManagers keeps for online play, the network clock unsynced as at start.
@@ -1264,7 +1264,7 @@ public abstract class GameTest : IDisposable {
 		}
 	}
 
-	// ---- Levels (issue 9): the level screen's parts, and the main scene as the player meets it, title in front of the round ----
+	// ---- Levels: the level screen's parts, and the main scene as the player meets it, title in front of the round ----
 	protected static class Challenge {
 		// LevelScreen's parts that blanks can't stand for (BuildRound's "Level Screen"): the limit and objective styles, the three
 		// stars, the level's scores strip and the stats under its scroller ("Moveable Text/Screen 2/Item n Text").
@@ -1329,7 +1329,7 @@ public abstract class GameTest : IDisposable {
 		}
 	}
 
-	// ---- Tutorials (issue 10): the first-run tutorial's dialogs (BuildRound uses these) ----
+	// ---- Tutorials: the first-run tutorial's dialogs (BuildRound uses these) ----
 	protected static class Lessons {
 		// A dialog for each TutorialScreen, in the enum's order (the code indexes them by it); the Shooting one slides its "Dialog" child.
 		public static void Dialogs(Tutorial t) {
