@@ -139,10 +139,16 @@ public class ReflectionNode : MonoBehaviour {
 		return localBounds;
 	}
 
+	/// <summary>
+	/// The link box in world space: centred at the local centre offset, scaled and rotated as
+	/// GetMinBounds does, from the position.
+	/// </summary>
+	private Bounds TransformedLinkBox() {
+		return new Bounds(transform.rotation * Vector3.Scale(m_LinkBounds.center, transform.localScale) + transform.position, TransformedLinkSize());
+	}
+
 	public bool ContainsPoint(Vector3 position) {
-		// The box is centred at the local centre offset, scaled and rotated as GetMinBounds does,
-		// from the position.
-		Bounds linkBox = new Bounds(transform.rotation * Vector3.Scale(m_LinkBounds.center, transform.localScale) + transform.position, TransformedLinkSize());
+		Bounds linkBox = TransformedLinkBox();
 
 		return linkBox.Contains(position);
 	}
@@ -154,7 +160,7 @@ public class ReflectionNode : MonoBehaviour {
 		if ( m_LinkBounds.size.sqrMagnitude > 0.0f ) {
 			// Scans every renderer in the scene on each call.
 			Renderer [] renderers = GameObject.FindObjectsOfType( typeof(Renderer) ) as Renderer[];
-			Bounds linkBox = new Bounds(transform.rotation * Vector3.Scale(m_LinkBounds.center, transform.localScale) + transform.position, TransformedLinkSize());
+			Bounds linkBox = TransformedLinkBox();
 			
 			foreach ( Renderer renderer in renderers ) {
 				// The node's own renderer is excluded, so it never receives its own cubemap.
